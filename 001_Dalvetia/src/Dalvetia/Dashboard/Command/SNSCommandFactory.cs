@@ -1,0 +1,11 @@
+namespace Dalvetia.Dashboard.Command
+{
+    class SNSCommandFactory    
+    {
+        public SNSCommandFactory()
+        {
+
+        }
+
+    }
+}

@@ -1,0 +1,30 @@
+namespace Dalvetia.Dashboard.DeviceSettings
+{
+    using System.Windows;
+    using System.Windows.Controls;
+
+    using Dalvetia.Dashboard.Storage;
+
+    /// <summary>
+    /// Interaction logic for NasInfoPanelUserControl.xaml
+    /// </summary>
+    public partial class NasInfoPanelUserControl : UserControl
+    {
+        public NasInfoPanelUserControl()
+        {
+            InitializeComponent();
+            this.Loaded += this.NasInfoPanelUserControl_Loaded;
+        }
+
+        private void NasInfoPanelUserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            // The used rate is read once, when the control loads; later DataContext or value
+            // changes do not update the bar.
+            var nasInfler = this.DataContext as NasInfoPanelData;
+            if (nasInfler != null)
+            {
+                this.storageProcess.CapacityValue = nasInfler.UsedRate;
+            }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Controls;
+using BackItUp.DataModel;
+using Utilities;
+
+namespace Dalvetia.Dashboard
+{
+    /// <summary>
+    /// Interaction logic for SelectTargetsPage.xaml
+    /// </summary>
+    public partial class SelectTargetsPage : Page
+    {
+        public SelectTargetsPage()
+        {
+            InitializeComponent();
+        }
+
+        private void Page_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Animates MainGrid into view each time the page loads; the completion callback does
+            // nothing.
+            SimpleAnimationEngine.ShowAnimation(MainGrid, CallBackFun);
+        }
+
+        private void CallBackFun()
+        {
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using Ellemex.BackItUp.Models;
+
+namespace Ellemex.BackItUp.ViewModels
+{
+    /// <summary>
+    /// Orders jobs by BackupDateTime ascending.
+    /// </summary>
+    public class UIJobDataComparer : IComparer<UIJobData>
+    {
+        public int Compare(UIJobData x, UIJobData y)
+        {
+            // Two nulls are equal, and a null x sorts before y.
+            if (x == null)
+            {
+                if (y == null)
+                {
+                    return 0;
+                }
+                else
+                {
+                    return -1;
+                }
+            }
+            else
+            {
+                if (y == null)
+                {
+                    // Returns -1 when only y is null as well. A null therefore compares lower from
+                    // both sides, which is not a consistent ordering.
+                    return -1;
+                }
+                else
+                {
+                    return x.BackupDateTime.CompareTo(y.BackupDateTime);
+                }
+            }
+        }
+    }
+}

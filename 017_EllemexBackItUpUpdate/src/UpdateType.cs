@@ -1,0 +1,9 @@
+namespace Ellemex.BackItUp.Update
+{
+    public enum UpdateType
+    { 
+        Setup,
+        Patch
+    };
+
+}
