@@ -1,7 +1,10 @@
 namespace Dalvetia.Dashboard.DependencyInjection
 {
     using System.Collections.Generic;
-    using Microsoft.Practices.Unity;
+    using System.Linq;
+    using Unity;
+    using Unity.Lifetime;
+    using Unity.Resolution;
 
     public class Container
     {
@@ -10,7 +13,7 @@ namespace Dalvetia.Dashboard.DependencyInjection
         /// caller on this single registry.
         /// </summary>
         private static readonly Container instance = new Container();
-        private readonly Microsoft.Practices.Unity.UnityContainer container;
+        private readonly UnityContainer container;
 
         private Container()
         {
@@ -104,7 +107,7 @@ namespace Dalvetia.Dashboard.DependencyInjection
                 paras.Add(kv.Key, kv.Value);
             }
 
-            return container.Resolve<TContract>(paras);
+            return container.Resolve<TContract>(paras.Cast<ResolverOverride>().ToArray());
         }
 
         /// <summary>

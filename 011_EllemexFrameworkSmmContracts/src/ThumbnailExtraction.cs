@@ -1,0 +1,10 @@
+namespace Ellemex.Framework.SmmContracts
+{
+    /// <summary>
+    /// Where a thumbnail is extracted.
+    /// </summary>
+    public enum ThumbnailExtraction
+    {
+        OutOfProcess
+    }
+}
