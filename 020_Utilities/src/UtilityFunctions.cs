@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Resources;
 
 namespace Utilities
 {
@@ -8,6 +9,17 @@ namespace Utilities
     /// </summary>
     public static partial class UtilityFunctions
     {
+        private static readonly ResourceManager strings = new ResourceManager("Utilities.Resources.Strings", typeof(UtilityFunctions).Assembly);
+
+        /// <summary>
+        /// The text of a string resource (IDS_...) in the current UI language; the key itself
+        /// when no text is found.
+        /// </summary>
+        public static string LoadString(string id)
+        {
+            return strings.GetString(id) ?? id;
+        }
+
         /// <summary>
         /// Reads a value from an INI profile, as GetPrivateProfileString does: section and key
         /// match in any letter case, the value is trimmed and loses its enclosing quotes, and
