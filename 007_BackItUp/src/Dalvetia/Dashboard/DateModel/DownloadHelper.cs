@@ -321,7 +321,7 @@ namespace Dalvetia.Dashboard.DateModel
                         logParm.ErrorCode = _webAccess.GetLastErrorCode();
                         // An expired token logs the account out, so the remaining files in this
                         // loop are expected to fail as well.
-                        if (logParm.ErrorCode == WebAccessErrorCode.AccessTokenExpired)
+                        if (logParm.ErrorCode == WebAccessErrorCode.TokenExpired)
                         {
                             _webAccess.LogOut();
                         }
@@ -422,7 +422,7 @@ namespace Dalvetia.Dashboard.DateModel
                 taskResult = new TaskProgress
                 {
                     Progress = progress,
-                    TaskState = isAllFail ? TaskState.Failure : TaskState.Success
+                    TaskState = isAllFail ? TaskState.Failed : TaskState.Success
                     , PlanID = cloudFolderName
                 };
             }

@@ -65,7 +65,7 @@ namespace Dalvetia.Dashboard.DateModel
         { 
             get 
             { 
-                return SnsSite.DROPBOX; 
+                return SnsSite.Dropbox; 
             } 
         }
 
@@ -468,29 +468,29 @@ namespace Dalvetia.Dashboard.DateModel
         {
             try
             {
-                WebAccessErrorCode code = WebAccessErrorCode.ERROR_SUCCESS;
+                WebAccessErrorCode code = WebAccessErrorCode.NoError;
                 // Only the listed codes are mapped; any other service code, and any exception
                 // while reading it, is reported as ERROR_SUCCESS.
                 var oriCode = _client.GetLastErrorCode();
                 switch(oriCode)
                 {
                     case E_DROPBOX_ERROR_CODE.DROPBOX_ERROR_SUCCESS:
-                        code = WebAccessErrorCode.ERROR_SUCCESS;
+                        code = WebAccessErrorCode.NoError;
                         break;
                     case E_DROPBOX_ERROR_CODE.DROPBOX_ERROR_TOKEN_EXPIRED:
-                        code = WebAccessErrorCode.ERROR_TOKEN_EXPIRED;
+                        code = WebAccessErrorCode.TokenExpired;
                         break;
                     case E_DROPBOX_ERROR_CODE.DROPBOX_ERROR_NETWORK_DISCONNECT:
-                        code = WebAccessErrorCode.ERROR_NETWORK_DISCONNECT;
+                        code = WebAccessErrorCode.NetworkDisconnect;
                         break;
                     case E_DROPBOX_ERROR_CODE.DROPBOX_ERROR_DEST_NOT_EXIST:
-                        code = WebAccessErrorCode.ERROR_DEST_NOT_EXIST;
+                        code = WebAccessErrorCode.DestNotExist;
                         break;
                     case E_DROPBOX_ERROR_CODE.DROPBOX_ERROR_SPACE_NOT_ENOUGH:
-                        code = WebAccessErrorCode.ERROR_SPACE_NOT_ENOUGH;
+                        code = WebAccessErrorCode.SpaceNotEnough;
                         break;
                     case E_DROPBOX_ERROR_CODE.DROPBOX_ERROR_NOT_FOUND:
-                        code = WebAccessErrorCode.ERROR_NOT_FOUND;
+                        code = WebAccessErrorCode.NotFound;
                         break;
                 }
 
@@ -498,7 +498,7 @@ namespace Dalvetia.Dashboard.DateModel
             }
             catch (Exception)
             {
-                return WebAccessErrorCode.ERROR_SUCCESS;
+                return WebAccessErrorCode.NoError;
             }
         }
         #endregion
