@@ -87,7 +87,7 @@ namespace Dalvetia.Dashboard
             else if (string.Compare(e.PropertyName, CONST_YOUTUBEFEATURE_ISDISABLED, true) == 0)
             {
                 isDisabled = features.IsYouTubeFeatureDisabled;
-                head = SNSConsistentControler.Instance.Container.GetService(SnsSite.YouTube);
+                head = SNSConsistentControler.Instance.Container.GetService(SnsSite.Youtube);
             }
 
             if (null == head)
@@ -351,7 +351,7 @@ namespace Dalvetia.Dashboard
                     case DataItem.TaskState.Completed:
                         resultStatus = (snsCallback.RunningType == WorkType.Upload ? Utilities.UtilityFunctions.LoadString("IDS_LOG_SHARE_SUCCESS") : Utilities.UtilityFunctions.LoadString("IDS_LOG_SAVE_SUCCESS"));
                         break;
-                    case DataItem.TaskState.Canceled:
+                    case DataItem.TaskState.Cancelled:
                         resultStatus = Utilities.UtilityFunctions.LoadString("IDS_LOG_CANCELED");
                         break;
                     case DataItem.TaskState.Halted:
@@ -664,7 +664,7 @@ namespace Dalvetia.Dashboard
                             resultStatus.Add(processInfo is UploadProcessInfo ? Utilities.UtilityFunctions.LoadString("IDS_LOG_SHARE_SUCCESS") : Utilities.UtilityFunctions.LoadString("IDS_LOG_SAVE_SUCCESS"));
                         }
                         break;
-                    case DataItem.TaskState.Canceled:
+                    case DataItem.TaskState.Cancelled:
                         processInfo.JobStatus = SNSJobStatus.Cancelled;
                         this.SetProgressCompletedStatus(ref processInfo);
                         processInfo.Message = string.Empty;

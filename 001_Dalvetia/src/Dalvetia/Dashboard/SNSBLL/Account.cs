@@ -175,7 +175,7 @@ namespace Dalvetia.Dashboard.SNSBLL
                     case SnsSite.Flickr:
                         AnalyticsHelper.TrackEvent(type == LoginEntryPoint.Share ? "Share Flickr" : "Save", isLogin ? 1 : 2, type == LoginEntryPoint.Share ? "Share" : "Flickr", isLogin ? "Sign in" : "Sign out", "0");
                         break;
-                    case SnsSite.YouTube:
+                    case SnsSite.Youtube:
                         AnalyticsHelper.TrackEvent(type == LoginEntryPoint.Share ? "Share YouTube" : "Save", isLogin ? 1 : 2, type == LoginEntryPoint.Share ? "Share" : "YouTube", isLogin ? "Sign in" : "Sign out", "0");
                         break;
                     default:

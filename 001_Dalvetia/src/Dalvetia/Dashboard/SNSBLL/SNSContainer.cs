@@ -79,7 +79,7 @@ namespace Dalvetia.Dashboard.SNSBLL
                         break;
                     // YouTube gets no auto-download setting here, so IsAutoDownload keeps whatever
                     // the service sets itself.
-                    case SnsSite.YouTube:
+                    case SnsSite.Youtube:
                         service.SetServiceIsEnabled(!SettingsViewModel.Instance.FeturesSettings.IsYouTubeFeatureDisabled);
                         break;
                 }

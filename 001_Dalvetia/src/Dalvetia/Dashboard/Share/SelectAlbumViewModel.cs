@@ -266,7 +266,7 @@ namespace Dalvetia.Dashboard.Share
             // an existing category. Any other site gets no defaults, and Title stays empty.
             switch (this.Service.SnsSite)
             {
-                case SnsSite.FACEBOOK:
+                case SnsSite.Facebook:
                     this.Introduction = UtilityFunctions.LoadString("IDS_SHARE_STEP3_INTRODUCTION_FACEBOOK");
                     this.Title = this.navigationBarTitle_Facebook_NoAlbumSelected;
                     this.ToolTipString = this.navigationBarTooltip_Facebook_NoAlbumSelected;
@@ -274,7 +274,7 @@ namespace Dalvetia.Dashboard.Share
                     this.SelectedAlbum.AlbumComment = UtilityFunctions.LoadString("IDS_SHARE_NEW_ALBUMCOMMENTS");
                     this.ToolTipComment = UtilityFunctions.LoadString("IDS_SHARE_NEW_ALBUMCOMMENTS_DESC");
                     break;
-                case SnsSite.FLICKR:
+                case SnsSite.Flickr:
                     this.Introduction = UtilityFunctions.LoadString("IDS_SHARE_STEP3_INTRODUCTION_FLICKR");
                     this.Title = this.navigationBarTitle_Flickr_NoAlbumSelected;
                     this.SelectedAlbum.AlbumName = UtilityFunctions.LoadString("IDS_SHARE_NEW_SETNAME");
@@ -282,7 +282,7 @@ namespace Dalvetia.Dashboard.Share
                     this.ToolTipString = this.navigationBarTooltip_Flickr_NoAlbumSelected;
                     this.ToolTipComment = UtilityFunctions.LoadString("IDS_SHARE_NEW_SETCOMMENTS_DESC");
                     break;
-                case SnsSite.YouTube:
+                case SnsSite.Youtube:
                     this.Introduction = UtilityFunctions.LoadString("IDS_SHARE_STEP3_INTRODUCTION_YOUTUBE");
                     this.Title = this.navigationBarTitle_YouTube_NoAlbumSelected;
                     this.ToolTipString = this.navigationBarTooltip_YouTube_NoAlbumSelected;
@@ -328,7 +328,7 @@ namespace Dalvetia.Dashboard.Share
                 task.UploadFileList.Add(file);
             }
 
-            UITaskFactory.CreateTask(this.Service.SnsSite, WorkType.UPLOAD, new object[] { task });
+            UITaskFactory.CreateTask(this.Service.SnsSite, WorkType.Upload, new object[] { task });
             // Status and message are set right after the task is created, so the progress display
             // shows it running.
             this.Service.UploadProcessInfo.JobStatus = SNSJobStatus.JOB_STATUS_RUNNING;
@@ -357,16 +357,16 @@ namespace Dalvetia.Dashboard.Share
 
             switch (this.Service.SnsSite)
             {
-                case SnsSite.FACEBOOK:
+                case SnsSite.Facebook:
                     Title = this.navigationBarTitle_Facebook_HasAlbumSelected;
                     // The album name is formatted into the site's tooltip resource string.
                     this.ToolTipString = string.Format(this.navigationBarTooltip_Facebook_HasAlbumSelected, checkedAlbum.Name);
                     break;
-                case SnsSite.FLICKR:
+                case SnsSite.Flickr:
                     Title = this.navigationBarTitle_Flickr_HasAlbumSelected;
                     this.ToolTipString = string.Format(this.navigationBarTooltip_Flickr_HasAlbumSelected, checkedAlbum.Name);
                     break;
-                case SnsSite.YouTube:
+                case SnsSite.Youtube:
                     Title = this.navigationBarTitle_YouTube_HasAlbumSelected;
                     this.ToolTipString = string.Format(this.navigationBarTooltip_YouTube_HasAlbumSelected, checkedAlbum.Name);
                     break;
