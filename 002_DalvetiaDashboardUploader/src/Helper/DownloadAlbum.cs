@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Dalvetia.Dashboard.Utility;
 using System.Xml;
-using BackItUp.DataModel;
-using System.Windows.Forms;
 using System.Xml.Schema;
 using Dalvetia.Dashboard.Uploader.Online;
 

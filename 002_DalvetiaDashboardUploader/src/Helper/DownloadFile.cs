@@ -1,9 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using Dalvetia.Dashboard.Utility;
 using System.Xml;
-using BackItUp.DataModel;
-using System.Windows.Forms;
 using System.Xml.Schema;
 using System.IO;
 using Dalvetia.Dashboard.Contract.DataItem;

@@ -1,12 +1,10 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
-using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 
 
-using Dalvetia.Dashboard.Contract.Request;
 using Dalvetia.Dashboard.Contract.DataItem;
 
 using BackItUp.Sns;

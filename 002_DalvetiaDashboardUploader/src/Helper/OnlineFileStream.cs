@@ -115,7 +115,7 @@ namespace Dalvetia.Dashboard.Uploader.Helper
             {
                 Loger.WriteLine("Read fileStream == null" + this.uploadFile.FilePath);
                 
-                this.uploadFile.State = TaskState.Failure;
+                this.uploadFile.State = TaskState.Failed;
                 throw new COMException("Read fileStream == null", E_FAIL);
             }
 
@@ -126,7 +126,7 @@ namespace Dalvetia.Dashboard.Uploader.Helper
                 Loger.WriteLine("Read stream is cancelled" + this.uploadFile.FilePath);
 
                 
-                this.uploadFile.State = TaskState.Failure;
+                this.uploadFile.State = TaskState.Failed;
                 throw new COMException("User Cancel the Upload process", E_FAIL);
             }
 
@@ -134,7 +134,7 @@ namespace Dalvetia.Dashboard.Uploader.Helper
             {
                 Trace.WriteLine("Read stream is Paused" + this.uploadFile.FilePath);
 
-                this.uploadFile.State = TaskState.Paused;
+                this.uploadFile.State = TaskState.Pause;
                 throw new COMException("User Paused the Upload process", E_FAIL);
             }
 
@@ -182,7 +182,7 @@ namespace Dalvetia.Dashboard.Uploader.Helper
                 Trace.WriteLine("Seek fileStream == null" + this.uploadFile.FilePath);
                 
                 
-                this.uploadFile.State = TaskState.Failure;
+                this.uploadFile.State = TaskState.Failed;
                 throw new COMException("Seek fileStream == null", E_POINTER);
             }
 
@@ -219,7 +219,7 @@ namespace Dalvetia.Dashboard.Uploader.Helper
             {
                 Trace.WriteLine("Stat fileStream == null" + this.uploadFile.FilePath);
                 
-                this.uploadFile.State = TaskState.Failure;
+                this.uploadFile.State = TaskState.Failed;
                 throw new COMException("Stat fileStream == null", E_POINTER);
             }
 

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Dalvetia.Dashboard.Utility;
-using BackItUp.DataModel;
-using System.Windows.Forms;
 using System.Xml.Schema;
 using Dalvetia.Dashboard.Contract.DataItem;
 

@@ -1,8 +1,5 @@
 using System;
-using System.Windows.Forms;
 
-using Dalvetia.Dashboard.Utility;
-using BackItUp.DataModel;
 using Dalvetia.Dashboard.Contract.DataItem;
 
 namespace Dalvetia.Dashboard.Uploader.Helper

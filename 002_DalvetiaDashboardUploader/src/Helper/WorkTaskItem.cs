@@ -1,9 +1,6 @@
 using System;
-using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using Dalvetia.Dashboard.Utility;
-using BackItUp.DataModel;
 using Dalvetia.Dashboard.Contract.DataItem;
 
 namespace Dalvetia.Dashboard.Uploader.Helper
@@ -23,13 +20,13 @@ namespace Dalvetia.Dashboard.Uploader.Helper
         }
 
         /// <summary>
-        /// A new task starts in the New state with its start time set to now. The download part is
+        /// A new task starts in the NotStart state with its start time set to now. The download part is
         /// not set here.
         /// </summary>
         public WorkTaskItem(TaskItem taskItem, bool isInternal)
         {
             this.IsInternal = isInternal;
-            this.TaskState = TaskState.New;
+            this.TaskState = TaskState.NotStart;
             this.WorkType = taskItem.WorkType;
             if (taskItem.UploadTask != null)
             {

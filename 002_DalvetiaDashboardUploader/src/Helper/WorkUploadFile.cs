@@ -1,8 +1,6 @@
 using System;
-using System.Windows.Forms;
 using System.Xml.Serialization;
 
-using Dalvetia.Dashboard.Utility;
 using Dalvetia.Dashboard.Contract.DataItem;
 
 namespace Dalvetia.Dashboard.Uploader.Helper
@@ -19,12 +17,12 @@ namespace Dalvetia.Dashboard.Uploader.Helper
         }
 
         /// <summary>
-        /// A new file starts in the New state with zero progress. ErrorInfo stays null until the
+        /// A new file starts in the NotStart state with zero progress. ErrorInfo stays null until the
         /// first attempt.
         /// </summary>
         public WorkUploadFile(UploadFile uf)
         {
-            this.State = TaskState.New;
+            this.State = TaskState.NotStart;
             this.FilePath = uf.FilePath;
             this.Title = uf.Title;
             this.Description = uf.Description;

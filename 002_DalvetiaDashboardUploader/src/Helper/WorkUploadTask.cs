@@ -1,10 +1,7 @@
 using System;
-using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-using Dalvetia.Dashboard.Utility;
-using BackItUp.DataModel;
 using Dalvetia.Dashboard.Contract.DataItem;
 
 namespace Dalvetia.Dashboard.Uploader.Helper

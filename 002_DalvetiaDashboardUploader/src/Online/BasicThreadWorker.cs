@@ -480,7 +480,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
                 nosWeb.Provider = providerName;
                 switch (snsSite)
                 {
-                    case SnsSite.YouTube:
+                    case SnsSite.Youtube:
                         nosWeb["YouTube.Client.Id"] = "YOUR_YOUTUBE_CLIENT_ID";
                         nosWeb["YouTube.Client.Secret"] = "YOUR_YOUTUBE_CLIENT_SECRET";
                         break;
@@ -490,7 +490,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
                         nosWeb["Flickr.Api.Secret"] = "YOUR_FLICKR_API_SECRET";
                         break;
 
-                    case SnsSite.FaceBook:
+                    case SnsSite.Facebook:
                         nosWeb["FaceBook.App.Id"] = "YOUR_FACEBOOK_APP_ID";
                         nosWeb["FaceBook.App.Secret"] = "YOUR_FACEBOOK_APP_SECRET";
                         break;
@@ -764,7 +764,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
             {
                 site = "Flickr";
             }
-            if (this.Site == SnsSite.YouTube)
+            if (this.Site == SnsSite.Youtube)
             {
                 site = "YouTube";
             }
@@ -2204,9 +2204,9 @@ namespace Dalvetia.Dashboard.Uploader.Online
                         CompletedUploadFileInfo cuf = new CompletedUploadFileInfo();
                         cuf.FilePath = wuf.FilePath;
                         cuf.ToAlbum = aItem.WorkUploadTask.AlbumName;
-                        cuf.IsSuccessed = (wuf.State == TaskState.Completed);
+                        cuf.IsSuccessed = (wuf.State == TaskState.Success);
                         cuf.ErrorInfo = wuf.ErrorInfo;
-                        if (wuf.State == TaskState.Completed)
+                        if (wuf.State == TaskState.Success)
                         {
                             isTaskSuccessed = false;
                         }
@@ -2580,7 +2580,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
                 {
                     albumPath = downloadPath;
                 }
-                if (snsSite == SnsSite.FaceBook)
+                if (snsSite == SnsSite.Facebook)
                 {
                     albumPath = Path.Combine(downloadPath, "My Videos");
                 }
@@ -2781,7 +2781,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
                 {
                     albumPath = downloadPath;
                 }
-                if (snsSite == SnsSite.FaceBook)
+                if (snsSite == SnsSite.Facebook)
                 {
                     albumPath = Path.Combine(downloadPath, "My Videos");
                 }

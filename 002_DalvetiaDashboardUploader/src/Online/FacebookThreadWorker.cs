@@ -110,7 +110,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
                                     workUploadTask.SuccessedNumber++;
                                     break;
                                 }
-                                else if (file.State == TaskState.Paused
+                                else if (file.State == TaskState.Pause
                                     || file.State == TaskState.Cancelled
                                     || file.ErrorInfo.ErrorCode == 6
                                     || IsFailedForSourceDeviceRemoved(file.State, file.FilePath))
@@ -320,7 +320,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
                 // Clears the previous error so that ErrorInfo reflects only this attempt.
                 base.CleanErrorCode();
                 INOSWebUpload2 upload = this.nosWeb as INOSWebUpload2;
-                this.nosWeb[this.UPLOAD_PROP_TITLE] = upFile.Title;
+                this.nosWeb[UPLOAD_PROP_TITLE] = upFile.Title;
                 this.nosWeb[UPLOAD_PROP_DESCRIPTION] = upFile.Description;
                 this.currentTransferStream = new OnlineFileStream(upFile.FilePath, upFile, progressCallback, true);
                 if (this.currentTransferStream.IsValidStream)
@@ -335,7 +335,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
                     }
                     else if (this.currentTransferStream.IsPaused)
                     {
-                        upFile.State = TaskState.Paused;
+                        upFile.State = TaskState.Pause;
                     }
                     else if (this.currentTransferStream.IsCancelled)
                     {
