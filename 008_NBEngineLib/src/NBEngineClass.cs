@@ -184,5 +184,13 @@ namespace NBEngineLib
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.BStr)]
 		public virtual extern string GetVersion();
+		/// <summary>
+		/// The events of _INBEngineEvents, as the engine raises them through its connection point.
+		/// </summary>
+		public virtual extern event _INBEngineEvents_PreLoadDrivesInfoEventHandler PreLoadDrivesInfo;
+		public virtual extern event _INBEngineEvents_PostLoadDrivesInfoEventHandler PostLoadDrivesInfo;
+		public virtual extern event _INBEngineEvents_UpdateContentsEventHandler UpdateContents;
+		public virtual extern event _INBEngineEvents_ImportExportJobStatusEventHandler ImportExportJobStatus;
+		public virtual extern event _INBEngineEvents_UPnPDeviceChangedEventEventHandler UPnPDeviceChangedEvent;
 	}
 }

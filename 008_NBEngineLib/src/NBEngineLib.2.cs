@@ -19,6 +19,10 @@ namespace NBEngineLib
 		eFileSync,
 		eNoBackup,
 		eFileSmartBackup,
+		eFullBackup,
+		eIncrementalBackup,
+		eFileFullBackup,
+		eBackupNumeric,
 	}
 	public enum JobType
 	{
@@ -63,6 +67,10 @@ namespace NBEngineLib
 		eJobMonthlyDOW,
 		eJobContinuousFileBackup,
 		eJobMergeFileBackup,
+		eJobNormalBackup,
+		eJobInstantBackup,
+		eDriveBackup,
+		eFileBackupRestore,
 	}
 	/// <summary>
 	/// Implicit values 0 through 10 in declaration order; the engine reports states by number, so
@@ -95,6 +103,8 @@ namespace NBEngineLib
 		eOnlineStorage,
 		eNetwork,
 		eRemoveable,
+		USBDISK,
+		EXTERNAL_UNPLUGGABLE,
 	}
 	public enum LOG_ICON_TYPE
 	{
@@ -225,6 +235,8 @@ namespace NBEngineLib
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.Struct)]
 		public virtual extern object Abort([In] bool isBlock);
+		public virtual extern event _INBJobEvents_PreOpenBackupEventHandler PreOpenBackup;
+		public virtual extern event _INBJobEvents_PostOpenBackupEventHandler PostOpenBackup;
 	}
 	[Guid("F433A195-8A60-42ED-8D12-E0BD0B7965C1")]
 	[ClassInterface(ClassInterfaceType.None)]
@@ -294,5 +306,14 @@ namespace NBEngineLib
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.Error)]
 		public virtual extern int RestartNBAgentApp();
+		public virtual extern event _IInstanceManagerEvents_SetJobStatusEventHandler SetJobStatus;
+		public virtual extern event _IInstanceManagerEvents_SetOverallProgressEventHandler SetOverallProgress;
+		public virtual extern event _IInstanceManagerEvents_SelectPathListEventHandler SelectPathList;
+		public virtual extern event _IInstanceManagerEvents_SetForegroundWindowEventHandler SetForegroundWindow;
+		public virtual extern event _IInstanceManagerEvents_ExecuteCommandEventHandler ExecuteCommand;
+		public virtual extern event _IInstanceManagerEvents_GetActiveWizardEventHandler GetActiveWizard;
+		public virtual extern event _IInstanceManagerEvents_GetActivePageEventHandler GetActivePage;
+		public virtual extern event _IInstanceManagerEvents_SetRestoreFileInfoEventHandler SetRestoreFileInfo;
+		public virtual extern event _IInstanceManagerEvents2_SetRunningJobProgressEventHandler SetRunningJobProgress;
 	}
 }

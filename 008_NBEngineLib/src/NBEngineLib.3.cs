@@ -55,7 +55,9 @@ namespace NBEngineLib
         RD_READ_CONFIG_RESTORE_FILE = 0x80,
         RD_READ_CONFIG_SMART_BACKUP = 8,
         RD_READ_CONFIG_SYNC_FILE = 0x100,
-        RD_WRITE_TEMPLATE_FILE = 0x1000
+        RD_WRITE_TEMPLATE_FILE = 0x1000,
+        RD_READ_CONFIG_FILE_CONT_BACKUP = 0x8000,
+        READ_DATA_TYPES_JOB = 0x10000
     }
 
     /// <summary>

@@ -281,11 +281,11 @@ namespace NBEngineLib
         
         public void Dispose()
         {
-            this.Finalize();
+            this.UnadviseAll();
             global::System.GC.SuppressFinalize(this);
         }
     }
-    public static class Assembly
+    internal static class Assembly
     {
         [global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.LPStr)]
         public const string VERSION = "4.9.1.0";

@@ -1,18 +1,5 @@
 #pragma warning disable 1591
 
-namespace NBEngineLib
-{
-    
-    
-    [System.Runtime.InteropServices.TypeIdentifier("9BCC6485-8C9A-4E62-8C4D-C237E7B73EE9", "NBEngineLib._INBEngineEvents_UPnPDeviceChangedEventEventHandler")]
-    public delegate void _INBEngineEvents_UPnPDeviceChangedEventEventHandler(int iEvent, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string sMACAddress, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string sFriendlyName, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string sIPAddress, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrDeviceUDN, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string bstrSerialNumber);
-    
-    [System.Runtime.InteropServices.TypeIdentifier("9BCC6485-8C9A-4E62-8C4D-C237E7B73EE9", "NBEngineLib._INBEngineEvents_UpdateContentsEventHandler")]
-    public delegate void _INBEngineEvents_UpdateContentsEventHandler(long i64NoOfFiles, long i64TotalSize, long i64TotalFiles, long i64TotalFolders, bool bFinish);
-    
-    [System.Runtime.InteropServices.TypeIdentifier("9BCC6485-8C9A-4E62-8C4D-C237E7B73EE9", "NBEngineLib._INBJobEvents_PostOpenBackupEventHandler")]
-    public delegate void _INBJobEvents_PostOpenBackupEventHandler(NB_ERROR_CODE eResult);
-}
 namespace Ellemex.BackItUp.Models
 {
     public enum CompareOption
