@@ -10,6 +10,7 @@ using Dalvetia.Dashboard.DASServiceWrapper.DEVIFService;
 using Dalvetia.Dashboard.DevMngService;
 using Dalvetia.Dashboard.DevMngService.DasManagementService.Interfaces;
 using Dalvetia.Dashboard.DependencyInjection;
+using Container = Dalvetia.Dashboard.DependencyInjection.Container;
 using Dalvetia.Dashboard.Utils;
 using Dalvetia.Dashboard.Utils.ServiceControllerNamespace;
 

@@ -7,6 +7,7 @@ using System.Threading;
 using Dalvetia.Dashboard.DevMngService.DasManagementService;
 using Dalvetia.Dashboard.DevMngService.DasManagementService.Interfaces;
 using Dalvetia.Dashboard.DependencyInjection;
+using Container = Dalvetia.Dashboard.DependencyInjection.Container;
 using Dalvetia.Dashboard.DevMngService;
 using Dalvetia.Dashboard.Utils;
 using System.IO;

@@ -1,0 +1,133 @@
+// Stand-in for WMI's System.Management, which Mono lacks: WMI objects and the searcher, answering
+// queries of Win32_DiskDrive from this machine's block devices.
+using System.Collections;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+namespace System.Management
+{
+    /// <summary>
+    /// A WMI object: its properties by name.
+    /// </summary>
+    public class ManagementBaseObject : IDisposable
+    {
+        internal ManagementBaseObject(IDictionary<string, object> properties)
+        {
+            Properties = properties;
+        }
+
+        internal IDictionary<string, object> Properties { get; private set; }
+
+        /// <summary>
+        /// The property's value; null when the object has none of that name.
+        /// </summary>
+        public object this[string propertyName]
+        {
+            get
+            {
+                object value;
+                return Properties.TryGetValue(propertyName, out value) ? value : null;
+            }
+        }
+
+        /// <summary>
+        /// Holds nothing to free.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// A WMI class instance.
+    /// </summary>
+    public class ManagementObject : ManagementBaseObject
+    {
+        internal ManagementObject(IDictionary<string, object> properties) : base(properties)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The objects that a query returned.
+    /// </summary>
+    public class ManagementObjectCollection : IEnumerable<ManagementBaseObject>, IDisposable
+    {
+        private readonly List<ManagementBaseObject> _objects;
+
+        internal ManagementObjectCollection(List<ManagementBaseObject> objects)
+        {
+            _objects = objects;
+        }
+
+        /// <summary>
+        /// Enumerates the objects.
+        /// </summary>
+        public IEnumerator<ManagementBaseObject> GetEnumerator()
+        {
+            return _objects.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        /// <summary>
+        /// Holds nothing to free.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>
+    /// The WMI namespace that queries run in; only the local machine's is served.
+    /// </summary>
+    public class ManagementScope
+    {
+        /// <summary>
+        /// The scope of the namespace path, such as root\CIMV2.
+        /// </summary>
+        public ManagementScope(string path)
+        {
+            Path = path;
+        }
+
+        /// <summary>
+        /// The namespace path.
+        /// </summary>
+        public string Path { get; private set; }
+    }
+
+    /// <summary>
+    /// Runs a WQL SELECT over a class of the local machine.
+    /// </summary>
+    public class ManagementObjectSearcher : IDisposable
+    {
+        private readonly string _className;
+
+        /// <summary>
+        /// The searcher of a query such as "SELECT DeviceID, Size from Win32_DiskDrive".
+        /// </summary>
+        public ManagementObjectSearcher(string queryString)
+        {
+            _className = Regex.Match(queryString, @"\bfrom\s+(\w+)", RegexOptions.IgnoreCase).Groups[1].Value;
+        }
+
+        /// <summary>
+        /// The instances of the queried class, each with all its properties.
+        /// </summary>
+        public ManagementObjectCollection Get()
+        {
+            return new ManagementObjectCollection(Win32DiskDrive.GetInstances(_className));
+        }
+
+        /// <summary>
+        /// Holds nothing to free.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+    }
+}

@@ -1,0 +1,83 @@
+// Stand-in for WMI's Win32_DiskDrive provider: each disk of this machine is a block device under
+// /sys/block with a device behind it (loop and RAM devices have none).
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace System.Management
+{
+    /// <summary>
+    /// Reads the Win32_DiskDrive instances from /sys/block.
+    /// </summary>
+    public static class Win32DiskDrive
+    {
+        private const string ClassName = "Win32_DiskDrive";
+
+        /// <summary>
+        /// The folder of the block devices; a test may point it at a folder of its own.
+        /// </summary>
+        public static string BlockFolder = "/sys/block";
+
+        /// <summary>
+        /// The instances of the class, which must be Win32_DiskDrive; ordered by device name, each
+        /// one's Index is its place.
+        /// </summary>
+        internal static List<ManagementBaseObject> GetInstances(string className)
+        {
+            if (!string.Equals(className, ClassName, StringComparison.OrdinalIgnoreCase))
+            {
+                throw new NotSupportedException("Invalid class " + className);
+            }
+
+            var disks = new List<ManagementBaseObject>();
+            var folders = Directory.GetDirectories(BlockFolder).Where(folder => Directory.Exists(Path.Combine(folder, "device"))).OrderBy(folder => folder, StringComparer.Ordinal);
+            foreach (string folder in folders)
+            {
+                string name = Path.GetFileName(folder);
+                string devicePath = RealPath(Path.Combine(folder, "device"));
+                string model = string.Join(" ", new[] { ReadValue(folder, "device/vendor"), ReadValue(folder, "device/model") }.Where(part => part.Length > 0));
+                bool usb = devicePath.Contains("/usb");
+                disks.Add(new ManagementObject(new Dictionary<string, object>
+                {
+                    { "DeviceID", "/dev/" + name },
+                    { "Name", "/dev/" + name },
+                    { "Index", (uint)disks.Count },
+                    { "Model", model },
+                    { "Caption", model },
+                    { "Description", "Disk drive" },
+                    { "PNPDeviceID", devicePath },
+                    { "InterfaceType", usb ? "USB" : "SCSI" },
+                    { "MediaType", usb ? "External hard disk media" : ReadValue(folder, "removable") == "1" ? "Removable Media" : "Fixed hard disk media" },
+                    { "Size", ulong.Parse("0" + ReadValue(folder, "size")) * 512 },
+                    { "Partitions", (uint)Directory.GetDirectories(folder, name + "*").Count(part => File.Exists(Path.Combine(part, "partition"))) },
+                }));
+            }
+
+            return disks;
+        }
+
+        private static string ReadValue(string folder, string file)
+        {
+            string path = Path.Combine(folder, file);
+            return File.Exists(path) ? File.ReadAllText(path).Trim() : "";
+        }
+
+        /// <summary>
+        /// The path with its links resolved, such as /sys/devices/.../usb1/... for a USB disk.
+        /// </summary>
+        private static string RealPath(string path)
+        {
+            IntPtr resolved = realpath(path, IntPtr.Zero);
+            string result = Marshal.PtrToStringAnsi(resolved) ?? path;
+            free(resolved);
+            return result;
+        }
+
+        [DllImport("libc")]
+        private static extern IntPtr realpath(string path, IntPtr resolvedPath);
+
+        [DllImport("libc")]
+        private static extern void free(IntPtr pointer);
+    }
+}
