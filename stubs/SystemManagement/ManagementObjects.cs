@@ -11,12 +11,12 @@ namespace System.Management
     /// </summary>
     public class ManagementBaseObject : IDisposable
     {
+        private readonly IDictionary<string, object> _properties;
+
         internal ManagementBaseObject(IDictionary<string, object> properties)
         {
-            Properties = properties;
+            _properties = properties;
         }
-
-        internal IDictionary<string, object> Properties { get; private set; }
 
         /// <summary>
         /// The property's value; null when the object has none of that name.
@@ -26,7 +26,7 @@ namespace System.Management
             get
             {
                 object value;
-                return Properties.TryGetValue(propertyName, out value) ? value : null;
+                return _properties.TryGetValue(propertyName, out value) ? value : null;
             }
         }
 

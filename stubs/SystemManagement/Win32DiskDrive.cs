@@ -36,7 +36,8 @@ namespace System.Management
             {
                 string name = Path.GetFileName(folder);
                 string devicePath = RealPath(Path.Combine(folder, "device"));
-                string model = string.Join(" ", new[] { ReadValue(folder, "device/vendor"), ReadValue(folder, "device/model") }.Where(part => part.Length > 0));
+                string model = ReadValue(folder, "device/model");
+                model = model.Length > 0 ? (ReadValue(folder, "device/vendor") + " " + model).Trim() : null;
                 bool usb = devicePath.Contains("/usb");
                 disks.Add(new ManagementObject(new Dictionary<string, object>
                 {
