@@ -16,9 +16,9 @@ namespace UserDataCollection.HttpHelper
         public const string JsonFileNameExtension = ".json";
 
         /// <summary>
-        /// The JSON text of an object.
+        /// The JSON text of an object; callers may also write it as data.Serialize().
         /// </summary>
-        public static string Serialize(object data)
+        public static string Serialize(this object data)
         {
             return JsonConvert.SerializeObject(data);
         }
