@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Dalvetia.Tests
 {
+    [Collection("ApplicationData")]
     public class UserDataCollectionTests : IDisposable
     {
         private readonly string appData = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

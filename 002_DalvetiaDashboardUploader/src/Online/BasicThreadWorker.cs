@@ -770,9 +770,9 @@ namespace Dalvetia.Dashboard.Uploader.Online
             }
 
             if (bUpload)
-                UserDataCollection.SaveDataHelper.SocialShare(site, fileCount);
+                UserDataCollection.NewUserDataHelper.Instance.SocialShare(site, fileCount);
             else
-                UserDataCollection.SaveDataHelper.SocialSave(site, fileCount);
+                UserDataCollection.NewUserDataHelper.Instance.SocialSave(site, fileCount);
         }
 
         #region Download Files
