@@ -62,7 +62,7 @@ namespace BackItUp
                 this.cbUserName.ItemsSource = userNameList;
                 this.cbUserName.SelectedIndex = 0;
             }
-            imgError.Source = UtilityFunctions.LoadResource("img_MessaginIcons_Fail.png") as ImageSource;
+            imgError.Source = DashboardUtilityFunctions.LoadResource("img_MessaginIcons_Fail.png") as ImageSource;
             RemoveError();
         }
 

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Text;
 using BackItUp.Common;
 using NBEngineLib;
+using Utilities;
 
 namespace BackItUp
 {

@@ -12,8 +12,6 @@ using System.Linq;
 using Dalvetia.Dashboard.FileExplorer.ViewModels;
 using System.Collections.Specialized;
 using Dalvetia.Dashboard.FileExplorer;
-using Dalvetia.Dashboard.FileExplorer.Resources.Localization;
-using Dalvetia.Dashboard.FileExplorer.Resources.Styles;
 using System.Windows.Interop;
 using System.Runtime.InteropServices.ComTypes;
 using Dalvetia.Dashboard.Controls.FileExplorer.DragDrop;

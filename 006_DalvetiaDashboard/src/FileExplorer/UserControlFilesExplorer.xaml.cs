@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Dalvetia.Dashboard.FileExplorer.Interface;
 using Dalvetia.Dashboard.FileExplorer.Model;
-using Dalvetia.Dashboard.FileExplorer.Search;
 using Dalvetia.Dashboard.FileExplorer.Data;
 
 namespace Dalvetia.Dashboard.FileExplorer

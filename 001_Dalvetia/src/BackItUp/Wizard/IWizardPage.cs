@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using NBEngineLib;
 using BackItUp.Common;
-using BackItUp.DataModel;
 namespace BackItUp.Wizard
 {
     /// <summary>

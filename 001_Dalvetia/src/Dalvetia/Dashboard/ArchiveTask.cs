@@ -12,6 +12,7 @@ using Dalvetia.Dashboard.Controls;
 using Dalvetia.Dashboard.SNSBLL;
 using WorkType = Dalvetia.Dashboard.Contract.DataItem.WorkType;
 using System.Collections.Generic;
+using Utilities;
 
 namespace Dalvetia.Dashboard
 {
@@ -111,7 +112,7 @@ namespace Dalvetia.Dashboard
 
         public ToolTip ToolTip
         {
-            get { return UtilityFunctions.CreateTooltip(new ToolTipData("IDS_DRIVE_BACKUP_TOOLTIP")); }
+            get { return DashboardUtilityFunctions.CreateTooltip(new ToolTipData("IDS_DRIVE_BACKUP_TOOLTIP")); }
         }
 
         public string Description

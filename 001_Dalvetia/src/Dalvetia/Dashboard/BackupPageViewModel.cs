@@ -807,7 +807,7 @@ namespace Dalvetia.Dashboard{
                             // The status is set to started before the resume call, so the row
                             // shows as running straight away.
                             planListItemViewModel.UIJobData.JobExecutionStatus = NBEngineLib.JobStatus.eJobStarted;
-                            UtilityFunctions.ContinueRunningJob(planListItemViewModel.UIJobData.Name,false);
+                            DashboardUtilityFunctions.ContinueRunningJob(planListItemViewModel.UIJobData.Name,false);
                             planListItemViewModel.TaskStatusString = "";
                         });
             // Signalled once after all plans have been started or resumed.

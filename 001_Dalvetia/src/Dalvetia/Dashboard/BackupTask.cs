@@ -1,16 +1,13 @@
-using BackItUp.DAS.ClientProxy;
 using BackItUp.Common;
-using BackItUp.Common.Threading;
-using BackItUp.Common.Enumerations;
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.ViewModels;
-using Ellemex.BackItUp.Interfaces;
 using Ellemex.BackItUp.Models;
 using NBEngineLib;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 using System;
+using Utilities;
 
 namespace Dalvetia.Dashboard
 {
@@ -400,7 +397,7 @@ namespace Dalvetia.Dashboard
         {
             get
             {
-                return UtilityFunctions.CreateTooltip(new ToolTipData("IDS_TOOLTIP_CREATE_A_FILE_BACKUP"));
+                return DashboardUtilityFunctions.CreateTooltip(new ToolTipData("IDS_TOOLTIP_CREATE_A_FILE_BACKUP"));
 
             }
         }
@@ -583,7 +580,7 @@ namespace Dalvetia.Dashboard
                     planListItemViewModel =>
                     {
                         planListItemViewModel.UIJobData.JobExecutionStatus = JobStatus.eJobPaused;
-                        UtilityFunctions.PauseRunningJob(planListItemViewModel.UIJobData.Name,false);
+                        DashboardUtilityFunctions.PauseRunningJob(planListItemViewModel.UIJobData.Name,false);
                     }
                     );
 
@@ -599,7 +596,7 @@ namespace Dalvetia.Dashboard
                     planListItemViewModel =>
                     {
                         planListItemViewModel.UIJobData.JobExecutionStatus = JobStatus.eJobRunning;
-                        UtilityFunctions.ContinueRunningJob(planListItemViewModel.UIJobData.Name, false);
+                        DashboardUtilityFunctions.ContinueRunningJob(planListItemViewModel.UIJobData.Name, false);
                     }
                     );
                 

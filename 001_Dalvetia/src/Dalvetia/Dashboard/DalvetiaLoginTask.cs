@@ -1,15 +1,9 @@
-using Ellemex.BackItUp.Shim;
-using Ellemex.BackItUp.Utilities.Log;
 using Dalvetia.Dashboard;
 
 using Newtonsoft.Json;
-using BackItUp.Sync;
-using BackItUp.Sync.Data.Collection;
 using BackItUp.Common;
 using Ellemex.BackItUp.Models;
 using Dalvetia.Dashboard.Properties;
-using Cloud.Client.RestfulHelper;
-using Resources;
 
 namespace Dalvetia.Dashboard
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Nfx.Toolkit.Utils;
 using System.Xml.Serialization;
 using System.DirectoryServices;
 using System.Management;

@@ -17,14 +17,11 @@ using Dalvetia.Dashboard.DeviceSettings;
 
 using Dalvetia.Dashboard.DevMngService;
 using System.Windows.Controls;
-using Ellemex.BackItUp.Common;
-using Dalvetia.Dashboard.PlanSettings;
 using Dalvetia.Dashboard.Utils;
 using System.Windows.Threading;
 using NBEngineLib;
-using Dalvetia.Dashboard.Navigator;
-using Dalvetia.Dashboard.UserStrings;
 using UserDataCollection;
+using Utilities;
 
 
 namespace Dalvetia.Dashboard

@@ -129,7 +129,7 @@ namespace Dalvetia.Dashboard
                 // the restarted process picks it up.
                 if (bSelect)
                 {
-                    BackItUp.Common.UtilityFunctions.WriteKeyValue("Software\\Dalvetia\\Dalvetia DashBoard\\Dalvetia DashBoard 2.0\\Preferences\\General",
+                    Utilities.UtilityFunctions.WriteKeyValue("Software\\Dalvetia\\Dalvetia DashBoard\\Dalvetia DashBoard 2.0\\Preferences\\General",
                         "Language",
                         Utilities.UtilityFunctions.ConvertToLanguageCode(LanguageIndex).ToString());
                     // Queued on the dispatcher so the setter returns and the new index is stored
@@ -220,7 +220,7 @@ namespace Dalvetia.Dashboard
                             if (CommandsManager.IsJobInAction(p.UIJobData) && p.UIJobData.JobEnableState == EnableState.Enabled)
                             {
                                 p.UIJobData.JobExecutionStatus = NBEngineLib.JobStatus.eJobCanceled;
-                                BackItUp.Common.UtilityFunctions.StopRunningJob(p.UIJobData.Name);
+                                Utilities.DashboardUtilityFunctions.StopRunningJob(p.UIJobData.Name);
                             }
                             if (p.UIJobData.JobEnableState == EnableState.Enabled)
                             {

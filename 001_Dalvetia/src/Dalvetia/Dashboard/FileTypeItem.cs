@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 
 using NBEngineLib;
-using Ellemex.BackItUp.Converters;
 using BackItUp.Common;
 using System.Collections.ObjectModel;
 using Ellemex.BackItUp.Models;
+using Utilities;
 
 namespace Dalvetia.Dashboard
 {

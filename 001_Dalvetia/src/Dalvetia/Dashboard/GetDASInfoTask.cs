@@ -1,4 +1,3 @@
-using Ellemex.BackItUp.UDataCollection;
 using UserDataCollection;
 namespace Dalvetia.Dashboard {
     public class GetDASInfoTask : WorkTask {

@@ -1,5 +1,4 @@
 using System.Windows;
-using Dalvetia.Dashboard.ViewModel.PageControllerModules;
 
 namespace Dalvetia.Dashboard
 {

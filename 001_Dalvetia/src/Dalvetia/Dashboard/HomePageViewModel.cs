@@ -3,22 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Collections.ObjectModel;
-using Ellemex.BackItUp.NavigationProvider;
 using Ellemex.BackItUp.Navigation;
 using System.Windows.Controls;
 using Ellemex.BackItUp.ViewModels;
-using Utilities.Command;
 using System.Threading.Tasks;
 using Dalvetia.Dashboard.Devices;
-using Utilities.Event;
 using System.Windows.Threading;
 using Utilities;
-using Dalvetia.Dashboard.Service.ConnectAccount.Contract.Model;
-using DashboardComon;
 using Utilities.Log;
-using ClientPost;
 using Newtonsoft.Json;
-using Utilities.Extensions;
 namespace Dalvetia.Dashboard
 {
     //Dalvetia home page view model

@@ -1,5 +1,4 @@
 using BackItUp.WebAccess;
-using WebAccess;
 using Utilities.Log;
 using System.Runtime.Serialization.Json;
 using Dalvetia.Dashboard.NordeRix;

@@ -1063,7 +1063,7 @@ namespace Dalvetia.Dashboard
             // At rendering tier 0 the custom, transparent chrome is replaced by the system border
             // and the drawn title bar is hidden. Only the last ResizeMode assignment, CanResize,
             // takes effect. The top resize strip is turned into a 1 px grey line.
-            if (0 == UtilityFunctions.RenderingTier())
+            if (0 == DashboardUtilityFunctions.RenderingTier())
             {
                 this.gridTitleBar.Visibility = Visibility.Collapsed;
                 this.AllowsTransparency = false;
@@ -1100,7 +1100,7 @@ namespace Dalvetia.Dashboard
             {
                 _isShowMessageBox = false;
 
-                string strMessage = BackItUp.Common.UtilityFunctions.LoadString("IDS_FILES_SEL_ERR_SYNC_RESTORE");
+                string strMessage = Utilities.UtilityFunctions.LoadString("IDS_FILES_SEL_ERR_SYNC_RESTORE");
                 string title = App.AppTitle;
 
                 // A System.Timers.Timer fires on a pool thread, so the box is shown through the

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using BackItUp.DataModel;
 using BackItUp.Common;
 using BackItUp.Common.Converters;
 

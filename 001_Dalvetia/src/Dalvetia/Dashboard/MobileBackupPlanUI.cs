@@ -12,6 +12,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using Utilities;
 using DownloadPathHelper = Dalvetia.Dashboard.DateModel.DownloadPathHelper;
 using SnsSite = Dalvetia.Dashboard.Contract.DataItem.SnsSite;
 using UITaskFactory = Dalvetia.Dashboard.SNSBLL.UITaskFactory;

@@ -1,14 +1,9 @@
-using Backup.Mobile;
 using BackItUp;
-using BackItUp.Cloud;
 using BackItUp.Common;
 using Microsoft.VisualBasic.FileIO;
 using Newtonsoft.Json;
 using Dalvetia.Dashboard.Contract;
 using Dalvetia.Dashboard.Devices;
-using Dalvetia.Dashboard.Preference;
-using Dalvetia.Dashboard.Utilities;
-using Dalvetia.Dashboard.WebServices;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -273,7 +268,7 @@ namespace Dalvetia.Dashboard
                        .OrderByDescending(o => new DriveInfo(o).AvailableFreeSpace).FirstOrDefault();
                     if (partitionRoot != null)
                     {
-                        partitionVolumeName = BackItUp.Common.UtilityFunctions.GetVolumeSerialNumber(partitionRoot);
+                        partitionVolumeName = Utilities.UtilityFunctions.GetVolumeSerialNumber(partitionRoot);
                     }
                 }
             }
@@ -320,7 +315,7 @@ namespace Dalvetia.Dashboard
         [JsonIgnore]
         public string freeSpaceStringWithFree {
             get {
-                string freespaceString = BackItUp.Common.UtilityFunctions.LoadString("IDS_FREE_SPACE_DESC");
+                string freespaceString = Utilities.UtilityFunctions.LoadString("IDS_FREE_SPACE_DESC");
                 return string.Format(freespaceString, Utilities.UtilityFunctions.CoverterCapacityToString(freeSpace, true, true));
             }
         }

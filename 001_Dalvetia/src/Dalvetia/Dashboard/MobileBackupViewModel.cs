@@ -7,16 +7,12 @@ using System.Windows.Input;
 using Ellemex.BackItUp.Commands;
 using BackItUp.Common;
 using BackItUp.Common.Converters;
-using Ellemex.BackItUp.Views.UserControls;
-using Ellemex.BackItUp.Webservice;
 using System.Xml.Serialization;
 using Dalvetia.Dashboard.NordeRix;
 using Dalvetia.Dashboard.Models;
-using BackItUp.DataModel;
 using Dalvetia.Dashboard.Properties;
 using Utilities.Log;
 using BackItUp.WebAccess;
-using Dalvetia.Dashboard.DalvetiaWs;
 using Ellemex.BackItUp.Navigation;
 using UserDataCollection;
 
@@ -578,7 +574,7 @@ namespace Dalvetia.Dashboard
             }
             if (String.IsNullOrEmpty(RegisterUserName) || !Utilities.UtilityFunctions.IsValidEmailAddress(RegisterUserName))
             {
-                MainWindowViewModel.Instance.ErrorContent = BackItUp.Common.UtilityFunctions.LoadString("IDS_CLOUD_INCORRECT_EMAIL_DESC");
+                MainWindowViewModel.Instance.ErrorContent = Utilities.UtilityFunctions.LoadString("IDS_CLOUD_INCORRECT_EMAIL_DESC");
                 DisEmailError(String.IsNullOrEmpty(RegisterUserName));
                 DisEmailError(!Utilities.UtilityFunctions.IsValidEmailAddress(RegisterUserName));
                 return;
@@ -598,14 +594,14 @@ namespace Dalvetia.Dashboard
             }
             else if (RegisterPassword.Length < 6 || RegisterPassword.Length > 64)
             {
-                MainWindowViewModel.Instance.ErrorContent = BackItUp.Common.UtilityFunctions.LoadString("IDS_CLOUD_INCORRECT_PASSWORD_DESC");
+                MainWindowViewModel.Instance.ErrorContent = Utilities.UtilityFunctions.LoadString("IDS_CLOUD_INCORRECT_PASSWORD_DESC");
                 DisPasswordError(RegisterPassword.Length < 6 || RegisterPassword.Length > 64);
                 DisConfirmPasswordError(RegisterPassword.Length < 6 || RegisterPassword.Length > 64);
                 return;
             }
             else if (!String.Equals(RegisterPassword, RegisterConfirmPassword, StringComparison.CurrentCultureIgnoreCase))
             {
-                MainWindowViewModel.Instance.ErrorContent = BackItUp.Common.UtilityFunctions.LoadString("IDS_MOBILE_BACKUP_PASSWORD_DIFFERENT");
+                MainWindowViewModel.Instance.ErrorContent = Utilities.UtilityFunctions.LoadString("IDS_MOBILE_BACKUP_PASSWORD_DIFFERENT");
                 DisPasswordError(!String.Equals(RegisterPassword, RegisterConfirmPassword, StringComparison.CurrentCultureIgnoreCase));
                 DisConfirmPasswordError(!String.Equals(RegisterPassword, RegisterConfirmPassword, StringComparison.CurrentCultureIgnoreCase));
                 return;

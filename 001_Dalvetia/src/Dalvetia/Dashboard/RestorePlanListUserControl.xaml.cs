@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.VisualBasic;
 using Dalvetia.Dashboard.Controls;
-using Dalvetia.Dashboard.MetaData.Contract;
 namespace Dalvetia.Dashboard
 {
 	/// <summary>

@@ -1,19 +1,13 @@
 using System;
 using System.ComponentModel;
 using NBEngineLib;
-using Ellemex.BackItUp.Defines;
 using Ellemex.BackItUp.ViewModels;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Ellemex.BackItUp.Common;
 using System.ServiceProcess;
-using BackItUp.DeviceManagement;
 using BackItUp.Common;
-using BackItUp.DataModel;
-using Ellemex.BackItUp.DataModel.DAO;
 using Ellemex.BackItUp.Models;
-using BackItUp.ViewModels;
 using System.Windows.Threading;
 
 namespace Dalvetia.Dashboard
@@ -29,8 +23,8 @@ namespace Dalvetia.Dashboard
         /// <summary>
         /// The localized title and description are loaded once, when the instance is created.
         /// </summary>
-        private string _title = BackItUp.Common.UtilityFunctions.LoadString("IDS_RESTORE_TITLE");
-        private string _description = BackItUp.Common.UtilityFunctions.LoadString("IDS_RESTORE_DESCRIPTION");
+        private string _title = Utilities.UtilityFunctions.LoadString("IDS_RESTORE_TITLE");
+        private string _description = Utilities.UtilityFunctions.LoadString("IDS_RESTORE_DESCRIPTION");
         private RestoreTaskStatus _restoreTaskStatus;
         private static RestoreTask _singleInstance = null;
         /// <summary>
@@ -123,7 +117,7 @@ namespace Dalvetia.Dashboard
                 // the cached Description text.
                 BackItUp.Common.ToolTipData data = new BackItUp.Common.ToolTipData("IDS_RESTORE_DESCRIPTION");
                 return 
-                    BackItUp.Common.UtilityFunctions.CreateTooltip(data);
+                    Utilities.DashboardUtilityFunctions.CreateTooltip(data);
             }
         }
 

@@ -6,8 +6,8 @@ using BackItUp.Common;
 using System.Windows.Forms;
 using Ellemex.BackItUp.Models;
 using Dalvetia.Dashboard.Devices;
-using Dalvetia.Dashboard.SNSContract;
 using Dalvetia.Dashboard.SNSBLL;
+using Utilities;
 
 
 namespace Dalvetia.Dashboard

@@ -6,17 +6,15 @@ using System.Collections.ObjectModel;
 using Dalvetia.Dashboard.FileExplorer.Interface;
 using BackItUp.Common;
 using Ellemex.BackItUp.ViewModels;
-using Ellemex.BackItUp.UI;
 using Ellemex.BackItUp.Navigation;
 using Ellemex.BackItUp.Models;
 using Ellemex.BackItUp.Commands;
 using NBEngineLib;
 using Dalvetia.Dashboard.FileExplorer;
-using Ellemex.BackItUp.Logging;
 using System.Windows.Controls;
-using Ellemex.BackItUp.Main;
 using System.IO;
 using System.Windows;
+using Utilities;
 
 namespace Dalvetia.Dashboard
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using BackItUp.Common.Controls;
-using Dalvetia.Dashboard.BackupModel;
 using Dalvetia.Dashboard.FileExplorer.Interface;
 using Utilities;
 

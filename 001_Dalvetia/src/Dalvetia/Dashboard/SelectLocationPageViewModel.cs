@@ -1,6 +1,4 @@
 using BackItUp.Common;
-using BackItUp.Sns.UIModel.Model.Base;
-using BackItUp.Sns.UIModel.Model.Rest;
 using Ellemex.BackItUp;
 using Ellemex.BackItUp.Navigation;
 using Dalvetia.Dashboard.FileExplorer.Data;
@@ -13,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Security.AccessControl;
 using System.Windows;
+using Utilities;
 
 namespace Dalvetia.Dashboard {
     /// <summary>

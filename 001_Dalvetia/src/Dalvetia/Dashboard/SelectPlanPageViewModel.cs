@@ -1,7 +1,4 @@
-using BackItUp.App;
 using BackItUp.Common;
-using BackItUp.DataModel;
-using BackItUp.Ipc;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Shell;
 using NBEngineLib;
@@ -11,18 +8,10 @@ using Ellemex.BackItUp.Models;
 using Ellemex.BackItUp.Navigation;
 using Ellemex.BackItUp.Threads;
 using Ellemex.BackItUp.ViewModels;
-using Dalvetia.Dashboard.CloudBackup;
 using Dalvetia.Dashboard.DateModel;
 using Dalvetia.Dashboard.Devices;
-using Dalvetia.Dashboard.DPTask;
-using Dalvetia.Dashboard.DPTask.Log;
-using Dalvetia.Dashboard.Global;
-using Dalvetia.Dashboard.Local;
-using Dalvetia.Dashboard.LoginAccounts;
-using Dalvetia.Dashboard.NCP;
 using Dalvetia.Dashboard.Restore;
 using Dalvetia.Dashboard.Sync;
-using NordeRix;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,11 +24,10 @@ using System.Security;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using UIFramework.Dialog;
 using Utilities.Log;
-using FileHandlers = BackItUp.App.FileHandlers;
 using Screen = System.Windows.Forms.Screen;
 using Dalvetia.Dashboard.DependencyInjection;
+using Utilities;
 
 namespace Dalvetia.Dashboard {
     class SelectPlanPageViewModel : ViewModelBase, ISelectPlanPageModel, INavigationBarController, INavigationStepController

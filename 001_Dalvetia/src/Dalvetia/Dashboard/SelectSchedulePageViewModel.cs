@@ -20,7 +20,7 @@ namespace Dalvetia.Dashboard
     /// </summary>
     class SelectSchedulePageViewModel : ViewModelBase, INavigationBarController, INavigationStepController
     {
-        private string _title = BackItUp.Common.UtilityFunctions.LoadString("IDS_SELECT_SCHEDULE_DEFAULT_TITLE");
+        private string _title = Utilities.UtilityFunctions.LoadString("IDS_SELECT_SCHEDULE_DEFAULT_TITLE");
         public string _toolTipString;
         private JobType _selectedScheduleType = JobType.eJobContinuousFileBackup;
         private MonthlyType _selectedMonthlyType = MonthlyType.First;
@@ -113,7 +113,7 @@ namespace Dalvetia.Dashboard
         public string SelectSchedulePageTitle
         {
             // The page is fixed as step 3 of 3.
-            get { return string.Format(BackItUp.Common.UtilityFunctions.LoadString("IDS_STEP"), "3", "3"); }
+            get { return string.Format(Utilities.UtilityFunctions.LoadString("IDS_STEP"), "3", "3"); }
         }
 
         public ICommand CheckedChangedCommand
@@ -230,88 +230,88 @@ namespace Dalvetia.Dashboard
 
             this.ScheduleItems.Add(new PresentationSourceItem(JobType.eJobOnce)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_SNAPSHOT"),
-                Tooltip = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_SNAPSHOT_DESC"),
-                Image = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgsnapshot.png"),
-                ImageInactive = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgsnapshot_inactive.png"),
+                Title = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_SNAPSHOT"),
+                Tooltip = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_SNAPSHOT_DESC"),
+                Image = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgsnapshot.png"),
+                ImageInactive = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgsnapshot_inactive.png"),
             });
 
             this.ScheduleItems.Add(new PresentationSourceItem(JobType.eJobMonthlyDOW)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_MONTHLY"),
-                Tooltip = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_MONTHLY_DESC"),
-                Image = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgmonthly.png"),
-                ImageInactive = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgmonthly_inactive.png"),
+                Title = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_MONTHLY"),
+                Tooltip = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_MONTHLY_DESC"),
+                Image = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgmonthly.png"),
+                ImageInactive = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgmonthly_inactive.png"),
             });
 
             this.ScheduleItems.Add(new PresentationSourceItem(JobType.eJobWeekly)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_WEEKLY"),
-                Tooltip = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_WEEKLY_DESC"),
-                Image = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgweekly.png"),
-                ImageInactive = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgweekly_inactive.png"),
+                Title = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_WEEKLY"),
+                Tooltip = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_WEEKLY_DESC"),
+                Image = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgweekly.png"),
+                ImageInactive = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgweekly_inactive.png"),
             });
 
             this.ScheduleItems.Add(new PresentationSourceItem(JobType.eJobDaily)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_DAILY"),
-                Tooltip = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_DAILY_DESC"),
-                Image = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgdaily.png"),
-                ImageInactive = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgdaily_inactive.png"),
+                Title = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_DAILY"),
+                Tooltip = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_DAILY_DESC"),
+                Image = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgdaily.png"),
+                ImageInactive = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgdaily_inactive.png"),
             });
 
             this.ScheduleItems.Add(new PresentationSourceItem(JobType.eJobHourly)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_HOURLY"),
-                Tooltip = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_HOURLY_DESC"),
-                Image = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imghourly.png"),
-                ImageInactive = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imghourly_inactive.png"),
+                Title = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_HOURLY"),
+                Tooltip = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_HOURLY_DESC"),
+                Image = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imghourly.png"),
+                ImageInactive = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imghourly_inactive.png"),
             });
 
             this.ScheduleItems.Add(new PresentationSourceItem(JobType.eJobContinuousFileBackup)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_CONTINUOUSLY"),
-                Tooltip = BackItUp.Common.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_CONTINUOUSLY_DESC"),
-                Image = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgcontinuously.png"),
-                ImageInactive = (System.Windows.Media.ImageSource)BackItUp.Common.UtilityFunctions.LoadResource("imgcontinuously_inactive.png"),
+                Title = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_CONTINUOUSLY"),
+                Tooltip = Utilities.UtilityFunctions.LoadString("IDS_SCHEDULE_TYPE_CONTINUOUSLY_DESC"),
+                Image = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgcontinuously.png"),
+                ImageInactive = (System.Windows.Media.ImageSource)Utilities.DashboardUtilityFunctions.LoadResource("imgcontinuously_inactive.png"),
             });
 
             //monthly type
             this.MonthlyTypeItems = new ObservableCollection<PresentationSourceItem>();
             this.MonthlyTypeItems.Add(new PresentationSourceItem(MonthlyType.First)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_MONTHLY_FIRST")
+                Title = Utilities.UtilityFunctions.LoadString("IDS_MONTHLY_FIRST")
             });
 
             this.MonthlyTypeItems.Add(new PresentationSourceItem(MonthlyType.Second)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_MONTHLY_SECOND")
+                Title = Utilities.UtilityFunctions.LoadString("IDS_MONTHLY_SECOND")
             });
 
             this.MonthlyTypeItems.Add(new PresentationSourceItem(MonthlyType.Third)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_MONTHLY_THIRD")
+                Title = Utilities.UtilityFunctions.LoadString("IDS_MONTHLY_THIRD")
             });
 
             this.MonthlyTypeItems.Add(new PresentationSourceItem(MonthlyType.Fourth)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_MONTHLY_FORTH")
+                Title = Utilities.UtilityFunctions.LoadString("IDS_MONTHLY_FORTH")
             });
 
             this.MonthlyTypeItems.Add(new PresentationSourceItem(MonthlyType.Last)
             {
-                Title = BackItUp.Common.UtilityFunctions.LoadString("IDS_MONTHLY_LAST")
+                Title = Utilities.UtilityFunctions.LoadString("IDS_MONTHLY_LAST")
             });
 
             //weekly type 
             this.WeeklyTypeItems = new ObservableCollection<PresentationSourceItem>();
-            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Monday, BackItUp.Common.UtilityFunctions.LoadString("IDS_WEEKLY_MONDAY")));
-            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Tuesday, BackItUp.Common.UtilityFunctions.LoadString("IDS_WEEKLY_TUESDAY")));
-            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Wednesday, BackItUp.Common.UtilityFunctions.LoadString("IDS_WEEKLY_WEDNESDAY")));
-            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Thursday, BackItUp.Common.UtilityFunctions.LoadString("IDS_WEEKLY_THURSDAY")));
-            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Friday, BackItUp.Common.UtilityFunctions.LoadString("IDS_WEEKLY_FRIDAY")));
-            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Saturday, BackItUp.Common.UtilityFunctions.LoadString("IDS_WEEKLY_SATURDAY")));
-            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Sunday, BackItUp.Common.UtilityFunctions.LoadString("IDS_WEEKLY_SUNDAY")));
+            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Monday, Utilities.UtilityFunctions.LoadString("IDS_WEEKLY_MONDAY")));
+            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Tuesday, Utilities.UtilityFunctions.LoadString("IDS_WEEKLY_TUESDAY")));
+            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Wednesday, Utilities.UtilityFunctions.LoadString("IDS_WEEKLY_WEDNESDAY")));
+            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Thursday, Utilities.UtilityFunctions.LoadString("IDS_WEEKLY_THURSDAY")));
+            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Friday, Utilities.UtilityFunctions.LoadString("IDS_WEEKLY_FRIDAY")));
+            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Saturday, Utilities.UtilityFunctions.LoadString("IDS_WEEKLY_SATURDAY")));
+            this.WeeklyTypeItems.Add(new PresentationSourceItem(WeeklyType.Sunday, Utilities.UtilityFunctions.LoadString("IDS_WEEKLY_SUNDAY")));
 
             WeeklyType type = WeeklyType.Monday;
             // Monday is the default value, so it has no case of its own.

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using BackItUp.DataModel;
 using Utilities;
 
 namespace Dalvetia.Dashboard

@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using Dalvetia.Dashboard.DeviceSettings;
 using BackItUp;
 using BackItUp.Common;
+using Utilities;
 
 namespace Dalvetia.Dashboard
 {
@@ -666,7 +667,7 @@ namespace Dalvetia.Dashboard
                             {
                                 continue;
                             }
-                            partitionData = new PartitionData(null) { TotalSize = di.Capacity, UsedSpace = di.Capacity - di.FreeSpace, DeviceType = di.DeviceType, DeviceUniqueId = di.UniqueId, ProductLabel = di.ProductLabel, ProductID = di.ProductID, CloudAccount = MainWindowViewModel.Instance.CloudUserInfo.EmailAddress, Image = UtilityFunctions.LoadResource("ico_cloudselection_ellemex.png").ToString(), IsDefaultBackupDevice = di.IsDefault };
+                            partitionData = new PartitionData(null) { TotalSize = di.Capacity, UsedSpace = di.Capacity - di.FreeSpace, DeviceType = di.DeviceType, DeviceUniqueId = di.UniqueId, ProductLabel = di.ProductLabel, ProductID = di.ProductID, CloudAccount = MainWindowViewModel.Instance.CloudUserInfo.EmailAddress, Image = DashboardUtilityFunctions.LoadResource("ico_cloudselection_ellemex.png").ToString(), IsDefaultBackupDevice = di.IsDefault };
                             partitionData.IsChecked = IsSelectedTarget(partitionData);
                             temp.Add(partitionData);
                         }
@@ -676,7 +677,7 @@ namespace Dalvetia.Dashboard
                             {
                                 continue;
                             }
-                            partitionData = new PartitionData(null) { TotalSize = di.Capacity, UsedSpace = di.Capacity - di.FreeSpace, DeviceType = di.DeviceType, DeviceUniqueId = di.UniqueId, ProductLabel = di.ProductLabel, ProductID = di.ProductID, CloudAccount = MainWindowViewModel.Instance.DropBoxData.EmailAddress, Image = UtilityFunctions.LoadResource("ico_cloudselection_dropbox.png").ToString(), IsDefaultBackupDevice = di.IsDefault };
+                            partitionData = new PartitionData(null) { TotalSize = di.Capacity, UsedSpace = di.Capacity - di.FreeSpace, DeviceType = di.DeviceType, DeviceUniqueId = di.UniqueId, ProductLabel = di.ProductLabel, ProductID = di.ProductID, CloudAccount = MainWindowViewModel.Instance.DropBoxData.EmailAddress, Image = DashboardUtilityFunctions.LoadResource("ico_cloudselection_dropbox.png").ToString(), IsDefaultBackupDevice = di.IsDefault };
                             partitionData.IsChecked = IsSelectedTarget(partitionData);
                             temp.Add(partitionData);
                         }
@@ -686,7 +687,7 @@ namespace Dalvetia.Dashboard
                             {
                                 continue;
                             }
-                            partitionData = new PartitionData(null) { TotalSize = di.Capacity, UsedSpace = di.Capacity - di.FreeSpace, DeviceType = di.DeviceType, DeviceUniqueId = di.UniqueId, ProductLabel = di.ProductLabel, ProductID = di.ProductID, CloudAccount = MainWindowViewModel.Instance.OneDriveData.EmailAddress, Image = UtilityFunctions.LoadResource("ico_cloudselection_skydrive.png").ToString(), IsDefaultBackupDevice = di.IsDefault };
+                            partitionData = new PartitionData(null) { TotalSize = di.Capacity, UsedSpace = di.Capacity - di.FreeSpace, DeviceType = di.DeviceType, DeviceUniqueId = di.UniqueId, ProductLabel = di.ProductLabel, ProductID = di.ProductID, CloudAccount = MainWindowViewModel.Instance.OneDriveData.EmailAddress, Image = DashboardUtilityFunctions.LoadResource("ico_cloudselection_skydrive.png").ToString(), IsDefaultBackupDevice = di.IsDefault };
                             partitionData.IsChecked = IsSelectedTarget(partitionData);
                             temp.Add(partitionData);
                         }
@@ -696,7 +697,7 @@ namespace Dalvetia.Dashboard
                             {
                                 continue;
                             }
-                            partitionData = new PartitionData(null) { TotalSize = di.Capacity, UsedSpace = di.Capacity - di.FreeSpace, DeviceType = di.DeviceType, DeviceUniqueId = di.UniqueId, ProductLabel = di.ProductLabel, ProductID = di.ProductID, CloudAccount = MainWindowViewModel.Instance.GoogleDriveData.EmailAddress, Image = UtilityFunctions.LoadResource("ico_cloudselection_gdrive.png").ToString(), IsDefaultBackupDevice = di.IsDefault };
+                            partitionData = new PartitionData(null) { TotalSize = di.Capacity, UsedSpace = di.Capacity - di.FreeSpace, DeviceType = di.DeviceType, DeviceUniqueId = di.UniqueId, ProductLabel = di.ProductLabel, ProductID = di.ProductID, CloudAccount = MainWindowViewModel.Instance.GoogleDriveData.EmailAddress, Image = DashboardUtilityFunctions.LoadResource("ico_cloudselection_gdrive.png").ToString(), IsDefaultBackupDevice = di.IsDefault };
                             partitionData.IsChecked = IsSelectedTarget(partitionData);
                             temp.Add(partitionData);
                         }

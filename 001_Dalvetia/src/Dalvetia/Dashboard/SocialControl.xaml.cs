@@ -9,9 +9,7 @@ using System.Windows.Media;
 using Ellemex.BackItUp.Commands;
 
 
-using Dalvetia.Dashboard.Contract.Share;
 using Utilities;
-using Dalvetia.Dashboard.DashEngineService;
 using Ellemex.BackItUp.Navigation;
 using Dalvetia.Dashboard.Contract;
 using BackItUp.Sns.UIModel;
@@ -19,7 +17,6 @@ using BackItUp.Common;
 using Dalvetia.Dashboard.SNSBLL;
 using NBEngineLib;
 using Dalvetia.Dashboard.Contract.DataItem;
-using NBEngineWrapper;
 
 namespace Dalvetia.Dashboard {
     /// <summary>
@@ -57,14 +54,14 @@ namespace Dalvetia.Dashboard {
             shareItem = new SocialItem {
                 Description = UtilityFunctions.LoadString("IDS_SHARE_DESCRIPTION"),
                 Title = UtilityFunctions.LoadString("IDS_SHARE_TITLE"),
-                Icon = UtilityFunctions.LoadResource("ActionIcon-ShareNormal.png") as ImageSource,
+                Icon = DashboardUtilityFunctions.LoadResource("ActionIcon-ShareNormal.png") as ImageSource,
                 SocialType = SocialTypes.Share,
                 GoCommand = this.SocialCommand
             };
             saveItem = new SocialItem {
                 Description = UtilityFunctions.LoadString("IDS_ARCHIVE_DESCRIPTION"),
                 Title = UtilityFunctions.LoadString("IDS_ARCHIVE_TITLE"),
-                Icon = UtilityFunctions.LoadResource("ActionIcon-SaveNormal.png") as ImageSource,
+                Icon = DashboardUtilityFunctions.LoadResource("ActionIcon-SaveNormal.png") as ImageSource,
                 SocialType = SocialTypes.Save,
                 GoCommand = this.SocialCommand
             };

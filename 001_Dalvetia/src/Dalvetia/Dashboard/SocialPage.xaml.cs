@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Ellemex.BackItUp.ViewModels;
 using Utilities;
-using Dalvetia.Dashboard.Social;
 using Ellemex.BackItUp.Navigation;
 
 namespace Dalvetia.Dashboard

@@ -1,7 +1,6 @@
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.ViewModels;
 using BackItUp.Common;
-using BackItUp.UserEngine.Service.Contract;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,7 +13,7 @@ using NBEngineLib;
 using Ellemex.BackItUp.Models;
 using Dalvetia.Dashboard.SNSBLL;
 using Dalvetia.Dashboard.Contract.DataItem;
-using UtilityFunctions = BackItUp.Common.UtilityFunctions;
+using UtilityFunctions = Utilities.UtilityFunctions;
 
 namespace Dalvetia.Dashboard
 {

@@ -13,9 +13,9 @@ using System.Collections;
 using BackItUp;
 using System.IO;
 using System.Management;
-using DASCommon;
 using System.Collections.Specialized;
 using BackItUp.NotifyingAndUpdating;
+using Utilities;
 
 
 namespace Dalvetia.Dashboard
@@ -620,7 +620,7 @@ namespace Dalvetia.Dashboard
                                     // continue, so the list reflects the resume at once, and the
                                     // stale status text is cleared.
                                     planListItemViewModel.UIJobData.JobExecutionStatus = JobStatus.eJobStarted;
-                                    UtilityFunctions.ContinueRunningJob(planListItemViewModel.UIJobData.Name, false);
+                                    DashboardUtilityFunctions.ContinueRunningJob(planListItemViewModel.UIJobData.Name, false);
                                     planListItemViewModel.TaskStatusString = "";
                                 });
         }
@@ -963,7 +963,7 @@ namespace Dalvetia.Dashboard
                         part.ProductLabel = device.ProductLabel;
                         part.SerialNumber = device.SerialNumber;
                         part.ProductID = device.ProductID;
-                        part.VolumeSerialNumber = BackItUp.Common.UtilityFunctions.GetVolumeSerialNumber(rootpath);
+                        part.VolumeSerialNumber = Utilities.UtilityFunctions.GetVolumeSerialNumber(rootpath);
 
                         if (!IsSyncPlanExistOnPatition(part.VolumeSerialNumber))
                         {
@@ -992,7 +992,7 @@ namespace Dalvetia.Dashboard
                                 part.DeviceUniqueId = device.UniqueId;
                                 part.ProductLabel = device.ProductLabel;
                                 part.ProductID = device.ProductID;
-                                part.VolumeSerialNumber = BackItUp.Common.UtilityFunctions.GetVolumeSerialNumber(rootpath);
+                                part.VolumeSerialNumber = Utilities.UtilityFunctions.GetVolumeSerialNumber(rootpath);
 
                                 if (!IsSyncPlanExistOnPatition(part.VolumeSerialNumber)) {
                                     if (null == partitionData || part.FreeSpace > partitionData.FreeSpace) {

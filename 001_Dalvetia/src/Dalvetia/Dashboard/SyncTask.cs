@@ -6,17 +6,15 @@ using System.Windows.Input;
 using System.Windows.Media;
 using BackItUp.Common;
 using BackItUp.Common.Converters;
-using BackItUp.DataModel;
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Models;
 using Ellemex.BackItUp.ViewModels;
 using NBEngineLib;
-using Nfx.Wpf;
 using Dalvetia.Dashboard.DASServiceWrapper;
-using Ellemex.BackItUp.Helper;
 using Dalvetia.Dashboard.Controls;
 using JobType = Ellemex.BackItUp.Models.JobType;
 using Dalvetia.Dashboard.Utils;
+using Utilities;
 
 namespace Dalvetia.Dashboard
 {
@@ -137,17 +135,17 @@ namespace Dalvetia.Dashboard
 
         public ImageSource Icon
         {
-            get { return (ImageSource)UtilityFunctions.LoadResource("imgSync_normal.png"); }
+            get { return (ImageSource)DashboardUtilityFunctions.LoadResource("imgSync_normal.png"); }
         }
 
         public ImageSource ImagePressed
         {
-            get { return (ImageSource)UtilityFunctions.LoadResource("imgSync_mousepress.png"); }
+            get { return (ImageSource)DashboardUtilityFunctions.LoadResource("imgSync_mousepress.png"); }
         }
 
         public ImageSource ImageOver
         {
-            get { return (ImageSource)UtilityFunctions.LoadResource("imgSync_rollover.png"); }
+            get { return (ImageSource)DashboardUtilityFunctions.LoadResource("imgSync_rollover.png"); }
         }
 
         public ICommand Command
@@ -469,7 +467,7 @@ namespace Dalvetia.Dashboard
                     {
                         // set status to paused
                         planListItemViewModel.UIJobData.JobExecutionStatus = JobStatus.eJobPaused;
-                        UtilityFunctions.PauseRunningJob(planListItemViewModel.UIJobData.Name,false);
+                        DashboardUtilityFunctions.PauseRunningJob(planListItemViewModel.UIJobData.Name,false);
                     });
             }
             else if (JobExecutionStatus == JobStatus.eJobPaused)
@@ -479,7 +477,7 @@ namespace Dalvetia.Dashboard
                 SyncPageViewModel.Instance.PlanList.Where(planListItemViewModel => planListItemViewModel.UIJobData.JobExecutionStatus == JobStatus.eJobPaused).ToList().ForEach(planListItemViewModel =>
                 {
                     planListItemViewModel.UIJobData.JobExecutionStatus = JobStatus.eJobRunning;
-                    UtilityFunctions.ContinueRunningJob(planListItemViewModel.UIJobData.Name, false);
+                    DashboardUtilityFunctions.ContinueRunningJob(planListItemViewModel.UIJobData.Name, false);
                 });
             }
             // Recounts so the tile shows the new plan states.
@@ -516,7 +514,7 @@ namespace Dalvetia.Dashboard
                     {
                         planListItemViewModel.UIJobData.JobExecutionStatus = JobStatus.eJobCanceled;
                         planListItemViewModel.UIJobData.Save();
-                        UtilityFunctions.CancelHaltedJob(planListItemViewModel.UIJobData.JobFilePath, false);
+                        DashboardUtilityFunctions.CancelHaltedJob(planListItemViewModel.UIJobData.JobFilePath, false);
                     }
                     else
                     {
@@ -526,7 +524,7 @@ namespace Dalvetia.Dashboard
                         {
                             planListItemViewModel.UIJobData.JobExecutionStatus = JobStatus.eJobCanceled;
                         }
-                        UtilityFunctions.StopRunningJob(planListItemViewModel.UIJobData.Name);
+                        DashboardUtilityFunctions.StopRunningJob(planListItemViewModel.UIJobData.Name);
                     }
                     // Ends up holding the last plan processed. Its canceled status feeds the
                     // cancel note in RefreshStatus but does not change the last sync time.

@@ -229,22 +229,22 @@ namespace Dalvetia.Dashboard
                 switch (CurrentStep)
                 {
                     case UpdateStep.CheckingVersion:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECK_DESC");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECK_DESC");
                         break;
 
                     case UpdateStep.ReadyDownload:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_DOWNLOAD_DESC");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_DOWNLOAD_DESC");
                         break;
 
                     case UpdateStep.Downloading:
                         break;
 
                     case UpdateStep.ReadySetup:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_UPTODATE_DESC");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_UPTODATE_DESC");
                         break;
 
                     default:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECK_DESC");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECK_DESC");
                         break;
                 }
 
@@ -265,23 +265,23 @@ namespace Dalvetia.Dashboard
                 switch (CurrentStep)
                 {
                     case UpdateStep.CheckingVersion:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECKING");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECKING");
                         break;
 
                     case UpdateStep.ReadyDownload:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_DOWNLOAD");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_DOWNLOAD");
                         break;
 
                     case UpdateStep.Downloading:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_DOWNLOADING");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_DOWNLOADING");
                         break;
 
                     case UpdateStep.ReadySetup:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_UPTODATE");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_UPTODATE");
                         break;
 
                     default:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECK");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECK");
                         break;
                 }
 
@@ -325,11 +325,11 @@ namespace Dalvetia.Dashboard
                 switch (CurrentStep)
                 {
                     case UpdateStep.CheckingVersion:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECKING");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_CHECKING");
                         break;
 
                     case UpdateStep.Downloading:
-                        result = Common.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_DOWNLOADING");
+                        result = Utilities.UtilityFunctions.LoadString("IDS_SETTING_UPDATE_DOWNLOADING");
                         break;
 
                     default:
@@ -480,7 +480,7 @@ namespace Dalvetia.Dashboard
 				if (this.CurrentStep == UpdateStep.None)
 				{
 					uint connectionDescription = 0;
-					string errorInternetMessage = Common.UtilityFunctions.LoadString("IDS_NO_INTERNET");
+					string errorInternetMessage = Utilities.UtilityFunctions.LoadString("IDS_NO_INTERNET");
 
 					bool isConnected = InternetGetConnectedState(out connectionDescription, 0);
 					if (!isConnected)
@@ -525,7 +525,7 @@ namespace Dalvetia.Dashboard
 				else if (this.CurrentStep == UpdateStep.ReadyDownload)
 				{
 					uint connectionDescription = 0;
-					string errorInternetMessage = Common.UtilityFunctions.LoadString("IDS_NO_INTERNET");
+					string errorInternetMessage = Utilities.UtilityFunctions.LoadString("IDS_NO_INTERNET");
 
 					bool isConnected = InternetGetConnectedState(out connectionDescription, 0);
 					if (!isConnected)
@@ -538,7 +538,7 @@ namespace Dalvetia.Dashboard
 						//Remind you that exit app for download
 						if (!IsInstallOrNot)
 						{
-							string messageText = Common.UtilityFunctions.LoadString("IDS_SETTINGS_UPDATES_WILLEXIT");
+							string messageText = Utilities.UtilityFunctions.LoadString("IDS_SETTINGS_UPDATES_WILLEXIT");
 							string tip = App.AppTitle;
 							MessageBoxResult result = Common.CustomMessageBox.Show(messageText, tip, MessageBoxButton.YesNo, MessageBoxImage.Question);
 

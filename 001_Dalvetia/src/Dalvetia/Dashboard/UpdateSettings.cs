@@ -1,13 +1,7 @@
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Models;
-using Ellemex.BackItUp.Windows;
 using Newtonsoft.Json;
-using Dalvetia.Dashboard.Configurations;
 using Dalvetia.Dashboard.Controls.Converters;
-using Dalvetia.Dashboard.Controls.Utilities;
-using Dalvetia.Dashboard.CountlyAnalytics;
-using Dalvetia.Dashboard.Update.Managers;
-using Dalvetia.Dashboard.Update.PingResult;
 using Dalvetia.Dashboard.Utils;
 using System;
 using System.Collections.ObjectModel;
@@ -17,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml;
 using System.Xml.Serialization;
-using UIFramework.Dialog;
 using Utilities;
 using Utilities.Log;
 

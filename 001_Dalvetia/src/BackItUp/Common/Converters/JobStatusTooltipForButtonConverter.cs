@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Data;
+using Utilities;
 namespace BackItUp.Common.Converters
 {
     /// <summary>Converts to a corresponding job tooltip</summary>

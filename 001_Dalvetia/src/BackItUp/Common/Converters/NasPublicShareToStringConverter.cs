@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows.Data;
+using Utilities;
 
 namespace BackItUp.Common.Converters
 {

@@ -3,6 +3,7 @@ using System.Windows.Data;
 using BackItUp.Sns.UIModel;
 using Dalvetia.Dashboard;
 using BackItUp.Common;
+using Utilities;
 
 namespace BackItUp.Common.Converters
 {

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using BackItUp.Common.Models;
 using BackItUp.Common;
 using System;
 using System.ComponentModel;
 using NBEngineLib;
+using Utilities;
 
 namespace BackItUp.Restore.Models
 {

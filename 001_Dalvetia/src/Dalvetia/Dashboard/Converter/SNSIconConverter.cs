@@ -4,10 +4,10 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using BackItUp.Common;
-using Ellemex.BackItUp.Converters;
 using NBEngineLib;
 using Dalvetia.Dashboard.Contract;
 using Dalvetia.Dashboard.Contract.DataItem;
+using Utilities;
 
 namespace Dalvetia.Dashboard.Converter
 {
@@ -34,13 +34,13 @@ namespace Dalvetia.Dashboard.Converter
                 switch (currentSite)
                 {
                     case SnsSite.Facebook:
-                        status = isLogin ? (ImageSource)UtilityFunctions.LoadResource("FaceBook2.png") : (ImageSource)UtilityFunctions.LoadResource("FaceBook.png");
+                        status = isLogin ? (ImageSource)DashboardUtilityFunctions.LoadResource("FaceBook2.png") : (ImageSource)DashboardUtilityFunctions.LoadResource("FaceBook.png");
                         break;
                     case SnsSite.Flickr:
-                        status = isLogin ? (ImageSource)UtilityFunctions.LoadResource("flickr2.png") : (ImageSource)UtilityFunctions.LoadResource("flickr.png");
+                        status = isLogin ? (ImageSource)DashboardUtilityFunctions.LoadResource("flickr2.png") : (ImageSource)DashboardUtilityFunctions.LoadResource("flickr.png");
                         break;
                     case SnsSite.Youtube:
-                        status = isLogin ? (ImageSource)UtilityFunctions.LoadResource("Youtube2.png") : (ImageSource)UtilityFunctions.LoadResource("Youtube.png");
+                        status = isLogin ? (ImageSource)DashboardUtilityFunctions.LoadResource("Youtube2.png") : (ImageSource)DashboardUtilityFunctions.LoadResource("Youtube.png");
                         break;
                 }
 

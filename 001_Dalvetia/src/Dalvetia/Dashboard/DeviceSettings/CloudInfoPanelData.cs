@@ -1,4 +1,3 @@
-using BackItUp.Engine;
 using Dalvetia.Dashboard.Devices;
 using Dalvetia.Dashboard.DevMngService;
 using Ellemex.BackItUp.Models;

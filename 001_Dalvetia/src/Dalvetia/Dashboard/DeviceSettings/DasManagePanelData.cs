@@ -23,10 +23,7 @@ using Dalvetia.Dashboard.DependencyInjection;
 using Dalvetia.Dashboard.FileExplorer;
 using Dalvetia.Dashboard.Properties;
 using Utilities;
-using Utilities.Alert;
 using Utilities.Log;
-using Utilities.Logging;
-using UIFramework.Helpers;
 using BackItUp.Common;
 
 namespace Dalvetia.Dashboard.DeviceSettings
@@ -1086,7 +1083,7 @@ namespace Dalvetia.Dashboard.DeviceSettings
                     IsShowProgress = false;
                     return;
                 }
-                ThumbnailFailedReason thumReason = UtilityFunctions.CreateVideoThumbnail(video, "");
+                ThumbnailFailedReason thumReason = DashboardUtilityFunctions.CreateVideoThumbnail(video, "");
                 completecount++;
                 if (thumReason == ThumbnailFailedReason.None)
                     successdcount++;

@@ -17,6 +17,7 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using Utilities.Log;
+using Utilities;
 
 namespace Dalvetia.Dashboard.DeviceSettings
 {

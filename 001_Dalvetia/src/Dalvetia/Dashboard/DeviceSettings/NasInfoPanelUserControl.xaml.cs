@@ -3,7 +3,6 @@ namespace Dalvetia.Dashboard.DeviceSettings
     using System.Windows;
     using System.Windows.Controls;
 
-    using Dalvetia.Dashboard.Storage;
 
     /// <summary>
     /// Interaction logic for NasInfoPanelUserControl.xaml

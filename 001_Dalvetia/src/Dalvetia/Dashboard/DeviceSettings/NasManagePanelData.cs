@@ -1,14 +1,9 @@
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Models;
 using Ellemex.Framework.Wpf;
-using Dalvetia.AAE.Foundation.Log;
 using Dalvetia.Dashboard.Common;
 using Dalvetia.Dashboard.Devices;
 using Dalvetia.Dashboard.FileExplorer;
-using Dalvetia.Dashboard.Framework;
-using Dalvetia.Dashboard.PolicyManager;
-using Dalvetia.Dashboard.PolicyManager.LocalPolicy;
-using Dalvetia.Dashboard.Update;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -615,7 +610,7 @@ namespace Dalvetia.Dashboard.DeviceSettings
                         return;
                     }
 
-                    ThumbnailFailedReason result = UtilityFunctions.CreateVideoThumbnail(i, "");
+                    ThumbnailFailedReason result = DashboardUtilityFunctions.CreateVideoThumbnail(i, "");
                     completecount++;
                     if (result == ThumbnailFailedReason.None)
                     {

@@ -220,7 +220,7 @@ namespace Dalvetia.Dashboard.Devices
                 // own.
                 folderNameNAS = "Central";
             }
-            string iconFilePath = BackItUp.Common.UtilityFunctions.DeviceFolderPath + Path.DirectorySeparatorChar + folderNameNAS + Path.DirectorySeparatorChar
+            string iconFilePath = Utilities.UtilityFunctions.DeviceFolderPath + Path.DirectorySeparatorChar + folderNameNAS + Path.DirectorySeparatorChar
                 + "Default" + Path.DirectorySeparatorChar + "link.ico";
             if (File.Exists(iconFilePath))
             {

@@ -1,12 +1,9 @@
 using System;
-using BackItUp.DataModel;
 using Ellemex.BackItUp;
-using Nfx.Wpf;
 using System.Collections.Generic;
 using Utilities;
 using System.Timers;
 using BackItUp.Common;
-using Ellemex.BackItUp.Common;
 
 namespace Dalvetia.Dashboard.Devices
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.IO;
 using BackItUp.Common;
 using System.Windows.Forms;
+using Utilities;
 
 namespace Dalvetia.Dashboard.Devices
 {

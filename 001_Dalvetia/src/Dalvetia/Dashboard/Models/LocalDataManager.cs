@@ -90,7 +90,7 @@ namespace Dalvetia.Dashboard.Models
                 }
                 catch (Exception e)
                 {
-                    Dalvetia.Dashboard.Utilities.Log.Loger.WriteLine("Serialize Local User Data Error! {0}", e.Message);
+                    Utilities.Log.Loger.WriteLine("Serialize Local User Data Error! {0}", e.Message);
                 }
                 finally
                 {
@@ -118,7 +118,7 @@ namespace Dalvetia.Dashboard.Models
                 }
                 catch (Exception e)
                 {
-                    Dalvetia.Dashboard.Utilities.Log.Loger.WriteLine("Serialize Local User Data Error! {0}", e.Message);
+                    Utilities.Log.Loger.WriteLine("Serialize Local User Data Error! {0}", e.Message);
                 }
                 finally
                 {

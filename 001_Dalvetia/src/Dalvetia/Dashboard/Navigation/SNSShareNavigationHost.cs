@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Ellemex.BackItUp.Navigation;
-using Ellemex.BackItUp.Resources;
 using Dalvetia.Dashboard.Contract;
 using Dalvetia.Dashboard.Contract.DataItem;
 using Dalvetia.Dashboard.Share;
-using Dalvetia.Dashboard.Sns;
-using Dalvetia.Dashboard.Import;
 using Utilities;
-using Resources;
 namespace Dalvetia.Dashboard.Navigation
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Dalvetia.AAE.Host.Restore;
 
 namespace Dalvetia.Dashboard.Restore
 {

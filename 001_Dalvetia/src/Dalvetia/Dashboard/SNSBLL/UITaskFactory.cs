@@ -6,7 +6,6 @@ using BackItUp.Sns.UIModel;
 using BackItUp.Common;
 
 using System.ServiceModel;
-using BackItUp.DataModel;
 
 using Utilities;
 

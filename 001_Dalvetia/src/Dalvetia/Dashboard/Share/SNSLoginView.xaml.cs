@@ -71,7 +71,7 @@ namespace Dalvetia.Dashboard.Share
         public SNSLoginView(SnsSite snsSite, string url, ManualResetEvent manualResetEvent, AuthResponse authResponse) : this()
         {
             this.snsSite = snsSite;
-            this.Title = string.Format(BackItUp.Common.UtilityFunctions.LoadString("IDS_ACCOUNT_SIGNIN"), snsSite.ToString());
+            this.Title = string.Format(Utilities.UtilityFunctions.LoadString("IDS_ACCOUNT_SIGNIN"), snsSite.ToString());
             this.Url = url;
             this.manualResetEvent = manualResetEvent;
             // An invalid url makes new Uri throw here, before navigation starts.

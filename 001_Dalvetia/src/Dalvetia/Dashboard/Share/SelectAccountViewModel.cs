@@ -1,20 +1,12 @@
 #region using
 
 using System.Windows.Input;
-using GoogleAnalyticWindowsPhone.Basic;
-using GoogleAnalyticWindowsPhone.WinApp;
 using Ellemex.BackItUp.Commands;
-using Ellemex.BackItUp.Entity.Toplevel;
 using Ellemex.BackItUp.Models;
 using Ellemex.BackItUp.Navigation;
 using Ellemex.BackItUp.ViewModels;
-using Ellemex.BackItUp.Util;
-using Ellemex.BackItUp.Services;
 using Dalvetia.Dashboard.Contract.DataItem;
-using Dalvetia.Dashboard.Contract.ServiceProxies;
 using Dalvetia.Dashboard.SNSBLL;
-using Ellemex.BackItUp.Entity.PlanRun.Sns;
-using BackItUp.DataModel;
 
 #endregion
 namespace Dalvetia.Dashboard.Share

@@ -8,6 +8,7 @@ using Dalvetia.Dashboard.SNSBLL;
 using BackItUp.Common;
 using BackItUp.Sns.UIModel;
 using Dalvetia.Dashboard.Contract.DataItem;
+using Utilities;
 
 namespace Dalvetia.Dashboard.Share
 {

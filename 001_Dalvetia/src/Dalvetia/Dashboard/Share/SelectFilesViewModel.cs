@@ -13,6 +13,7 @@ using Dalvetia.Dashboard.FileExplorer.Interface;
 using Dalvetia.Dashboard.SNSBLL;
 using Utilities.Log;
 using System.IO;
+using Utilities;
 
 namespace Dalvetia.Dashboard.Share
 {

@@ -1,8 +1,6 @@
 using System;
 using Ellemex.BackItUp.ViewModels;
-using Dalvetia.Dashboard.Share.Base;
 using Dalvetia.Dashboard.Contract.DataItem;
-using Dalvetia.Dashboard.Contract.MediaCenter.ShareFoundation;
 
 namespace Dalvetia.Dashboard.Share
 {

@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using Dalvetia.Dashboard.Common.Utility;
-using Dalvetia.Dashboard.Update;
 using Utilities.Log;
 
 

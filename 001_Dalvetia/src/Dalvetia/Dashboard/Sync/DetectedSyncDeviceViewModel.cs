@@ -14,6 +14,7 @@ using BackItUp.Common;
 using Ellemex.BackItUp.Navigation;
 using Ellemex.BackItUp.Models;
 using Utilities.Log;
+using Utilities;
 
 namespace Dalvetia.Dashboard.Sync
 {

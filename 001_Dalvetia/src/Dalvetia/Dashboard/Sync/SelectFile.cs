@@ -1,15 +1,6 @@
 using Ellemex.BackItUp.Commands;
-using Ellemex.BackItUp.Effect;
 using Ellemex.BackItUp.Models;
-using Dalvetia.AAE.Foundation.Log;
 using Dalvetia.Dashboard.Common;
-using Dalvetia.Dashboard.Data.Entities;
-using Dalvetia.Dashboard.Data.Repositories;
-using Dalvetia.Dashboard.Data.ViewAdapters;
-using Dalvetia.Dashboard.DialogFramework;
-using Dalvetia.Dashboard.Localization;
-using Dalvetia.Dashboard.PolicyManager;
-using Dalvetia.Dashboard.PolicyManager.LocalPolicy;
 
 namespace Dalvetia.Dashboard.Sync
 {

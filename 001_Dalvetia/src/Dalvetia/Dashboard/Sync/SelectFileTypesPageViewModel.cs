@@ -7,11 +7,9 @@ using Microsoft.Win32;
 using BackItUp.Common;
 using NBEngineLib;
 using Ellemex.BackItUp.Commands;
-using Ellemex.BackItUp.Data.Models;
 using Ellemex.BackItUp.Models;
 using Ellemex.BackItUp.ViewModels;
 using Ellemex.BackItUp.Navigation;
-using Dalvetia.Dashboard.Helpers;
 using Utilities.Log;
 using Dalvetia.Dashboard.FileExplorer;
 using Dalvetia.Dashboard.FileExplorer.Data;
@@ -21,7 +19,7 @@ using Dalvetia.Dashboard.FileExplorer.Interface;
 using Dalvetia.Dashboard.DevMngService;
 using Dalvetia.Dashboard.Devices;
 using System.Windows.Controls;
-using Dalvetia.Dashboard.Dependencies;
+using Utilities;
 
 namespace Dalvetia.Dashboard.Sync
 {

@@ -10,15 +10,14 @@ using BackItUp;
 using BackItUp.Common;
 using BackItUp.Common.Converters;
 using Ellemex.BackItUp.Commands;
-using Ellemex.BackItUp.DataContract.ServiceData;
 using Ellemex.BackItUp.Models;
 using Ellemex.BackItUp.Navigation;
-using Ellemex.BackItUp.Properties;
 using Ellemex.BackItUp.ViewModels;
 using NBEngineLib;
 using Ellemex.Framework.Wpf;
 using Dalvetia.Dashboard.Devices;
 using System.Windows;
+using Utilities;
 
 
 namespace Dalvetia.Dashboard.Sync

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 
-using BackItUp.Controls.ViewModel;
-using BackItUp.Controls.Navigation;
 using Ellemex.BackItUp.Models;
-using Ellemex.BackItUp.Controls.ViewModel;
 using Ellemex.BackItUp.Navigation;
 using NBEngineLib;
 using BackItUp.Common;
+using Utilities;
 
 namespace Ellemex.BackItUp.Navigation
 {

@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using BackItUp.Common;
 using Ellemex.BackItUp.Models;
-using Ellemex.BackItUp.Resources;
 using Utilities.Log;
 using NBEngineLib;
 using System.Runtime.InteropServices;
 using System;
 using Dalvetia.Dashboard.Navigation;
 using UserDataCollection;
+using Utilities;
 
 namespace Ellemex.BackItUp.Navigation
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Ellemex.BackItUp.Models;
 using NBEngineLib;
-using BackItUp.AccountTools;
 using BackItUp.Common;
 using Dalvetia.Dashboard;
+using Utilities;
 
 namespace Ellemex.BackItUp.Navigation {
   /// <summary>

@@ -11,11 +11,8 @@ using Dalvetia.Dashboard.Contract;
 using Ellemex.BackItUp.Models;
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Navigation;
-using Ellemex.BackItUp.Services;
-using Ellemex.BackItUp.i18n;
 using Ellemex.Framework.Wpf;
 using BackItUp.Common;
-using BackItUp.Controls;
 using BackItUp.Wizard;
 using Ellemex.BackItUp.ViewModels;
 using NBEngineLib;
@@ -527,7 +524,7 @@ namespace Ellemex.BackItUp.ViewModels
                 {
                     jobData.JobExecutionStatus = JobStatus.eJobCanceled;
 
-                    global::BackItUp.Common.UtilityFunctions.StopRunningJob(jobData.Name);
+                    global::Utilities.DashboardUtilityFunctions.StopRunningJob(jobData.Name);
 
                 }
             }
@@ -638,7 +635,7 @@ namespace Ellemex.BackItUp.ViewModels
                         // and leaves the row showing the state it had before.
                         ViewModel.UIJobData.TaskScheduler.StopTask(name);
                         // this will call the running plans function in Ellemex Engine to stop the running plan as user expected.
-                        global::BackItUp.Common.UtilityFunctions.StopRunningJob(ViewModel.UIJobData.Name);
+                        global::Utilities.DashboardUtilityFunctions.StopRunningJob(ViewModel.UIJobData.Name);
                         ViewModel.UIJobData.TaskScheduler.EnableTask(name, false);
                         ViewModel.UIJobData.JobEnableState = EnableState.Disabled;
                         ViewModel.UIJobData.JobExecutionStatus = JobStatus.eJobCanceled;
@@ -657,7 +654,7 @@ namespace Ellemex.BackItUp.ViewModels
 
                         // Sometimes, the job may be on "far 80%". If the engine give us a falid job ID
                         // we can continue run it after stop it.
-                        bool? bret = global::BackItUp.Common.UtilityFunctions.ContinueRunningJob(ViewModel.UIJobData.Name, false);
+                        bool? bret = global::Utilities.DashboardUtilityFunctions.ContinueRunningJob(ViewModel.UIJobData.Name, false);
                         if (bret.Equals(false))
                             bReturnStatus = false;
 
@@ -672,7 +669,7 @@ namespace Ellemex.BackItUp.ViewModels
 
                         // Sometimes, the job may be on "far 80%". If the engine give us a falid job ID
                         // we can continue run it after stop it.
-                        bool? bret = global::BackItUp.Common.UtilityFunctions.ContinueRunningJob(ViewModel.UIJobData.Name, false);
+                        bool? bret = global::Utilities.DashboardUtilityFunctions.ContinueRunningJob(ViewModel.UIJobData.Name, false);
                         if (bret.Equals(false))
                             bReturnStatus = false;
 
@@ -705,7 +702,7 @@ namespace Ellemex.BackItUp.ViewModels
                             {
                                 // Sometimes, the job may be on "far 80%". If the engine give us a falid job ID
                                 // we can pause it.
-                                bool? bret = global::BackItUp.Common.UtilityFunctions.PauseRunningJob(ViewModel.UIJobData.Name, false);
+                                bool? bret = global::Utilities.DashboardUtilityFunctions.PauseRunningJob(ViewModel.UIJobData.Name, false);
                                 if (bret.Equals(false))
                                     bReturnStatus = false;
                             }
@@ -729,7 +726,7 @@ namespace Ellemex.BackItUp.ViewModels
                             {
                                 // Sometimes, the job may be on "far 80%". If the engine give us a falid job ID
                                 // we can continue run it after pause it.
-                                bool? bret = global::BackItUp.Common.UtilityFunctions.ContinueRunningJob(ViewModel.UIJobData.Name, false);
+                                bool? bret = global::Utilities.DashboardUtilityFunctions.ContinueRunningJob(ViewModel.UIJobData.Name, false);
                                 if (bret.Equals(false))
                                     bReturnStatus = false;
                             }
@@ -944,7 +941,7 @@ namespace Ellemex.BackItUp.ViewModels
                         ViewModel.JobExecutionStatus = JobStatus.eJobCanceled;
                         // The canceled status is saved before CancelHaltedJob runs.
                         ViewModel.UIJobData.Save();
-                        global::BackItUp.Common.UtilityFunctions.CancelHaltedJob(ViewModel.UIJobData.JobFilePath, false);
+                        global::Utilities.DashboardUtilityFunctions.CancelHaltedJob(ViewModel.UIJobData.JobFilePath, false);
                         return;
                     }
                     else if ((ViewModel.UIJobData.JobExecutionStatus == JobStatus.eJobPaused) ||
@@ -956,7 +953,7 @@ namespace Ellemex.BackItUp.ViewModels
                     }
                     // Sometimes, the job may be on "far 80%". If the engine give us a falid job ID
                     // we can cancel it.
-                    global::BackItUp.Common.UtilityFunctions.StopRunningJob(ViewModel.UIJobData.Name).Equals(false);
+                    global::Utilities.DashboardUtilityFunctions.StopRunningJob(ViewModel.UIJobData.Name).Equals(false);
                 }
 
         }

@@ -1,27 +1,17 @@
 using BackItUp.Common;
-using BackItUp.DataModel;
-using BackItUp.DataModel.MenuDataModel;
-using Dalvetia.AAV.Nfx.Toolkit.Core;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections;
-using Dalvetia.Dashboard.DataModelController;
 
 using NBEngineLib;
 using Ellemex.BackItUp.Models;
-using BackItUp.Common.UIControls.FileExplorer;
-using BackItUp.Internal.COM.GenericList;
-using BackItUp.Common.UIControls.FileExplorer.Providers;
 using System.IO;
-using BackItUp.Common.Utilities;
 using System.Collections.Generic;
-using BackItUp.Client.Services;
-using BackItUp.Client.Navigation;
-using BackItUp.Common.UIControls.FileExplorer.PathNavigation;
 using Ellemex.BackItUp.Navigation;
 using Dalvetia.Dashboard;
 using System.Linq;
 using Utilities.Log;
+using Utilities;
 
 namespace Ellemex.BackItUp.ViewModels
 {
