@@ -39,6 +39,7 @@ namespace Dalvetia.Dashboard
     using UtilityFunctions = Utilities.UtilityFunctions;
     using Dalvetia.Dashboard.Contract;
     using Dalvetia.Dashboard.Navigation;
+    using Ellemex.BackItUp.Navigation;
     
     [Export]
     public partial class MainWindow : Window
@@ -1187,6 +1188,35 @@ namespace Dalvetia.Dashboard
             // This hook is added alongside the constructor's SourceInitialized handler. Both need
             // the window handle, which does not exist before SourceInitialized.
             HwndSource.FromHwnd(handle).AddHook(new HwndSourceHook(WindowProc));
+        }
+
+        /// <summary>
+        /// Hands the frame to the navigation and shows the home page; then the running jobs'
+        /// progress reaches the home page's tiles, and a new version found by the engine's
+        /// agent, or the command line, opens its page.
+        /// </summary>
+        private void windowMain_Loaded(object sender, RoutedEventArgs e)
+        {
+            MainWindowViewModel.Instance.NavigationService.NavigationService = framePages.NavigationService;
+            MainWindowViewModel.Instance.HomeCommand.Execute(null);
+
+            _IInstanceManagerEvents2_Event jobProgress = App.NBInstanceManager as _IInstanceManagerEvents2_Event;
+            if (jobProgress != null)
+            {
+                jobProgress.SetRunningJobProgress += progress => Dispatcher.BeginInvoke(new Action(() => NBEngine_SetRunningJobProgress(progress)));
+            }
+
+            CheckIfDBAgentDiscoveredANewVersion();
+            StartWizard();
+        }
+
+        /// <summary>
+        /// Keeps the settings and lets the window's resources go when the window closes.
+        /// </summary>
+        private void windowMain_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            SettingsViewModel.Instance.Save();
+            Dispose();
         }
 
         private IntPtr WindowProc(IntPtr hwnd, int msg, IntPtr wParam,

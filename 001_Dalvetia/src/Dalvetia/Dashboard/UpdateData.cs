@@ -540,7 +540,7 @@ namespace Dalvetia.Dashboard
 						{
 							string messageText = Utilities.UtilityFunctions.LoadString("IDS_SETTINGS_UPDATES_WILLEXIT");
 							string tip = App.AppTitle;
-							MessageBoxResult result = Common.CustomMessageBox.Show(messageText, tip, MessageBoxButton.YesNo, MessageBoxImage.Question);
+							MessageBoxResult result = BackItUp.Common.CustomMessageBox.Show(messageText, tip, MessageBoxButton.YesNo, MessageBoxImage.Question);
 
 							if (result == MessageBoxResult.Yes)
 							{

@@ -1,0 +1,197 @@
+using System.Windows.Input;
+using Dalvetia.Dashboard.Devices;
+using Ellemex.BackItUp.Commands;
+using Ellemex.BackItUp.Navigation;
+using Ellemex.BackItUp.ViewModels;
+
+namespace Dalvetia.Dashboard
+{
+    /// <summary>
+    /// The main window's view model, shared by the whole dashboard: the navigation of the pages
+    /// in the main window's frame, the warning banner, the loading splash, the error text and the
+    /// account state that the pages show, and the device change.
+    /// </summary>
+    public class MainWindowViewModel : ViewModelBase
+    {
+        private static MainWindowViewModel instance;
+
+        private readonly NavigationViewModel navigationService = new NavigationViewModel();
+        private ICommand homeCommand;
+        private bool isShowWarn;
+        private string warnContent;
+        private string warnDescription;
+        private string warnButton;
+        private bool isShowLoadingSpalash;
+        private string errorContent;
+        private bool isShareEnableClick = true;
+        private bool isSaveEnableClick = true;
+        private bool isLogin;
+        private string accountName;
+        private bool isShowRefreshButton;
+        private NBEngineLib.Cloud_Type cloudSelectName;
+
+        private MainWindowViewModel()
+        {
+            MainWindow.DeviceChanged += () => OnDeviceListChanged(false, null);
+        }
+
+        /// <summary>
+        /// Raised when the devices that the dashboard can use change; no ids are given, so the
+        /// lists are read again.
+        /// </summary>
+        public static event DeviceListChangeEventHandler DeviceListChanged;
+
+        /// <summary>
+        /// The main window's view model.
+        /// </summary>
+        public static MainWindowViewModel Instance
+        {
+            get { return instance ?? (instance = new MainWindowViewModel()); }
+        }
+
+        /// <summary>
+        /// The navigation of the main window's pages; the main window hands it its frame.
+        /// </summary>
+        public INavigationService NavigationService
+        {
+            get { return navigationService; }
+        }
+
+        /// <summary>
+        /// Shows the page that the parameter names (see NavigationService.NavigateCommand).
+        /// </summary>
+        public ICommand NavigateCommand
+        {
+            get { return navigationService.NavigateCommand; }
+        }
+
+        /// <summary>
+        /// Goes back to the home page and forgets the pages after it.
+        /// </summary>
+        public ICommand HomeCommand
+        {
+            get { return homeCommand ?? (homeCommand = new DelegateCommand<object>(parameter => GoHome(), CanExcute)); }
+        }
+
+        /// <summary>Whether the warning banner is shown.</summary>
+        public bool IsShowWarn
+        {
+            get { return isShowWarn; }
+            set { isShowWarn = value; OnPropertyChanged("IsShowWarn"); }
+        }
+
+        /// <summary>The warning banner's message.</summary>
+        public string WarnContent
+        {
+            get { return warnContent; }
+            set { warnContent = value; OnPropertyChanged("WarnContent"); }
+        }
+
+        /// <summary>The warning banner's description.</summary>
+        public string WarnDescription
+        {
+            get { return warnDescription; }
+            set { warnDescription = value; OnPropertyChanged("WarnDescription"); }
+        }
+
+        /// <summary>The text of the warning banner's button.</summary>
+        public string WarnButton
+        {
+            get { return warnButton; }
+            set { warnButton = value; OnPropertyChanged("WarnButton"); }
+        }
+
+        /// <summary>
+        /// The warning banner's button: it ignores the update that the banner announces.
+        /// </summary>
+        public ICommand WarnCommand
+        {
+            get { return SettingsViewModel.Instance.UpdateSettings.IgnoreCommand; }
+        }
+
+        /// <summary>Whether the loading splash covers the window while a page loads.</summary>
+        public bool IsShowLoadingSpalash
+        {
+            get { return isShowLoadingSpalash; }
+            set { isShowLoadingSpalash = value; OnPropertyChanged("IsShowLoadingSpalash"); }
+        }
+
+        /// <summary>The error that the current page shows (a failed sign-in, say).</summary>
+        public string ErrorContent
+        {
+            get { return errorContent; }
+            set { errorContent = value; OnPropertyChanged("ErrorContent"); }
+        }
+
+        /// <summary>Whether sharing can be started (false while a share runs).</summary>
+        public bool IsShareEnableClick
+        {
+            get { return isShareEnableClick; }
+            set { isShareEnableClick = value; OnPropertyChanged("IsShareEnableClick"); }
+        }
+
+        /// <summary>Whether saving can be started (false while a save runs).</summary>
+        public bool IsSaveEnableClick
+        {
+            get { return isSaveEnableClick; }
+            set { isSaveEnableClick = value; OnPropertyChanged("IsSaveEnableClick"); }
+        }
+
+        /// <summary>Whether the user is signed in to the cloud account.</summary>
+        public bool IsLogin
+        {
+            get { return isLogin; }
+            set { isLogin = value; OnPropertyChanged("IsLogin"); }
+        }
+
+        /// <summary>The signed-in cloud account's name.</summary>
+        public string AccountName
+        {
+            get { return accountName; }
+            set { accountName = value; OnPropertyChanged("AccountName"); }
+        }
+
+        /// <summary>Whether the mobile backup page's refresh button is shown.</summary>
+        public bool IsShowRefreshButton
+        {
+            get { return isShowRefreshButton; }
+            set { isShowRefreshButton = value; OnPropertyChanged("IsShowRefreshButton"); }
+        }
+
+        /// <summary>The cloud drive chosen last in the device list.</summary>
+        public NBEngineLib.Cloud_Type CloudSelectName
+        {
+            get { return cloudSelectName; }
+            set { cloudSelectName = value; OnPropertyChanged("CloudSelectName"); }
+        }
+
+        /// <summary>
+        /// The restore wizard's page that is open, so that a page which is left and shown again
+        /// knows it.
+        /// </summary>
+        public string currentRestorePage { get; set; }
+
+        /// <summary>
+        /// Tells the view models that the devices changed.
+        /// </summary>
+        private static void OnDeviceListChanged(bool added, System.Collections.Generic.List<string> uniqueIds)
+        {
+            DeviceListChangeEventHandler handler = DeviceListChanged;
+            if (handler != null)
+            {
+                handler(added, uniqueIds);
+            }
+        }
+
+        private void GoHome()
+        {
+            int home = navigationService.FindStep(NavigationSourceName.HomePageTypeName, -1L);
+            INavigationStep homeStep = home >= 0 ? navigationService.NavigationSteps[home] : new NavigationStep(NavigationSourceName.HomePageTypeName, null);
+            if (navigationService.Navigate(homeStep))
+            {
+                home = navigationService.NavigationSteps.IndexOf(homeStep);
+                navigationService.RemoveSteps(home + 1, navigationService.NavigationSteps.Count - home - 1);
+            }
+        }
+    }
+}
