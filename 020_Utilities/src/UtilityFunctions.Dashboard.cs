@@ -13,8 +13,8 @@ using Microsoft.Win32;
 namespace Utilities
 {
     /// <summary>
-    /// The members that the dashboard calls: volumes and paths, versions, the registry, time,
-    /// languages and COM objects. None of them touches WPF.
+    /// The members that the dashboard calls: volumes and paths, capacities, e-mail addresses,
+    /// the registry, time, languages and job names. None of them touches WPF.
     /// </summary>
     public static partial class UtilityFunctions
     {
@@ -59,18 +59,6 @@ namespace Utilities
         public static string getDevicePath()
         {
             return DeviceFolderPath;
-        }
-
-        /// <summary>
-        /// Releases a COM object that the engine handed out; anything else, or null, is left
-        /// alone.
-        /// </summary>
-        public static void DisposeCOMObject(object comObject)
-        {
-            if (comObject != null && Marshal.IsComObject(comObject))
-            {
-                Marshal.ReleaseComObject(comObject);
-            }
         }
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
