@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using BackItUp.Common;
 using BackItUp.Messaging;
+using BackItUp.Wizard;
 using Xunit;
 
 namespace Dalvetia.Tests
@@ -39,6 +41,22 @@ namespace Dalvetia.Tests
             mediator.NotifyColleagues<bool>("MainWinNormalMessage", true);
 
             Assert.Equal(new[] { "Minimize True", "CloseMenu" }, colleague.Received);
+        }
+
+        [Fact]
+        public void CommandLine_NamesTheTask_WithOrWithoutPrefixAndTaskWord()
+        {
+            CommandLineInformation about = new CommandLineInformation();
+            about.ParseCommandParam(new[] { "/about" });
+            Assert.Equal(TaskStatus.TaskAbout, about.eTaskStatus);
+
+            CommandLineInformation restore = new CommandLineInformation();
+            restore.ParseCommandParam(new[] { "-TaskRestore", "C:\\backup.nbi" });
+            Assert.Equal(TaskStatus.TaskRestore, restore.eTaskStatus);
+
+            CommandLineInformation unknown = new CommandLineInformation();
+            unknown.ParseCommandParam(new[] { "Wizard" });
+            Assert.Equal(TaskStatus.None, unknown.eTaskStatus);
         }
     }
 }
