@@ -46,6 +46,46 @@ namespace System.Management
         internal ManagementObject(IDictionary<string, object> properties) : base(properties)
         {
         }
+
+        /// <summary>
+        /// The objects of the given class that this one is associated with: a disk's partitions
+        /// (Win32_DiskPartition), a partition's volumes (Win32_LogicalDisk).
+        /// </summary>
+        public ManagementObjectCollection GetRelated(string relatedClass)
+        {
+            return new ManagementObjectCollection(Win32DiskDrive.GetRelated(this, relatedClass));
+        }
+    }
+
+    /// <summary>
+    /// A WMI class of the local machine.
+    /// </summary>
+    public class ManagementClass : IDisposable
+    {
+        private readonly string _className;
+
+        /// <summary>
+        /// The class of the given name, such as Win32_DiskDrive.
+        /// </summary>
+        public ManagementClass(string className)
+        {
+            _className = className;
+        }
+
+        /// <summary>
+        /// The class's instances, each with all its properties.
+        /// </summary>
+        public ManagementObjectCollection GetInstances()
+        {
+            return new ManagementObjectCollection(Win32DiskDrive.GetInstances(_className));
+        }
+
+        /// <summary>
+        /// Holds nothing to free.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>

@@ -1,5 +1,7 @@
 // Stand-in for WMI's Win32_DiskDrive provider: each disk of this machine is a block device under
-// /sys/block with a device behind it (loop and RAM devices have none).
+// /sys/block with a device behind it (loop and RAM devices have none); its partitions
+// (Win32_DiskPartition) are the block device's partitions, and their volumes (Win32_LogicalDisk)
+// the places where /proc/mounts mounts them.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -13,6 +15,8 @@ namespace System.Management
     public static class Win32DiskDrive
     {
         private const string ClassName = "Win32_DiskDrive";
+        private const string PartitionClassName = "Win32_DiskPartition";
+        private const string VolumeClassName = "Win32_LogicalDisk";
 
         /// <summary>
         /// The folder of the block devices; a test may point it at a folder of its own.
@@ -41,8 +45,11 @@ namespace System.Management
                 bool usb = devicePath.Contains("/usb");
                 disks.Add(new ManagementObject(new Dictionary<string, object>
                 {
+                    { "__CLASS", ClassName },
                     { "DeviceID", "/dev/" + name },
                     { "Name", "/dev/" + name },
+                    { "Manufacturer", ReadValue(folder, "device/vendor") },
+                    { "SerialNumber", ReadValue(folder, "serial") },
                     { "Index", (uint)disks.Count },
                     { "Model", model },
                     { "Caption", model },
@@ -56,6 +63,51 @@ namespace System.Management
             }
 
             return disks;
+        }
+
+        /// <summary>
+        /// A disk's partitions, in the order of their numbers, or a partition's mounted volumes.
+        /// </summary>
+        internal static List<ManagementBaseObject> GetRelated(ManagementBaseObject source, string relatedClass)
+        {
+            string sourceClass = source["__CLASS"] as string;
+            string device = Path.GetFileName((string)source["DeviceID"]);
+            var related = new List<ManagementBaseObject>();
+            if (sourceClass == ClassName && string.Equals(relatedClass, PartitionClassName, StringComparison.OrdinalIgnoreCase))
+            {
+                string folder = Path.Combine(BlockFolder, device);
+                var partitions = Directory.GetDirectories(folder, device + "*").Where(part => File.Exists(Path.Combine(part, "partition"))).OrderBy(part => int.Parse(ReadValue(part, "partition")));
+                foreach (string part in partitions)
+                {
+                    related.Add(new ManagementObject(new Dictionary<string, object>
+                    {
+                        { "__CLASS", PartitionClassName },
+                        { "DeviceID", "/dev/" + Path.GetFileName(part) },
+                        { "Index", (uint)related.Count },
+                        { "StartingOffset", ulong.Parse("0" + ReadValue(part, "start")) * 512 },
+                        { "Size", ulong.Parse("0" + ReadValue(part, "size")) * 512 },
+                    }));
+                }
+            }
+            else if (sourceClass == PartitionClassName && string.Equals(relatedClass, VolumeClassName, StringComparison.OrdinalIgnoreCase))
+            {
+                foreach (string[] mount in File.ReadAllLines("/proc/mounts").Select(line => line.Split(' ')).Where(fields => fields.Length > 1 && fields[0] == "/dev/" + device))
+                {
+                    string mountPoint = mount[1].Replace("\\040", " ");
+                    related.Add(new ManagementObject(new Dictionary<string, object>
+                    {
+                        { "__CLASS", VolumeClassName },
+                        { "DeviceID", mountPoint },
+                        { "Name", mountPoint },
+                    }));
+                }
+            }
+            else
+            {
+                throw new NotSupportedException("Invalid association " + sourceClass + " to " + relatedClass);
+            }
+
+            return related;
         }
 
         private static string ReadValue(string folder, string file)
