@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Runtime.Serialization;
 using NBNetworkLib;
-using UtilityModule;
 
 namespace NBWcfRestLib.Files
 {

@@ -1,8 +1,6 @@
 using System.IO;
 using NBWcfRestLib;
-using NBWcfRestLib.Web;
 using NBNetworkLib;
-using UtilityModule;
 
 namespace NBWcfRestLib.Files
 {   

@@ -532,7 +532,7 @@ namespace NBWcfRestLib.Files
                 ChunkUploader uploader = new ChunkUploader(FileServiceInfo);
                 long correctOffset = 0;
                 string expireTime = string.Empty;
-                ErrorCode code = uploader.Init(uploadId, offset, out correctOffset, out expireTime);
+                ErrorCode code = uploader.Init(uploadId, offset, ref correctOffset, ref expireTime);
                 if (code != ErrorCode.OK)
                 {
                     if (ErrorCode.InvalidOffest == code)

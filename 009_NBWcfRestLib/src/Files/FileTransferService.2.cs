@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.ServiceModel;
+using System.ServiceModel.Web;
 using NBNetworkLib;
 
 using System.ServiceModel.Description;

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization.Json;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using BackItUp.DataModel;
 using NBNetworkLib;
 using NBWcfRestLib.Common;
 using Dalvetia.Dashboard.DevMngService;

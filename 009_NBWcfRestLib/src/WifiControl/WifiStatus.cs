@@ -7,6 +7,7 @@ using System.IO;
 using Dalvetia.Dashboard.DateModel;
 using System.Threading;
 using System.Linq;
+using LogHelper = NBWcfRestLib.Common.LogHelper;
 
 namespace NBWcfRestLib.WifiControl
 {
@@ -471,7 +472,7 @@ namespace NBWcfRestLib.WifiControl
             }
             
             // The found path is used only if the folder already exists; it is not created here.
-            string targetPath = DownloadPathHelper.FindTarget(plan.source, device.Letters, account, plan.planInfo.SaveFolderName);
+            string targetPath = DownloadPathHelper.FindTarget(plan.source, device.PartitionLetters.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList(), account, plan.planInfo.SaveFolderName);
 
             if (Directory.Exists(targetPath))
             {
@@ -502,7 +503,7 @@ namespace NBWcfRestLib.WifiControl
                 return;
             }
 
-            string targetPath = DownloadPathHelper.FindTarget(device.Letters.ToList());
+            string targetPath = DownloadPathHelper.FindTarget(device.PartitionLetters.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList());
 
             if (Directory.Exists(targetPath))
             {
