@@ -118,16 +118,16 @@ namespace NBWcfRestLib
         }
 
         /// <summary>
-        /// Only a path containing ":\" is measured, taking its first three characters as the drive
-        /// root, e.g. "E:\Backup" gives "E:\". Other paths, or a drive that is not ready, return 0.
+        /// Only a rooted path is measured, by the free space of its root's drive, e.g. "E:\Backup"
+        /// gives that of "E:\" ("/" on Linux). Other paths, or a drive that is not ready, return 0.
         /// </summary>
         public static long GetAvailableFreeSpace(string validTargetPath)
         {
             try
             {
-                if (validTargetPath.Contains(@":\"))
+                if (Path.IsPathRooted(validTargetPath))
                 {
-                    string driveStr = validTargetPath.Substring(0, 3);
+                    string driveStr = Path.GetPathRoot(validTargetPath);
                     DriveInfo driveInfo = new DriveInfo(driveStr);
                     if (driveInfo.IsReady)
                     {

@@ -12,7 +12,6 @@ using Dalvetia.Dashboard.DevMngService;
 using Dalvetia.Dashboard.DevMngService.DasManagementService.Interfaces;
 using Dalvetia.Dashboard.NordeRix;
 using Dalvetia.Dashboard.Utils;
-using Dalvetia.Dashboard.Utils.ProcessNamespace;
 using Dalvetia.Dashboard.Utils.ServiceControllerNamespace;
 using UserDataCollection.HttpHelper;
 using NBWcfRestLib.WifiControl;
