@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Dalvetia.Tests
 {
+    [Collection("DAS service")]
     public class NordeRixTests : IDisposable
     {
         private readonly LocalHttpServer server = new LocalHttpServer();
