@@ -151,6 +151,24 @@ namespace Dalvetia.Dashboard
             set { accountName = value; OnPropertyChanged("AccountName"); }
         }
 
+        /// <summary>The dashboard's cloud account, as the device list and its settings show it.</summary>
+        public CloudUserInfo CloudUserInfo { get; } = new CloudUserInfo();
+
+        /// <summary>The Dropbox account that the device list shows.</summary>
+        public CloudUserInfo DropBoxData { get; } = new CloudUserInfo();
+
+        /// <summary>The OneDrive account that the device list shows.</summary>
+        public CloudUserInfo OneDriveData { get; } = new CloudUserInfo();
+
+        /// <summary>The Google Drive account that the device list shows.</summary>
+        public CloudUserInfo GoogleDriveData { get; } = new CloudUserInfo();
+
+        /// <summary>The device list of the main window.</summary>
+        public DevicesViewModel DevicesViewModel
+        {
+            get { return DevicesViewModel.Instance; }
+        }
+
         /// <summary>Whether the mobile backup page's refresh button is shown.</summary>
         public bool IsShowRefreshButton
         {
