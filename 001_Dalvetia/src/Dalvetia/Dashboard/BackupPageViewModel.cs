@@ -24,7 +24,7 @@ using NBEngineLib;
 using Dalvetia.Dashboard.Devices;
 using Utilities;
 using Window = System.Windows.Window;
-using NasInfoHelper = Dalvetia.Dashboard.Devices.NasInfoHelper;
+using NasInfoHelper = Dalvetia.Dashboard.NasInfoHelper;
 using UserDataCollection;
 
 namespace Dalvetia.Dashboard{

@@ -518,9 +518,9 @@ namespace Dalvetia.Dashboard
             // collection, and UpdateList is not changed.
             foreach (IDeviceData dInfo in UpdateList)
             {
-                // Groups are emitted in this order: virtual disk, Dalvetia NAS, Dalvetia cloud,
+                // Groups are emitted in this order: Dalvetia DAS, Dalvetia NAS, Dalvetia cloud,
                 // other device, then every remaining type.
-                if (dInfo.DeviceType == DeviceType.eVirtualDisk)
+                if (dInfo.DeviceType == DeviceType.eDalvetiaDas)
                 {
                     VirtualDisk.Add(dInfo);
                 }

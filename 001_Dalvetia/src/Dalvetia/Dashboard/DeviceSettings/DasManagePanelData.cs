@@ -671,44 +671,44 @@ namespace Dalvetia.Dashboard.DeviceSettings
                     {
                         DiskPowerState currentDps = _devifServiceWrapper.GetSelectedDevicePowerSettings(false);
                         string power = "";
-                        // The value is reported as whole minutes. For example, Hour2 becomes
+                        // The value is reported as whole minutes. For example, TwoHours becomes
                         // "120". Values not listed here are reported as an empty string.
                         switch (currentDps)
                         {
                                 case DiskPowerState.Never:
                                     power = "never";
                                     break;
-                                case DiskPowerState.Min3:
+                                case DiskPowerState.ThreeMinutes:
                                     power = "3";
                                     break;
-                                case DiskPowerState.Min4:
+                                case DiskPowerState.FourMinutes:
                                     power = "4";
                                     break;
-                                case DiskPowerState.Min5:
+                                case DiskPowerState.FiveMinutes:
                                     power = "5";
                                     break;
-                                case DiskPowerState.Min10:
+                                case DiskPowerState.TenMinutes:
                                     power = "10";
                                     break;
-                                case DiskPowerState.Min15:
+                                case DiskPowerState.FifteenMinutes:
                                     power = "15";
                                     break;
-                                case DiskPowerState.Min30:
+                                case DiskPowerState.ThirtyMinutes:
                                     power = "30";
                                     break;
-                                case DiskPowerState.Hour1:
+                                case DiskPowerState.OneHour:
                                     power = "60";
                                     break;
-                                case DiskPowerState.Hour2:
+                                case DiskPowerState.TwoHours:
                                     power = "120";
                                     break;
-                                case DiskPowerState.Hour3:
+                                case DiskPowerState.ThreeHours:
                                     power = "180";
                                     break;
-                                case DiskPowerState.Hour4:
+                                case DiskPowerState.FourHours:
                                     power = "240";
                                     break;
-                                case DiskPowerState.Hour5:
+                                case DiskPowerState.FiveHours:
                                     power = "300";
                                     break;
                         }

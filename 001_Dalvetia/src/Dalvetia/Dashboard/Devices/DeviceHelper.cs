@@ -7,7 +7,6 @@ using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using Utilities;
 using Utilities.Log;
-using Microsoft.WindowsAPICodePack.Shell;
 using Dalvetia.Dashboard.Contract.DataItem;
 using BackItUp.Sns;
 using System.Windows.Controls.Primitives;

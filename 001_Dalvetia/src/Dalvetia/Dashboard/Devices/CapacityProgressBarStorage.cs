@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+
+namespace Dalvetia.Dashboard.Devices
+{
+    /// <summary>
+    /// The bar of a device's used capacity, from 0 to 100 percent.
+    /// </summary>
+    public class CapacityProgressBarStorage : ProgressBar
+    {
+        /// <summary>The used share of the capacity, from 0 to 100.</summary>
+        public double CapacityValue
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+    }
+}
