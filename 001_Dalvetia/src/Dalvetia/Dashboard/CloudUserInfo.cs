@@ -3,59 +3,58 @@ using Ellemex.BackItUp.Models;
 namespace Dalvetia.Dashboard
 {
     /// <summary>
-    /// The account of a cloud storage (the dashboard's own cloud, Dropbox, OneDrive, Google
-    /// Drive) that the device list and the device settings show: who is signed in, and the
-    /// account's space.
+    /// A cloud storage account as the device lists and backup targets show it: its address, its
+    /// password while signed in, and whether it is signed in.
     /// </summary>
     public class CloudUserInfo : ModelBase
     {
-        private bool _isLogin;
-        private string _emailAddress;
-        private string _userName;
-        private string _passwords;
-        private long _capacity;
-        private string _strCapacity;
-
-        /// <summary>Whether the account is signed in.</summary>
-        public bool IsLogin
-        {
-            get { return _isLogin; }
-            set { _isLogin = value; OnPropertyChanged("IsLogin"); }
-        }
+        private string emailAddress;
+        private string passwords;
+        private bool isLogin;
+        private string userName;
+        private long capacity;
+        private string strCapacity;
 
         /// <summary>The account's e-mail address.</summary>
         public string EmailAddress
         {
-            get { return _emailAddress; }
-            set { _emailAddress = value; OnPropertyChanged("EmailAddress"); }
+            get { return emailAddress; }
+            set { emailAddress = value; OnPropertyChanged("EmailAddress"); }
+        }
+
+        /// <summary>The account's password; cleared at sign-out.</summary>
+        public string Passwords
+        {
+            get { return passwords; }
+            set { passwords = value; OnPropertyChanged("Passwords"); }
+        }
+
+        /// <summary>Whether the account is signed in.</summary>
+        public bool IsLogin
+        {
+            get { return isLogin; }
+            set { isLogin = value; OnPropertyChanged("IsLogin"); }
         }
 
         /// <summary>The account's user name.</summary>
         public string UserName
         {
-            get { return _userName; }
-            set { _userName = value; OnPropertyChanged("UserName"); }
-        }
-
-        /// <summary>The account's password while signed in; null once signed out.</summary>
-        public string Passwords
-        {
-            get { return _passwords; }
-            set { _passwords = value; OnPropertyChanged("Passwords"); }
+            get { return userName; }
+            set { userName = value; OnPropertyChanged("UserName"); }
         }
 
         /// <summary>The account's space in bytes.</summary>
         public long Capacity
         {
-            get { return _capacity; }
-            set { _capacity = value; OnPropertyChanged("Capacity"); }
+            get { return capacity; }
+            set { capacity = value; OnPropertyChanged("Capacity"); }
         }
 
-        /// <summary>The used and total space as the dashboard shows them.</summary>
+        /// <summary>The used and total space as the device settings show them.</summary>
         public string StrCapacity
         {
-            get { return _strCapacity; }
-            set { _strCapacity = value; OnPropertyChanged("StrCapacity"); }
+            get { return strCapacity; }
+            set { strCapacity = value; OnPropertyChanged("StrCapacity"); }
         }
     }
 }
