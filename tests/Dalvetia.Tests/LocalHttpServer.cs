@@ -16,12 +16,18 @@ namespace Dalvetia.Tests
     {
         private readonly HttpListener listener = new HttpListener();
 
-        public LocalHttpServer()
+        /// <summary>
+        /// A server on port, or on a free port when port is 0.
+        /// </summary>
+        public LocalHttpServer(int port = 0)
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            if (port == 0)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
 
             Address = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(Address);
@@ -34,6 +40,11 @@ namespace Dalvetia.Tests
         public string Address { get; private set; }
 
         /// <summary>
+        /// The headers of the request that Answer answered last.
+        /// </summary>
+        public System.Collections.Specialized.NameValueCollection Headers { get; private set; }
+
+        /// <summary>
         /// Waits for the next request, answers it with status and reply, and returns its method,
         /// path and body.
         /// </summary>
@@ -42,6 +53,7 @@ namespace Dalvetia.Tests
             Task<HttpListenerContext> next = listener.GetContextAsync();
             Assert.True(next.Wait(TimeSpan.FromSeconds(30)), "no request reached the local server");
             HttpListenerContext context = next.Result;
+            Headers = context.Request.Headers;
 
             string body;
             using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))

@@ -1127,6 +1127,13 @@ namespace Dalvetia.Dashboard
             mediatorMessaging.NotifyColleagues<bool>("CloseMenuMessage", true);
         }
 
+        /// <summary>
+        /// A device chosen in the device list opens its settings page.
+        /// </summary>
+        private void listBoxDevices_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            MainWindowViewModel.Instance.DevicesViewModel.SelectedChangeCmd.Execute(new EventParameters(sender, e));
+        }
 
         private void customListItemButton_Loaded(object sender, RoutedEventArgs e)
         {
