@@ -11,7 +11,7 @@ namespace Utilities
     /// its tooltips and the graphics tier. They stand in the dashboard, so that the Utilities
     /// library stays free of WPF.
     /// </summary>
-    public static class DashboardUtilityFunctions
+    public static partial class DashboardUtilityFunctions
     {
         /// <summary>
         /// The dashboard's image named fileName (from its Resources/Images folder), or null when

@@ -31,5 +31,11 @@ namespace NBBridgeLib
         /// </summary>
         [DispId(3)]
         void StopTask([In, MarshalAs(UnmanagedType.BStr)] string bstrTaskName);
+
+        /// <summary>
+        /// Runs the named task now.
+        /// </summary>
+        [DispId(4)]
+        void RunTask([In, MarshalAs(UnmanagedType.BStr)] string bstrTaskName);
     }
 }
