@@ -1,5 +1,6 @@
 // Stand-in for WMI's System.Management, which Mono lacks: WMI objects and the searcher, answering
-// queries of Win32_DiskDrive from this machine's block devices.
+// queries of Win32_DiskDrive from this machine's block devices and of Win32_NetworkConnection from
+// its network mounts.
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -98,6 +99,32 @@ namespace System.Management
         /// The namespace path.
         /// </summary>
         public string Path { get; private set; }
+
+        /// <summary>
+        /// Connects to the namespace; the local machine's is always there.
+        /// </summary>
+        public void Connect()
+        {
+        }
+    }
+
+    /// <summary>
+    /// A WQL query.
+    /// </summary>
+    public class ObjectQuery
+    {
+        /// <summary>
+        /// The query of queryString, such as "select LocalName from Win32_NetworkConnection".
+        /// </summary>
+        public ObjectQuery(string queryString)
+        {
+            QueryString = queryString;
+        }
+
+        /// <summary>
+        /// The query's text.
+        /// </summary>
+        public string QueryString { get; private set; }
     }
 
     /// <summary>
@@ -116,10 +143,22 @@ namespace System.Management
         }
 
         /// <summary>
+        /// The searcher of query in scope (the local machine's namespace).
+        /// </summary>
+        public ManagementObjectSearcher(ManagementScope scope, ObjectQuery query) : this(query.QueryString)
+        {
+        }
+
+        /// <summary>
         /// The instances of the queried class, each with all its properties.
         /// </summary>
         public ManagementObjectCollection Get()
         {
+            if (string.Equals(_className, Win32NetworkConnection.ClassName, StringComparison.OrdinalIgnoreCase))
+            {
+                return new ManagementObjectCollection(Win32NetworkConnection.GetInstances());
+            }
+
             return new ManagementObjectCollection(Win32DiskDrive.GetInstances(_className));
         }
 

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
+using Dalvetia.Dashboard.Devices;
 using Dalvetia.Dashboard.Resource;
 using Ellemex.BackItUp.ViewModels;
 using Utilities;
@@ -60,6 +62,14 @@ namespace Dalvetia.Dashboard
 
         /// <summary>The settings of sharing to the social sites.</summary>
         public ShareSettings ShareSettings { get; private set; }
+
+        /// <summary>
+        /// The devices whose hidden and default marks the device settings set: the device list's.
+        /// </summary>
+        public IEnumerable<IDeviceData> DeviceDescriptions
+        {
+            get { return DeviceManager.DeviceListView; }
+        }
 
         /// <summary>
         /// Whether the settings are being read from the file; setters then store their value

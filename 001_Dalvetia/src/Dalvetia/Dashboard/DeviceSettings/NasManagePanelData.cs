@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Utilities;
+using Log = Utilities.Log;
 
 namespace Dalvetia.Dashboard.DeviceSettings
 {
