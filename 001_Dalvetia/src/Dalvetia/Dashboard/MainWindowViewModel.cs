@@ -27,6 +27,7 @@ namespace Dalvetia.Dashboard
         private bool isSaveEnableClick = true;
         private bool isLogin;
         private string accountName;
+        private readonly CloudUserInfo cloudUserInfo = new CloudUserInfo();
         private bool isShowRefreshButton;
         private NBEngineLib.Cloud_Type cloudSelectName;
 
@@ -151,6 +152,12 @@ namespace Dalvetia.Dashboard
             set { accountName = value; OnPropertyChanged("AccountName"); }
         }
 
+        /// <summary>The cloud storage account that the device lists and backup targets show.</summary>
+        public CloudUserInfo CloudUserInfo
+        {
+            get { return cloudUserInfo; }
+        }
+
         /// <summary>Whether the mobile backup page's refresh button is shown.</summary>
         public bool IsShowRefreshButton
         {
@@ -181,6 +188,37 @@ namespace Dalvetia.Dashboard
             {
                 handler(added, uniqueIds);
             }
+        }
+
+        /// <summary>
+        /// Shows the mobile backup page.
+        /// </summary>
+        public void gotoMobilePage()
+        {
+            navigationService.NavigateCommand.Execute(NavigationSourceName.MobileBackupTypeName);
+        }
+
+        /// <summary>
+        /// Reads the phone backup plans of the cloud account again and shows them on the mobile
+        /// backup page (MobileBackupViewModel.RefreshPlans), under the loading splash.
+        /// </summary>
+        public void OnRefreshMobilePlans()
+        {
+            TaskQueue queue = TaskQueueTable.Instance.GetTaskQueue("RefreshMobilePlans");
+            queue.Finished += OnMobilePlansRefreshed;
+            IsShowLoadingSpalash = true;
+            queue.AddTask(new GetAllPlanFromTimeTask());
+        }
+
+        private void OnMobilePlansRefreshed(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            ((TaskQueue)sender).Finished -= OnMobilePlansRefreshed;
+            if (!e.Cancel)
+            {
+                MobileBackupViewModel.Instance.CopyPlanList(Models.LocalDataManager.Instance.LocalMobileBackupPlans.ConvertAll(plan => new MobileBackupPlanUI(plan)));
+                MobileBackupViewModel.Instance.RefreshPlans();
+            }
+            IsShowLoadingSpalash = false;
         }
 
         private void GoHome()

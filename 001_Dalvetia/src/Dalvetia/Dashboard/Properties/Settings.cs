@@ -119,10 +119,10 @@ namespace Dalvetia.Dashboard.Properties
         }
 
         /// <summary>
-        /// The timeout of the cloud service's requests, in milliseconds.
+        /// The timeout of the cloud service's requests, in seconds.
         /// </summary>
         [UserScopedSetting]
-        [DefaultSettingValue("30000")]
+        [DefaultSettingValue("60")]
         public string MobileHttpTimeout
         {
             get { return (string)this["MobileHttpTimeout"]; }
