@@ -292,6 +292,10 @@ namespace Dalvetia.Dashboard.NordeRix
                 {
                     return MobileBackupPlanType.Wifi;
                 }
+                if (type == "periodic")
+                {
+                    return MobileBackupPlanType.PERIODIC;
+                }
                 return MobileBackupPlanType.None;
             }
         }
@@ -422,10 +426,18 @@ namespace Dalvetia.Dashboard.NordeRix
         Json
     }
 
+    /// <summary>
+    /// A plan's kind: from a cloud drive to a DAS (CLOUDTODAS), from the phone over Wi-Fi to a
+    /// DAS (WIFITODAS), or run periodically; the dashboard names the first two by their longer
+    /// names.
+    /// </summary>
     public enum MobileBackupPlanType
     {
         None,
         Wifi,
-        Cloud
+        Cloud,
+        PERIODIC,
+        CLOUDTODAS = Cloud,
+        WIFITODAS = Wifi
     }
 }

@@ -1077,7 +1077,7 @@ namespace Dalvetia.Dashboard
             {
                 // Only cloud plans are redrawn, because only their state depends on the cloud
                 // login.
-                if (plan.PlanWrapper.planInfo.BackupPlanType == MobileBackupPlanType.cloud)
+                if (plan.PlanWrapper.planInfo.BackupPlanType == MobileBackupPlanType.CLOUDTODAS)
                 {
                         plan.UpdateUI(plan.PlanWrapper, false);
                    
