@@ -8,6 +8,7 @@ using Dalvetia.Dashboard.Models;
 using Dalvetia.Dashboard.NordeRix;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
