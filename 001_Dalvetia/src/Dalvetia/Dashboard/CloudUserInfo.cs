@@ -11,6 +11,9 @@ namespace Dalvetia.Dashboard
         private string emailAddress;
         private string passwords;
         private bool isLogin;
+        private string userName;
+        private long capacity;
+        private string strCapacity;
 
         /// <summary>The account's e-mail address.</summary>
         public string EmailAddress
@@ -31,6 +34,27 @@ namespace Dalvetia.Dashboard
         {
             get { return isLogin; }
             set { isLogin = value; OnPropertyChanged("IsLogin"); }
+        }
+
+        /// <summary>The account's user name.</summary>
+        public string UserName
+        {
+            get { return userName; }
+            set { userName = value; OnPropertyChanged("UserName"); }
+        }
+
+        /// <summary>The account's space in bytes.</summary>
+        public long Capacity
+        {
+            get { return capacity; }
+            set { capacity = value; OnPropertyChanged("Capacity"); }
+        }
+
+        /// <summary>The used and total space as the device settings show them.</summary>
+        public string StrCapacity
+        {
+            get { return strCapacity; }
+            set { strCapacity = value; OnPropertyChanged("StrCapacity"); }
         }
     }
 }

@@ -27,7 +27,6 @@ namespace Dalvetia.Dashboard
         private bool isSaveEnableClick = true;
         private bool isLogin;
         private string accountName;
-        private readonly CloudUserInfo cloudUserInfo = new CloudUserInfo();
         private bool isShowRefreshButton;
         private NBEngineLib.Cloud_Type cloudSelectName;
 
@@ -152,10 +151,22 @@ namespace Dalvetia.Dashboard
             set { accountName = value; OnPropertyChanged("AccountName"); }
         }
 
-        /// <summary>The cloud storage account that the device lists and backup targets show.</summary>
-        public CloudUserInfo CloudUserInfo
+        /// <summary>The dashboard's cloud account, as the device list and its settings show it.</summary>
+        public CloudUserInfo CloudUserInfo { get; } = new CloudUserInfo();
+
+        /// <summary>The Dropbox account that the device list shows.</summary>
+        public CloudUserInfo DropBoxData { get; } = new CloudUserInfo();
+
+        /// <summary>The OneDrive account that the device list shows.</summary>
+        public CloudUserInfo OneDriveData { get; } = new CloudUserInfo();
+
+        /// <summary>The Google Drive account that the device list shows.</summary>
+        public CloudUserInfo GoogleDriveData { get; } = new CloudUserInfo();
+
+        /// <summary>The device list of the main window.</summary>
+        public DevicesViewModel DevicesViewModel
         {
-            get { return cloudUserInfo; }
+            get { return DevicesViewModel.Instance; }
         }
 
         /// <summary>Whether the mobile backup page's refresh button is shown.</summary>

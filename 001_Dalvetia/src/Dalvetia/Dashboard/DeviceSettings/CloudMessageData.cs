@@ -4,35 +4,36 @@ using Ellemex.BackItUp.Models;
 namespace Dalvetia.Dashboard.DeviceSettings
 {
     /// <summary>
-    /// The manage panel of a cloud drive in the device settings: a cloud drive has no LEDs, power,
-    /// drive test or thumbnails to manage, so it only shows its message.
+    /// The Manage panel of a cloud storage. A cloud has no drive test, thumbnails nor power
+    /// setting: those members throw, as the NAS panel's do.
     /// </summary>
     public class CloudMessageData : ModelBase, IManagePanelData
     {
-        /// <summary>
-        /// The IManagePanelData members below are not supported by this panel and throw.
-        /// </summary>
+        /// <summary>Whether the page opens on its Info tab.</summary>
+        public bool IsDisplayInfo { get; set; }
+
+        /// <summary>Not supported by a cloud.</summary>
         public void ClickTestFaildInfo()
         {
             throw new NotSupportedException();
         }
 
+        /// <summary>Not supported by a cloud.</summary>
         public void DriveTest(bool bFromInit)
         {
             throw new NotSupportedException();
         }
 
+        /// <summary>Not supported by a cloud.</summary>
         public void GetThumbnails(bool bFromInit)
         {
             throw new NotSupportedException();
         }
 
+        /// <summary>Not supported by a cloud.</summary>
         public void ResetPowerState()
         {
             throw new NotSupportedException();
         }
-
-        /// <summary>Whether the panel shows the device's information.</summary>
-        public bool IsDisplayInfo { get; set; }
     }
 }
