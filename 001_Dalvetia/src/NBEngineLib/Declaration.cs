@@ -516,6 +516,7 @@ namespace Dalvetia.Dashboard.Devices
 
         eOtherDevice,
 
+        ePC,
     }
 
     public delegate void DeviceListChangeEventHandler(bool bAdd, System.Collections.Generic.List<string> uniqueIds);
