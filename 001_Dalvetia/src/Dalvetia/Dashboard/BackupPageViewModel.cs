@@ -23,6 +23,7 @@ using Ellemex.BackItUp.ViewModels;
 using NBEngineLib;
 using Dalvetia.Dashboard.Devices;
 using Utilities;
+using Log = Utilities.Log;
 using Window = System.Windows.Window;
 using NasInfoHelper = Dalvetia.Dashboard.Devices.NasInfoHelper;
 using UserDataCollection;

@@ -223,7 +223,7 @@ namespace Dalvetia.Dashboard
             {
                 // Sets LastBackupTime again from LastUIJobData, so the status line reflects the
                 // last job even if SettingsViewModel was changed elsewhere since the setter ran.
-                SettingsViewModel.Instance.LastBackupTime = BackItUp.Common.Converters.JobDateTimeConverter.Parse(LastUIJobData.LastExecuted);
+                SettingsViewModel.Instance.LastBackupTime = BackItUp.Common.Converters.DateToStringConverter.Parse(LastUIJobData.LastExecuted);
             }
             // With no recorded backup time the line reads as the initial state; otherwise the
             // "updated" text is followed by the time.
@@ -316,7 +316,7 @@ namespace Dalvetia.Dashboard
         private void SetLastBackupTime(UIJobData lastUIJobData)
         {
 
-            SettingsViewModel.Instance.LastBackupTime = (lastUIJobData == null) ? string.Empty : BackItUp.Common.Converters.JobDateTimeConverter.Parse(lastUIJobData.LastExecuted);
+            SettingsViewModel.Instance.LastBackupTime = (lastUIJobData == null) ? string.Empty : BackItUp.Common.Converters.DateToStringConverter.Parse(lastUIJobData.LastExecuted);
 
 
         }

@@ -71,6 +71,33 @@ namespace Dalvetia.Dashboard
         public List<string> Paths { get; set; }
 
         /// <summary>
+        /// The folder that holds all the paths (for the personal files: the user's own folder);
+        /// null when there are none.
+        /// </summary>
+        public string Path
+        {
+            get
+            {
+                if (Paths == null || Paths.Count == 0)
+                {
+                    return null;
+                }
+
+                string folder = Paths[0];
+                while (folder != null && !Paths.TrueForAll(path => UtilityFunctions.IsPathIncluded(folder, path)))
+                {
+                    folder = System.IO.Path.GetDirectoryName(folder);
+                }
+                return folder;
+            }
+        }
+
+        /// <summary>
+        /// The extensions of the filetype's files, each followed by a comma ("jpg,png,")
+        /// </summary>
+        public string Filter { get; set; }
+
+        /// <summary>
         /// indicate whether is default paths
         /// </summary>
         public bool IsDefault { get; set; }
@@ -145,6 +172,14 @@ namespace Dalvetia.Dashboard
             // item belongs to the caller.
             UtilityFunctions.DisposeCOMObject(pathCollection);
             return pathListItem;
+        }
+
+        /// <summary>
+        /// The child items; null for a leaf
+        /// </summary>
+        public ObservableCollection<FileTypeItem> ChildItems
+        {
+            get { return _childItems; }
         }
 
         /// <summary>

@@ -12,6 +12,12 @@ namespace Dalvetia.Dashboard
         public SelectTargetsPage()
         {
             InitializeComponent();
+            DataContext = new SelectTargetsPageViewModel();
+        }
+
+        private void SubPaths_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ((SelectTargetsPageViewModel)DataContext).SelectionChangedCommand.Execute(sender);
         }
 
         private void Page_Loaded(object sender, RoutedEventArgs e)

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Windows.Threading;
 
 namespace Ellemex.BackItUp.ViewModels
 {
@@ -12,6 +13,12 @@ namespace Ellemex.BackItUp.ViewModels
         /// Raised after a property's value changed.
         /// </summary>
         public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The dispatcher of the thread that created the view model (the dashboard's), which
+        /// work from other threads goes through to reach the bindings.
+        /// </summary>
+        public Dispatcher Dispatcher { get; } = Dispatcher.CurrentDispatcher;
 
         /// <summary>
         /// Tells bindings that the named property changed.
