@@ -447,8 +447,9 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
-        /// Disabled when the target disk's root paths cannot be found. Otherwise the result depends
-        /// on the remainder of BackupIsRunningOnType modulo the WiFi flag being non-zero.
+        /// Disabled when the target disk's root paths cannot be found. Otherwise enabled when no
+        /// backup runs, or when the running ones are not Wi-Fi backups alone (BackupIsRunningOnType
+        /// is not a multiple of the WiFi flag).
         /// </summary>
         private bool CanBackup()
         {
@@ -458,7 +459,7 @@ namespace Dalvetia.Dashboard
                 return false;
             }
 
-            return !(MobileBackupViewModel.Instance.BackupIsRunningOnType % MobileBackupViewModel.BackupOnType.WiFi == 0);
+            return MobileBackupViewModel.Instance.BackupIsRunningOnType == MobileBackupViewModel.BackupOnType.None || !(MobileBackupViewModel.Instance.BackupIsRunningOnType % MobileBackupViewModel.BackupOnType.WiFi == 0);
         }
 
         /// <summary>
