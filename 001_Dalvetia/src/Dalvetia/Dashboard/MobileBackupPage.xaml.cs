@@ -116,6 +116,19 @@ namespace Dalvetia.Dashboard
 
 			// Set the cursor to the end of the input.
 			var me = sender as PasswordBox;
+			// A password can't be bound: each box hands its own to the view model.
+			if (me == loginPassword)
+			{
+				MobileBackupViewModel.Instance.LoginPassword = me.Password;
+			}
+			else if (me == newPassword)
+			{
+				MobileBackupViewModel.Instance.RegisterPassword = me.Password;
+			}
+			else
+			{
+				MobileBackupViewModel.Instance.RegisterConfirmPassword = me.Password;
+			}
 			SetPasswordBoxSelection(me, me.Password.Length + 1, me.Password.Length + 1);
         }
 
