@@ -4,7 +4,6 @@ using Ellemex.BackItUp.Navigation;
 using Dalvetia.Dashboard.FileExplorer.Data;
 using Dalvetia.Dashboard.FileExplorer.Interface;
 using Dalvetia.Dashboard.Restore;
-using Microsoft.VisualBasic.FileIO;
 using Ellemex.BackItUp.ViewModels;
 using System;
 using System.Collections.Generic;

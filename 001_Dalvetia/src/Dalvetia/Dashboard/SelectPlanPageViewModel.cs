@@ -1,6 +1,4 @@
 using BackItUp.Common;
-using Microsoft.WindowsAPICodePack.Dialogs;
-using Microsoft.WindowsAPICodePack.Shell;
 using NBEngineLib;
 using Newtonsoft.Json.Linq;
 using Ellemex.BackItUp.Commands;
@@ -398,7 +396,7 @@ namespace Dalvetia.Dashboard {
                                         ProductLabel = device.ProductLabel,
                                         ProductID = device.ProductID,
                                         Image = device.MiddleImage,
-                                        VolumeSerialNumber = device.DeviceType == DeviceType.eDalvetiaCloud ? 0 : rootPath.GetVolumeSerialNumber()
+                                        VolumeSerialNumber = device.DeviceType == DeviceType.eDalvetiaCloud ? 0 : UtilityFunctions.GetVolumeSerialNumber(rootPath)
                                     };
                                     allPartitions.Add(partitionData);
                                 }

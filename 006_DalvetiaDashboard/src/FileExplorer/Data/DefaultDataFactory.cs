@@ -5,7 +5,7 @@ using System.Linq;
 
 using Dalvetia.Dashboard.FileExplorer.Interface;
 using Dalvetia.Dashboard.FileExplorer.Shell;
-using Utilities;
+using Log = Utilities.Log;
 
 namespace Dalvetia.Dashboard.FileExplorer.Data
 {
