@@ -29,6 +29,9 @@ namespace Dalvetia.Dashboard
         private string accountName;
         private bool isShowRefreshButton;
         private NBEngineLib.Cloud_Type cloudSelectName;
+        private WebAccessLoginHelper dropboxObject;
+        private WebAccessLoginHelper oneDriveObject;
+        private WebAccessLoginHelper googleDriveObject;
 
         private MainWindowViewModel()
         {
@@ -164,6 +167,30 @@ namespace Dalvetia.Dashboard
             get { return cloudSelectName; }
             set { cloudSelectName = value; OnPropertyChanged("CloudSelectName"); }
         }
+
+        /// <summary>The Dropbox account among the devices; null when the drive has no client.</summary>
+        public WebAccessLoginHelper DropboxObject
+        {
+            get { return dropboxObject ?? (dropboxObject = WebAccessLoginHelper.Create(Contract.DataItem.SnsSite.Dropbox)); }
+        }
+
+        /// <summary>The OneDrive account among the devices; null when the drive has no client.</summary>
+        public WebAccessLoginHelper OneDriveObject
+        {
+            get { return oneDriveObject ?? (oneDriveObject = WebAccessLoginHelper.Create(Contract.DataItem.SnsSite.OneDrive)); }
+        }
+
+        /// <summary>The Google Drive account among the devices; null when the drive has no client.</summary>
+        public WebAccessLoginHelper GoogleDriveObject
+        {
+            get { return googleDriveObject ?? (googleDriveObject = WebAccessLoginHelper.Create(Contract.DataItem.SnsSite.GoogleDrive)); }
+        }
+
+        /// <summary>
+        /// The engine's online service while a cloud transfer uses it, so that a page can cancel
+        /// the transfer's downloads; null otherwise.
+        /// </summary>
+        public object OnlineService { get; set; }
 
         /// <summary>
         /// The restore wizard's page that is open, so that a page which is left and shown again

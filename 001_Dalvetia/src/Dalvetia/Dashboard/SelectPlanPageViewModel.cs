@@ -23,6 +23,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Utilities.Log;
+using static BackItUp.App;
 using Screen = System.Windows.Forms.Screen;
 using Dalvetia.Dashboard.DependencyInjection;
 using Utilities;
@@ -115,6 +116,7 @@ namespace Dalvetia.Dashboard {
                         }
                     }
                 }
+                OnPropertyChanged("PlanListCollection");
                 OnPropertyChanged("IsValidData");
                 OnPropertyChanged("Title");
                 OnPropertyChanged("ToolTipString");
@@ -1044,7 +1046,7 @@ namespace Dalvetia.Dashboard {
                 uiJobData.Data = null;
                 planViewModel = new PlanListItemViewModel()
                 {
-                    ShowBackground = (PlanListCollection.Count > 0 && PlanListCollection[0].ShowBackground != 0) ? 0 : 1,
+                    ShowBackground = (PlanListCollection.Count > 0 && PlanListCollection[0].ShowBackground != 0) ? CellColor.NoColor : CellColor.Shader,
                     IsVirtualPlan = true,
                     UIJobData = uiJobData
                 };
