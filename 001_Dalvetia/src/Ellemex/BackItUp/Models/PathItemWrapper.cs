@@ -73,6 +73,9 @@ namespace Ellemex.BackItUp.Models
         /// <summary>True for a NAS's public share.</summary>
         public bool bPublic { get; set; }
 
+        /// <summary>The folder under the target that a sync plan copies to.</summary>
+        public string RootFolderName { get; set; }
+
         /// <summary>The engine's item for a path given as text (a source folder).</summary>
         public static IPathItem Converter(string path)
         {

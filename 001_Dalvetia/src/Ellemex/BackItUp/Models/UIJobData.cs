@@ -66,6 +66,7 @@ namespace Ellemex.BackItUp.Models
                     Name = GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOBNAME);
                     JobGuid = GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOBGUID);
                     JobFilePath = GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUPFILEPATH);
+                    BackupDateTime = GetDate(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_LATEST_DATE);
                 }
                 OnPropertyChanged("Data");
             }
@@ -76,6 +77,12 @@ namespace Ellemex.BackItUp.Models
 
         /// <summary>The plan's unique id; the backups of a plan carry the plan's.</summary>
         public string JobGuid { get; set; }
+
+        /// <summary>The unique id of a backup.</summary>
+        public string BackupGuid
+        {
+            get { return GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_GUID); }
+        }
 
         /// <summary>The file of the plan or of the backup.</summary>
         public string JobFilePath { get; set; }
@@ -99,10 +106,7 @@ namespace Ellemex.BackItUp.Models
         }
 
         /// <summary>When the backup was made (for a plan: its latest backup).</summary>
-        public DateTime BackupDateTime
-        {
-            get { return GetDate(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_LATEST_DATE); }
-        }
+        public DateTime BackupDateTime { get; set; }
 
         /// <summary>When the plan starts (its schedule's start).</summary>
         public DateTime JobStartDate
@@ -173,6 +177,9 @@ namespace Ellemex.BackItUp.Models
 
         /// <summary>The product id of the target the plan was last saved to (Dropbox, a DAS...).</summary>
         public string targetType { get; set; }
+
+        /// <summary>The folder under the target that a sync plan last copied to.</summary>
+        public string rootFolder { get; set; }
 
         #endregion
 
