@@ -523,6 +523,28 @@ namespace Dalvetia.Dashboard
             return maskBorder.Child;
         }
 
+        /// <summary>
+        /// Offers a sync plan on the drives that were just plugged (DetectSyncDevice on the mask);
+        /// drives plugged while it shows join its list.
+        /// </summary>
+        private void ShowPluggedDrives()
+        {
+            Sync.SyncDevice[] plugged = DeviceManager.FindPluggedDrives();
+            if (plugged.Length == 0 || !SettingsViewModel.Instance.FeturesSettings.IsSupportSyncFeature)
+            {
+                return;
+            }
+            Sync.DetectSyncDevice shown = GetMaskContent() as Sync.DetectSyncDevice;
+            if (shown != null)
+            {
+                ((Sync.DetectedSyncDeviceViewModel)shown.DataContext).Update(plugged);
+                return;
+            }
+            Sync.DetectSyncDevice detect = new Sync.DetectSyncDevice();
+            ((Sync.DetectedSyncDeviceViewModel)detect.DataContext).Init(plugged);
+            ShowMask(detect);
+        }
+
         public void ExecuteCommandNextInstance(string args1, string args2)
         {
             // This can be called from any thread. BeginInvoke queues ExecuteCommand on the UI
@@ -1208,6 +1230,10 @@ namespace Dalvetia.Dashboard
 
             CheckIfDBAgentDiscoveredANewVersion();
             StartWizard();
+
+            // The drives there now are known; those plugged later are offered a sync plan.
+            DeviceManager.FindPluggedDrives();
+            DeviceChanged += ShowPluggedDrives;
         }
 
         /// <summary>

@@ -130,7 +130,7 @@ namespace Dalvetia.Dashboard
                     // pattern. For example, visible, hidden, visible rows get 1, unchanged, 0.
                     if (!p.IsHidden)
                     {
-                        p.ShowBackground = showBackground ? 1 : 0;
+                        p.ShowBackground = showBackground ? CellColor.Shader : CellColor.NoColor;
                         showBackground = showBackground ? false : true;
                     }
                 });
@@ -171,7 +171,7 @@ namespace Dalvetia.Dashboard
             {
                 if (!p.IsHidden)
                 {
-                    p.ShowBackground = showBackground ? 1 : 0;
+                    p.ShowBackground = showBackground ? CellColor.Shader : CellColor.NoColor;
                     showBackground = showBackground ? false : true;
                 }
             });
@@ -769,7 +769,7 @@ namespace Dalvetia.Dashboard
                     {
                         // This striping is provisional. ReOrderPlanList recomputes it for the
                         // whole list at the end.
-                        planListItemViewModel.ShowBackground = toggleBackground ? 1 : 0;
+                        planListItemViewModel.ShowBackground = toggleBackground ? CellColor.Shader : CellColor.NoColor;
                         toggleBackground = toggleBackground ? false : true;
 
                         planListItemViewModel.JobExecutionStatus = e.JobStatus;

@@ -12,7 +12,6 @@ using Ellemex.BackItUp.ViewModels;
 using NBEngineLib;
 using Dalvetia.Dashboard.DASServiceWrapper;
 using Dalvetia.Dashboard.Controls;
-using JobType = Ellemex.BackItUp.Models.JobType;
 using Dalvetia.Dashboard.Utils;
 using Utilities;
 
@@ -36,7 +35,7 @@ namespace Dalvetia.Dashboard
             // Loads the plan list first if it has not been loaded yet, so the first RefreshStatus
             // counts real plans instead of an empty list.
             if (!DataManager.Instance.SyncJobListInitialized)
-                SyncPageViewModel.Instance.RefreshPlanListCollectionManually();
+                SyncPageViewModel.Instance.RefreshPlanListCollectionManually(null);
         }
 
         /// <summary />
@@ -234,7 +233,7 @@ namespace Dalvetia.Dashboard
 
         private static void SetLastSyncTime(UIJobData lastUIJobData)
         {
-            SettingsViewModel.Instance.LastSyncTime = lastUIJobData == null ? string.Empty : JobDateTimeConverter.Parse(lastUIJobData.LastExecuted);
+            SettingsViewModel.Instance.LastSyncTime = lastUIJobData == null ? string.Empty : DateToStringConverter.Parse(lastUIJobData.LastExecuted);
         }
 
 

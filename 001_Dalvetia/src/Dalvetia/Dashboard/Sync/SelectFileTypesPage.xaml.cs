@@ -19,6 +19,16 @@ namespace Dalvetia.Dashboard.Sync
             DataContext = new SelectFileTypesPageViewModel(userControlSourceSelection);
             userControlSourceSelection.FileExplorerLoadingCompletedChanged += new FileExplorerLoadingCompletedEventhandle(FileExplorerLoadingCompletedChanged);
         }
+
+        private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // Only the tab control's own change counts, not those of the lists inside its tabs.
+            if (e.Source == sender && IsLoaded)
+            {
+                ((SelectFileTypesPageViewModel)DataContext).SelectionChangedCommand.Execute(sender);
+            }
+        }
+
         void FileExplorerLoadingCompletedChanged()
         {
             // Dispatcher.Invoke blocks the raising thread until the callback has run on the page's

@@ -93,14 +93,14 @@ namespace Dalvetia.Dashboard.Sync
                 List<NasMapPath> nasMapPaths = new List<NasMapPath>();
                 foreach (NasMapPath item in path)
                 {
-                    if (item.PathType == NasPathType.Shared)
+                    if (item.PathType == NasPathType.Public)
                     {
                         nasMapPaths.Add(item);
                     }
 
                 }
 
-                // Only descriptions of shared map paths that are non-empty become selectable sub
+                // Only descriptions of public map paths that are non-empty become selectable sub
                 // paths; with none the entry is disabled.
                 var subPaths = from o in nasMapPaths select o.PathDescription into o where !String.IsNullOrEmpty(o) select o;
                 if (subPaths != null && subPaths.FirstOrDefault() != null)
@@ -149,10 +149,10 @@ namespace Dalvetia.Dashboard.Sync
                             VolumeSerialNumber = UtilityFunctions.GetVolumeSerialNumber(letter),
                             RootFolder = str,
                         };
-                        if (item3.PathType == NasPathType.Shared)
+                        if (item3.PathType == NasPathType.Public)
                         {
-                            // The parent entry takes the volume serial of the shared drive; with
-                            // several shared paths the last one wins.
+                            // The parent entry takes the volume serial of the public share's drive; with
+                            // several public paths the last one wins.
                             _partitionData.VolumeSerialNumber = UtilityFunctions.GetVolumeSerialNumber(letter);
 
                         }
@@ -161,7 +161,7 @@ namespace Dalvetia.Dashboard.Sync
                     }
                 }
 
-                // Sub partitions are rebuilt from all map paths, shared or private, so the save
+                // Sub partitions are rebuilt from all map paths, public or private, so the save
                 // step can find any selected share's drive.
                 _partitionData.SubPartitionDatas = partitions;
                 List<string> subPath = _partitionData.SubPaths;
@@ -208,7 +208,7 @@ namespace Dalvetia.Dashboard.Sync
             if (nasInfo != null)
             {
                 // After a sign-in the private share becomes the selected sub path, overriding the
-                // shared one picked while refreshing.
+                // public one picked while refreshing.
                 NasMapPath item = nasInfo.MapPaths.FirstOrDefault(o => o.PathType == NasPathType.Private);
                 if (item != null)
                 {
@@ -252,8 +252,8 @@ namespace Dalvetia.Dashboard.Sync
 
             AdvanceOptionsProductLabel = partitionData.ProductLabel + partitionData.RootPathDescription;
 
-            string beforeTotal = FileSizeToStringConverter.Parse(partitionData.TotalSize);
-            string beforeFree = FileSizeToStringConverter.Parse(partitionData.FreeSpace);
+            string beforeTotal = UtilityFunctions.CoverterCapacityToString(partitionData.TotalSize, true, true);
+            string beforeFree = UtilityFunctions.CoverterCapacityToString(partitionData.FreeSpace, true, true);
             this.AdvanceOptionsFreeSpace = string.Format(UtilityFunctions.LoadString("IDS_DRIVE_CAPACITY"), beforeFree, beforeTotal);
 
 
@@ -708,7 +708,7 @@ namespace Dalvetia.Dashboard.Sync
                 }
                 else
                 {
-                    List<string> partitionRoots = device.PartitionsRootPath;
+                    IEnumerable<string> partitionRoots = device.PartitionsRootPath;
                     if (partitionRoots != null)
                     {
                         foreach (string rootPath in partitionRoots)
@@ -967,7 +967,7 @@ namespace Dalvetia.Dashboard.Sync
                             }
                         }
                     }
-                    if (partitionData.DeviceType == DeviceType.eDalvetiaDAS)
+                    if (partitionData.DeviceType == DeviceType.eDalvetiaDas)
                     {
                         PathItemWrapper wrapper = new PathItemWrapper
                         {

@@ -22,6 +22,7 @@ namespace Ellemex.BackItUp.Models
             Path = item.GetProperty(NB_PATH_ITEM_PROPERTY.NB_PATH_ITEM_PROPERTY_PATH) as string;
             object volumeSN = item.GetProperty(NB_PATH_ITEM_PROPERTY.NB_PATH_ITEM_PROPERTY_VOLUME_SERIAL_NUMBER);
             VolumeSN = volumeSN == null ? 0 : System.Convert.ToInt64(volumeSN);
+            RootFolderName = item.GetProperty(NB_PATH_ITEM_PROPERTY.NB_PATH_ITEM_PROPERTY_ROOTPATH) as string;
         }
 
         /// <summary>
@@ -73,6 +74,9 @@ namespace Ellemex.BackItUp.Models
         /// <summary>True for a NAS's public share.</summary>
         public bool bPublic { get; set; }
 
+        /// <summary>The folder under a sync plan's target (Path) that the plan copies into.</summary>
+        public string RootFolderName { get; set; }
+
         /// <summary>The engine's item for a path given as text (a source folder).</summary>
         public static IPathItem Converter(string path)
         {
@@ -88,6 +92,7 @@ namespace Ellemex.BackItUp.Models
             item.SetProperty(NB_PATH_ITEM_PROPERTY.NB_PATH_ITEM_PROPERTY_NAME, wrapper.Name);
             item.SetProperty(NB_PATH_ITEM_PROPERTY.NB_PATH_ITEM_PROPERTY_DEVICE_UID, wrapper.DeviceUId);
             item.SetProperty(NB_PATH_ITEM_PROPERTY.NB_PATH_ITEM_PROPERTY_VOLUME_SERIAL_NUMBER, wrapper.VolumeSN);
+            item.SetProperty(NB_PATH_ITEM_PROPERTY.NB_PATH_ITEM_PROPERTY_ROOTPATH, wrapper.RootFolderName);
             return item;
         }
     }

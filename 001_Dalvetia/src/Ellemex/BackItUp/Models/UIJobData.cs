@@ -171,8 +171,17 @@ namespace Ellemex.BackItUp.Models
             }
         }
 
+        /// <summary>The serial numbers of the devices that the plan's targets lie on.</summary>
+        public IEnumerable<string> TargetDeviceIds
+        {
+            get { return TargetPaths == null ? Enumerable.Empty<string>() : TargetPaths.Where(list => list.Paths != null).SelectMany(list => list.Paths).Select(path => path.DeviceUId); }
+        }
+
         /// <summary>The product id of the target the plan was last saved to (Dropbox, a DAS...).</summary>
         public string targetType { get; set; }
+
+        /// <summary>The folder on its target that a sync plan was last saved to copy into.</summary>
+        public string rootFolder { get; set; }
 
         #endregion
 
