@@ -72,7 +72,7 @@ namespace Dalvetia.Dashboard
 
         /// <summary>
         /// The folder that holds all the paths (for the personal files: the user's own folder);
-        /// null when there are none.
+        /// null when there are none. Setting it makes that folder the one path.
         /// </summary>
         public string Path
         {
@@ -90,6 +90,7 @@ namespace Dalvetia.Dashboard
                 }
                 return folder;
             }
+            set { Paths = new List<string> { value }; }
         }
 
         /// <summary>

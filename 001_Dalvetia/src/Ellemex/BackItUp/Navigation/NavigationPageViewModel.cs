@@ -59,7 +59,7 @@ namespace Ellemex.BackItUp.Navigation
                 return ResultCode.OK;
             }
 
-            EditBackupNavigationHost host;
+            NavigationHostBase host;
             switch ((NavigationSourceType)stepMyself.SourceId)
             {
                 case NavigationSourceType.BackupSubNavigation:
@@ -72,6 +72,16 @@ namespace Ellemex.BackItUp.Navigation
                         new NavigationStep(NavigationSourceName.SelectSchedulePageTypeName, null)
                     };
                     returnPage = NavigationSourceName.BackupPageTypeName;
+                    break;
+                case NavigationSourceType.SyncSubNavigation:
+                    UIJobData syncPlan = stepMyself.UserData as UIJobData;
+                    host = syncPlan == null ? new NewSyncNavigationHost() : new EditSyncNavigationHost(syncPlan);
+                    Steps = new List<INavigationStep>
+                    {
+                        new NavigationStep(NavigationSourceName.SyncSelectFileTypesPageName, null),
+                        new NavigationStep(NavigationSourceName.SyncSelectTargetsPageName, null)
+                    };
+                    returnPage = NavigationSourceName.SyncPageTypeName;
                     break;
                 default:
                     return ResultCode.InvalidParams;
