@@ -25,7 +25,7 @@ using Dalvetia.Dashboard.Devices;
 using Utilities;
 using Log = Utilities.Log;
 using Window = System.Windows.Window;
-using NasInfoHelper = Dalvetia.Dashboard.Devices.NasInfoHelper;
+using NasInfoHelper = Dalvetia.Dashboard.NasInfoHelper;
 using UserDataCollection;
 
 namespace Dalvetia.Dashboard{

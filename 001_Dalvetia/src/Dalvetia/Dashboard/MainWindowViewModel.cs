@@ -151,6 +151,24 @@ namespace Dalvetia.Dashboard
             set { accountName = value; OnPropertyChanged("AccountName"); }
         }
 
+        /// <summary>The dashboard's cloud account, as the device list and its settings show it.</summary>
+        public CloudUserInfo CloudUserInfo { get; } = new CloudUserInfo();
+
+        /// <summary>The Dropbox account that the device list shows.</summary>
+        public CloudUserInfo DropBoxData { get; } = new CloudUserInfo();
+
+        /// <summary>The OneDrive account that the device list shows.</summary>
+        public CloudUserInfo OneDriveData { get; } = new CloudUserInfo();
+
+        /// <summary>The Google Drive account that the device list shows.</summary>
+        public CloudUserInfo GoogleDriveData { get; } = new CloudUserInfo();
+
+        /// <summary>The device list of the main window.</summary>
+        public DevicesViewModel DevicesViewModel
+        {
+            get { return DevicesViewModel.Instance; }
+        }
+
         /// <summary>Whether the mobile backup page's refresh button is shown.</summary>
         public bool IsShowRefreshButton
         {
@@ -181,6 +199,37 @@ namespace Dalvetia.Dashboard
             {
                 handler(added, uniqueIds);
             }
+        }
+
+        /// <summary>
+        /// Shows the mobile backup page.
+        /// </summary>
+        public void gotoMobilePage()
+        {
+            navigationService.NavigateCommand.Execute(NavigationSourceName.MobileBackupTypeName);
+        }
+
+        /// <summary>
+        /// Reads the phone backup plans of the cloud account again and shows them on the mobile
+        /// backup page (MobileBackupViewModel.RefreshPlans), under the loading splash.
+        /// </summary>
+        public void OnRefreshMobilePlans()
+        {
+            TaskQueue queue = TaskQueueTable.Instance.GetTaskQueue("RefreshMobilePlans");
+            queue.Finished += OnMobilePlansRefreshed;
+            IsShowLoadingSpalash = true;
+            queue.AddTask(new GetAllPlanFromTimeTask());
+        }
+
+        private void OnMobilePlansRefreshed(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            ((TaskQueue)sender).Finished -= OnMobilePlansRefreshed;
+            if (!e.Cancel)
+            {
+                MobileBackupViewModel.Instance.CopyPlanList(Models.LocalDataManager.Instance.LocalMobileBackupPlans.ConvertAll(plan => new MobileBackupPlanUI(plan)));
+                MobileBackupViewModel.Instance.RefreshPlans();
+            }
+            IsShowLoadingSpalash = false;
         }
 
         private void GoHome()
