@@ -62,6 +62,16 @@ namespace Dalvetia.Tests
         }
 
         [Fact]
+        public void ACancelFromTheSharePage_ReachesTheUploadWorkerAsTheCancelOfItsUploads()
+        {
+            SnsCallback callback = Request(new TaskItem { Site = SnsSite.Facebook, TaskID = "3", TaskType = TaskType.Cancel, WorkType = WorkType.UserMaintaince });
+
+            Assert.Equal(WorkType.Upload, callback.WorkType);
+            Assert.True(callback.TaskCompletedCallback.IsAllTaskCompleted);
+            Assert.Equal(TaskState.UserCanceled, callback.TaskCompletedCallback.TaskState);
+        }
+
+        [Fact]
         public void GetHistoryRecords_ReplaysTheResultsKeptWhileTheDashboardWasAwayOnce()
         {
             HistoryFileHelper.CleanHistoryRecords(SnsSite.Facebook);

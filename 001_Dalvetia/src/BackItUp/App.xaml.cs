@@ -5,6 +5,7 @@ using System.Windows;
 using BackItUp.Messaging;
 using Dalvetia.Dashboard;
 using Dalvetia.Dashboard.DependencyInjection;
+using Dalvetia.Dashboard.Uploader.Online;
 using Ellemex.Framework.Wpf;
 using Microsoft.Win32;
 using NBEngineLib;
@@ -15,8 +16,9 @@ namespace BackItUp
 {
     /// <summary>
     /// The dashboard's start: it sets the user's language and the strings, creates the backup
-    /// engine's objects and the mediator, keeps the command line, loads the dependency container
-    /// and shows the main window, to which it passes the engine's job events.
+    /// engine's objects and the mediator, keeps the command line, loads the dependency container,
+    /// starts the SNS workers with WebAdapter listening to them, and shows the main window, to
+    /// which it passes the engine's job events.
     /// </summary>
     public partial class App : EllemexApplication
     {
@@ -102,6 +104,8 @@ namespace BackItUp
             NBPreferences = new Preferences();
 
             new AssemblyLoader().AutoLoad();
+            WebAdapter.Instance.Subscribe(Dispatcher);
+            ThreadManager snsWorkers = ThreadManager.Instance;
 
             MainWindow mainWindow = new MainWindow();
             MainWindow = mainWindow;
@@ -116,10 +120,11 @@ namespace BackItUp
         }
 
         /// <summary>
-        /// Lets the engine go when the dashboard ends.
+        /// Ends the SNS workers and lets the engine go when the dashboard ends.
         /// </summary>
         protected override void OnExit(ExitEventArgs e)
         {
+            ThreadManager.Instance.Destory();
             if (NBEngine != null)
             {
                 NBEngine.ExitInstance();

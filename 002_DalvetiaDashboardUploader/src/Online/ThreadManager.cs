@@ -97,9 +97,12 @@ namespace Dalvetia.Dashboard.Uploader.Online
             switch (workType)
             {
                 case WorkType.Share:
+                case WorkType.eUpload:
+                case WorkType.UserMaintaince:
                     return WorkType.Upload;
                 case WorkType.Save:
                 case WorkType.SavingFiles:
+                case WorkType.eBackup:
                     return WorkType.Download;
                 case WorkType.GetNewFiles:
                     return WorkType.ForGetNewFiles;

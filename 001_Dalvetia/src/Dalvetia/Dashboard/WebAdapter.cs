@@ -143,6 +143,59 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
+        /// Hands the results that the workers publish through WebManager (the SNS callbacks, the
+        /// cloud downloads' progress, the mobile backup's log lines and the cloud access errors) to
+        /// this adapter, on the thread of dispatcher.
+        /// </summary>
+        public void Subscribe(Dispatcher dispatcher)
+        {
+            WebManager.Instance.Subscribe<SnsCallback>(result => dispatcher.BeginInvoke(new Action(() => Receive(result))));
+            WebManager.Instance.Subscribe<TaskProgress>(result => dispatcher.BeginInvoke(new Action(() => Receive(result))));
+            WebManager.Instance.Subscribe<MobileBackupLogParm>(result => dispatcher.BeginInvoke(new Action(() => Receive(result))));
+            WebManager.Instance.Subscribe<WebAccessError>(result => dispatcher.BeginInvoke(new Action(() => Receive(result))));
+        }
+
+        /// <summary>
+        /// Hands a result of the workers to the part of the dashboard that shows it.
+        /// </summary>
+        private void Receive(object result)
+        {
+            if (result is SnsCallback)
+            {
+                SnsCallback snsCallback = result as SnsCallback;
+                if (null != snsCallback)
+                {
+                    Utilities.Log.Loger.WriteLine("WebAdapter.Dispatch Receive callback, WorkType: {0}, Site: {1}", snsCallback.WorkType.ToString(), snsCallback.Site.ToString());
+                    this.ProcessSnsCallback(snsCallback);
+                }
+            }
+            else if (result is TaskProgress)
+            {
+                TaskProgress taskProgress = result as TaskProgress;
+                if (null != taskProgress)
+                {
+                    WebAccessManager.Instance.UpdateProgress(taskProgress);
+                }
+            }
+            else if (result is MobileBackupLogParm)
+            {
+                MobileBackupLogParm parm = result as MobileBackupLogParm;
+                if (null != parm)
+                {
+                    MobileBackupLog.Instance.Write(parm);
+                }
+            }
+            else if (result is WebAccessError)
+            {
+                WebAccessError error = result as WebAccessError;
+                if (null != error)
+                {
+                    MobileBackupViewModel.Instance.RefreshCloudLoginStatus();
+                }
+            }
+        }
+
+        /// <summary>
         /// [MultiThread]Dispatch the data
         /// </summary>
         /// <param name="data"></param>
@@ -172,44 +225,7 @@ namespace Dalvetia.Dashboard
                     return result;
                 }, data);
 
-                var taskCompleted = taskPrepareData.ContinueWith(obj =>
-                {
-                    if (obj.Result is SnsCallback)
-                    {
-                        SnsCallback snsCallback = obj.Result as SnsCallback;
-                        if (null != snsCallback)
-                        {
-                            Utilities.Log.Loger.WriteLine("WebAdapter.Dispatch Receive callback, WorkType: {0}, Site: {1}", snsCallback.WorkType.ToString(), snsCallback.Site.ToString());
-                            this.ProcessSnsCallback(snsCallback);
-                        }
-                    }
-                    else if (obj.Result is TaskProgress)
-                    {
-                        TaskProgress taskProgress = obj.Result as TaskProgress;
-                        if (null != taskProgress)
-                        {
-                            WebAccessManager.Instance.UpdateProgress(taskProgress);
-                        }
-                    }
-                    else if (obj.Result is MobileBackupLogParm)
-                    {
-                        MobileBackupLogParm parm = obj.Result as MobileBackupLogParm;
-                        if (null != parm)
-                        {
-                            MobileBackupLog.Instance.Write(parm);
-                        }
-                    }
-                    else if (obj.Result is WebAccessError)
-                    {
-                        WebAccessError error = obj.Result as WebAccessError;
-                        if (null != error)
-                        {
-                            MobileBackupViewModel.Instance.RefreshCloudLoginStatus();
-                        }
-                    }
-
-                    return;
-                }, TaskScheduler.FromCurrentSynchronizationContext());
+                var taskCompleted = taskPrepareData.ContinueWith(obj => Receive(obj.Result), TaskScheduler.FromCurrentSynchronizationContext());
 
                 var taskWhenException = taskCompleted.ContinueWith(ex =>
                 {
@@ -266,6 +282,7 @@ namespace Dalvetia.Dashboard
                 return;
             }
 
+            ToDashboardNames(snsCallback);
             switch (snsCallback.WorkType)
             {
                 case WorkType.WriteLog:
@@ -316,6 +333,70 @@ namespace Dalvetia.Dashboard
                 case WorkType.UpdateLatestDateTime:
                     UpdateLatestDateTime(snsCallback.Site, snsCallback.WebSiteInfo);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The workers name a result by the work that they ran and by how it ended; the dashboard
+        /// reads it by what it asked for. Renames the callback's work, end state and reason in place.
+        /// </summary>
+        private static void ToDashboardNames(SnsCallback snsCallback)
+        {
+            switch (snsCallback.WorkType)
+            {
+                case WorkType.CheckNetworkAndLoginState:
+                case WorkType.ForceCheckNetworkAndLoginState:
+                    snsCallback.WorkType = WorkType.GetAccountState;
+                    break;
+                case WorkType.QueryNetworkAndLoginState:
+                    snsCallback.WorkType = WorkType.UpdateLatestDateTime;
+                    break;
+                case WorkType.ForceGetAlbumList:
+                    snsCallback.WorkType = WorkType.GetAllAlbumList;
+                    break;
+                case WorkType.QueryRunning:
+                    snsCallback.WorkType = WorkType.GetStatus;
+                    break;
+                case WorkType.QueryRunning0:
+                    snsCallback.WorkType = WorkType.WriteLog;
+                    break;
+                case WorkType.ForGetNewFiles:
+                    snsCallback.WorkType = WorkType.GetNewFilesCount;
+                    break;
+                case WorkType.ForGetNewFilesFromWeb:
+                    snsCallback.WorkType = WorkType.GetFileList;
+                    break;
+                case WorkType.AutoUpload:
+                    snsCallback.WorkType = WorkType.UploadStarted;
+                    break;
+            }
+
+            if (null != snsCallback.TaskCompletedCallback)
+            {
+                switch (snsCallback.TaskCompletedCallback.TaskState)
+                {
+                    case DataItem.TaskState.UserPaused:
+                        snsCallback.TaskCompletedCallback.TaskState = DataItem.TaskState.Pause;
+                        break;
+                    case DataItem.TaskState.UserCanceled:
+                        snsCallback.TaskCompletedCallback.TaskState = DataItem.TaskState.Cancelled;
+                        break;
+                    case DataItem.TaskState.SystemHalted:
+                        snsCallback.TaskCompletedCallback.TaskState = DataItem.TaskState.Halted;
+                        break;
+                    case DataItem.TaskState.Failed:
+                        snsCallback.TaskCompletedCallback.TaskState = DataItem.TaskState.Error;
+                        break;
+                }
+            }
+
+            if (snsCallback.Reason == CallbackReason.NoNetwork)
+            {
+                snsCallback.Reason = CallbackReason.MakeOffline;
+            }
+            else if (snsCallback.Reason == CallbackReason.DiskIsFull)
+            {
+                snsCallback.Reason = CallbackReason.DriveDisconnect;
             }
         }
 
@@ -628,7 +709,7 @@ namespace Dalvetia.Dashboard
 
                                 try
                                 {
-                                    if (null != fileInfo.ErrorInfo && fileInfo.ErrorInfo.ErrorCode != ErrorCode.OK && fileInfo.ErrorInfo.ErrorCode != ErrorCode.EInvalidImageType)
+                                    if (null != fileInfo.ErrorInfo && fileInfo.ErrorInfo.ToErrorCodeEnum() != ErrorCode.OK && fileInfo.ErrorInfo.ToErrorCodeEnum() != ErrorCode.EInvalidImageType)
                                     {
                                         isNotSpport = false;
                                         break;
@@ -731,7 +812,7 @@ namespace Dalvetia.Dashboard
                         failedCount++;
                         try
                         {
-                            if (null != fileInfo.ErrorInfo && fileInfo.ErrorInfo.ErrorCode != ErrorCode.OK)
+                            if (null != fileInfo.ErrorInfo && fileInfo.ErrorInfo.ToErrorCodeEnum() != ErrorCode.OK)
                             {
                                 resultStatus.Add(fileInfo.FilePath + CONST_LOG_SPACE + string.Format(Utilities.UtilityFunctions.LoadString("IDS_LOG_SHARE_FAILED"), fileInfo.ErrorInfo.ErrorCode.ToString()));
                             }
@@ -750,7 +831,7 @@ namespace Dalvetia.Dashboard
                         failedCount++;
                         try
                         {
-                            if (null != fileInfo.ErrorInfo && fileInfo.ErrorInfo.ErrorCode != ErrorCode.OK)
+                            if (null != fileInfo.ErrorInfo && fileInfo.ErrorInfo.ToErrorCodeEnum() != ErrorCode.OK)
                             {
                                 resultStatus.Add(fileInfo.DestPath + CONST_LOG_SPACE + string.Format(Utilities.UtilityFunctions.LoadString("IDS_LOG_SAVE_FAILED"), fileInfo.ErrorInfo.ErrorCode.ToString()));
                             }

@@ -170,13 +170,13 @@ namespace Dalvetia.Dashboard.SNSBLL
                         // Category and label swap with the entry point: Share uses "Share
                         // Facebook"/"Share", others use "Save"/"Facebook". Action is 1 for sign
                         // in, 2 for sign out.
-                        AnalyticsHelper.TrackEvent(type == LoginEntryPoint.Share ? "Share Facebook" : "Save", isLogin ? 1 : 2, type == LoginEntryPoint.Share ? "Share" : "Facebook", isLogin ? "Sign in" : "Sign out", "0");
+                        AnalyticsHelper.TrackEvent(type == LoginEntryPoint.SharePage ? "Share Facebook" : "Save", isLogin ? 1 : 2, type == LoginEntryPoint.SharePage ? "Share" : "Facebook", isLogin ? "Sign in" : "Sign out", "0");
                         break;
                     case SnsSite.Flickr:
-                        AnalyticsHelper.TrackEvent(type == LoginEntryPoint.Share ? "Share Flickr" : "Save", isLogin ? 1 : 2, type == LoginEntryPoint.Share ? "Share" : "Flickr", isLogin ? "Sign in" : "Sign out", "0");
+                        AnalyticsHelper.TrackEvent(type == LoginEntryPoint.SharePage ? "Share Flickr" : "Save", isLogin ? 1 : 2, type == LoginEntryPoint.SharePage ? "Share" : "Flickr", isLogin ? "Sign in" : "Sign out", "0");
                         break;
                     case SnsSite.Youtube:
-                        AnalyticsHelper.TrackEvent(type == LoginEntryPoint.Share ? "Share YouTube" : "Save", isLogin ? 1 : 2, type == LoginEntryPoint.Share ? "Share" : "YouTube", isLogin ? "Sign in" : "Sign out", "0");
+                        AnalyticsHelper.TrackEvent(type == LoginEntryPoint.SharePage ? "Share YouTube" : "Save", isLogin ? 1 : 2, type == LoginEntryPoint.SharePage ? "Share" : "YouTube", isLogin ? "Sign in" : "Sign out", "0");
                         break;
                     default:
                         break;

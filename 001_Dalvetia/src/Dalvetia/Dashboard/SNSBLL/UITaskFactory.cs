@@ -31,12 +31,13 @@ namespace Dalvetia.Dashboard.SNSBLL {
             else if (workType == WorkType.ForceCheckNetworkAndLoginState) {
                 CreateForceCheckNetworkAndLoginStateTask(snsSite);
             }
-            else if (workType == WorkType.BackupAll) {
-                // BackupAll is published as GetNewFiles and BackupAllNow as ForceGetNewFiles, so
-                // the WorkType sent differs from the one requested.
+            else if (workType == WorkType.BackupAll || workType == WorkType.GetNewFilesCount) {
+                // BackupAll (and the count of new files) is published as GetNewFiles, and
+                // BackupAllNow (and the list of new files) as ForceGetNewFiles, so the WorkType sent
+                // differs from the one requested.
                 CreateGetNewFilesTask(snsSite);
             }
-            else if (workType == WorkType.BackupAllNow) {
+            else if (workType == WorkType.BackupAllNow || workType == WorkType.GetFileList) {
                 CreateForceGetNewFilesTask(snsSite);
             }
             else if (workType == WorkType.GetAlbumList) {
@@ -45,11 +46,11 @@ namespace Dalvetia.Dashboard.SNSBLL {
             else if (workType == WorkType.ForceGetAlbumList) {
                 CreateForceGetAlbumListTask(snsSite);
             }
-            else if (workType == WorkType.QueryRunningTask) {
+            else if (workType == WorkType.QueryRunningTask || workType == WorkType.GetStatus) {
 
                 CreateQueryRunningTask(snsSite);
             }
-            else if (workType == WorkType.GetNewestDateTimePhotoRecords) {
+            else if (workType == WorkType.GetNewestDateTimePhotoRecords || workType == WorkType.UpdateLatestDateTime) {
                 CreateGetLatestDateTimeTask(snsSite);
             }
             else if (workType == WorkType.LogOut) {

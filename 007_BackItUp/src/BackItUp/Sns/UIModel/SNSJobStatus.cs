@@ -1,7 +1,9 @@
 namespace BackItUp.Sns.UIModel
 {
     /// <summary>
-    /// The state of a service's share or save job, as the dashboard shows it.
+    /// The state of a service's share or save job, as the dashboard shows it. The pages name the
+    /// same state in several ways; each such name stands for the first of its group (Start,
+    /// ProcessInData, Paused, TimedOut, Cancelled, Faulted, Completed), which WebAdapter sets.
     /// </summary>
     public enum SNSJobStatus
     {
@@ -12,37 +14,53 @@ namespace BackItUp.Sns.UIModel
         AccountRemoved,
         Enabled,
         Scheduled,
-        eJobScheduled,
-        Waiting,
         Waiting_Connection,
         Holding,
         Preparing,
-        QueryFiles,
+
+        /// <summary>Queued, or started and not sending yet.</summary>
         Start,
-        JOB_STATUS_RUNNING,
-        eJobRunning,
+        eJobScheduled = Start,
+        QueryFiles = Start,
+        eQuota = Start,
+        Waiting = Start,
+        Resume = Start,
+
+        /// <summary>Sending or receiving files.</summary>
         ProcessInData,
+        JOB_STATUS_RUNNING = ProcessInData,
+        eJobRunning = ProcessInData,
+        Upload = ProcessInData,
+        Uploading = ProcessInData,
+        eDownloading = ProcessInData,
+
         NBEProcessing,
         NBEProcessing_Waiting,
-        Upload,
-        Uploading,
-        eDownloading,
-        eQuota,
         Pausing,
+
+        /// <summary>Paused by the user.</summary>
         Paused,
-        eJobPaused,
-        Resume,
-        eInterrupt,
-        eJobHalted,
+        eJobPaused = Paused,
+        eInterrupt = Paused,
+
         Out_Of_Space,
+
+        /// <summary>Halted (the network or the drive went away).</summary>
         TimedOut,
+        eJobHalted = TimedOut,
+
+        /// <summary>Cancelled by the user.</summary>
         Cancelled,
-        eCanceled,
-        eJobCanceled,
+        eCanceled = Cancelled,
+        eJobCanceled = Cancelled,
+
+        /// <summary>Ended with an error.</summary>
         Faulted,
-        eFail,
-        eJobFailed,
+        eFail = Faulted,
+        eJobFailed = Faulted,
+
+        /// <summary>Ended.</summary>
         Completed,
-        eDownloadComplete
+        eDownloadComplete = Completed
     }
 }
