@@ -57,7 +57,7 @@ namespace Dalvetia.Tests
                 UITaskFactory.CreateTask(SnsSite.Facebook, WorkType.UpdateLatestDateTime);
             });
 
-            Assert.Equal(new[] { WorkType.QueryRunningTask, WorkType.GetNewFiles, WorkType.ForceGetNewFiles, WorkType.GetNewestDateTimePhotoRecords }, published.ConvertAll(t => t.WorkType));
+            Assert.Equal(new[] { WorkType.QueryRunningTask, WorkType.GetNewFiles, WorkType.ForceGetNewFiles, WorkType.GetNewestDateTimePhotoRecords }, published.ConvertAll(t => t.WorkType).ToArray());
         }
     }
 }
