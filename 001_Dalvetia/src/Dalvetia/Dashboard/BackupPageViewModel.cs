@@ -23,8 +23,9 @@ using Ellemex.BackItUp.ViewModels;
 using NBEngineLib;
 using Dalvetia.Dashboard.Devices;
 using Utilities;
+using Log = Utilities.Log;
 using Window = System.Windows.Window;
-using NasInfoHelper = Dalvetia.Dashboard.Devices.NasInfoHelper;
+using NasInfoHelper = Dalvetia.Dashboard.NasInfoHelper;
 using UserDataCollection;
 
 namespace Dalvetia.Dashboard{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using Ellemex.BackItUp.ViewModels;
@@ -1077,7 +1078,7 @@ namespace Dalvetia.Dashboard
             {
                 // Only cloud plans are redrawn, because only their state depends on the cloud
                 // login.
-                if (plan.PlanWrapper.planInfo.BackupPlanType == MobileBackupPlanType.cloud)
+                if (plan.PlanWrapper.planInfo.BackupPlanType == MobileBackupPlanType.CLOUDTODAS)
                 {
                         plan.UpdateUI(plan.PlanWrapper, false);
                    
