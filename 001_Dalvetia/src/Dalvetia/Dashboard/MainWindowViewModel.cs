@@ -29,6 +29,9 @@ namespace Dalvetia.Dashboard
         private string accountName;
         private bool isShowRefreshButton;
         private NBEngineLib.Cloud_Type cloudSelectName;
+        private WebAccessLoginHelper dropboxObject;
+        private WebAccessLoginHelper oneDriveObject;
+        private WebAccessLoginHelper googleDriveObject;
 
         private MainWindowViewModel()
         {
@@ -183,6 +186,30 @@ namespace Dalvetia.Dashboard
             set { cloudSelectName = value; OnPropertyChanged("CloudSelectName"); }
         }
 
+        /// <summary>The Dropbox account among the devices; null when the drive has no client.</summary>
+        public WebAccessLoginHelper DropboxObject
+        {
+            get { return dropboxObject ?? (dropboxObject = WebAccessLoginHelper.Create(Contract.DataItem.SnsSite.Dropbox)); }
+        }
+
+        /// <summary>The OneDrive account among the devices; null when the drive has no client.</summary>
+        public WebAccessLoginHelper OneDriveObject
+        {
+            get { return oneDriveObject ?? (oneDriveObject = WebAccessLoginHelper.Create(Contract.DataItem.SnsSite.OneDrive)); }
+        }
+
+        /// <summary>The Google Drive account among the devices; null when the drive has no client.</summary>
+        public WebAccessLoginHelper GoogleDriveObject
+        {
+            get { return googleDriveObject ?? (googleDriveObject = WebAccessLoginHelper.Create(Contract.DataItem.SnsSite.GoogleDrive)); }
+        }
+
+        /// <summary>
+        /// The engine's online service while a cloud transfer uses it, so that a page can cancel
+        /// the transfer's downloads; null otherwise.
+        /// </summary>
+        public object OnlineService { get; set; }
+
         /// <summary>
         /// The restore wizard's page that is open, so that a page which is left and shown again
         /// knows it.
@@ -199,6 +226,37 @@ namespace Dalvetia.Dashboard
             {
                 handler(added, uniqueIds);
             }
+        }
+
+        /// <summary>
+        /// Shows the mobile backup page.
+        /// </summary>
+        public void gotoMobilePage()
+        {
+            navigationService.NavigateCommand.Execute(NavigationSourceName.MobileBackupTypeName);
+        }
+
+        /// <summary>
+        /// Reads the phone backup plans of the cloud account again and shows them on the mobile
+        /// backup page (MobileBackupViewModel.RefreshPlans), under the loading splash.
+        /// </summary>
+        public void OnRefreshMobilePlans()
+        {
+            TaskQueue queue = TaskQueueTable.Instance.GetTaskQueue("RefreshMobilePlans");
+            queue.Finished += OnMobilePlansRefreshed;
+            IsShowLoadingSpalash = true;
+            queue.AddTask(new GetAllPlanFromTimeTask());
+        }
+
+        private void OnMobilePlansRefreshed(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            ((TaskQueue)sender).Finished -= OnMobilePlansRefreshed;
+            if (!e.Cancel)
+            {
+                MobileBackupViewModel.Instance.CopyPlanList(Models.LocalDataManager.Instance.LocalMobileBackupPlans.ConvertAll(plan => new MobileBackupPlanUI(plan)));
+                MobileBackupViewModel.Instance.RefreshPlans();
+            }
+            IsShowLoadingSpalash = false;
         }
 
         private void GoHome()

@@ -1,6 +1,4 @@
 using BackItUp.Common;
-using Microsoft.WindowsAPICodePack.Dialogs;
-using Microsoft.WindowsAPICodePack.Shell;
 using NBEngineLib;
 using Newtonsoft.Json.Linq;
 using Ellemex.BackItUp.Commands;
@@ -25,6 +23,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Utilities.Log;
+using static BackItUp.App;
 using Screen = System.Windows.Forms.Screen;
 using Dalvetia.Dashboard.DependencyInjection;
 using Utilities;
@@ -117,6 +116,7 @@ namespace Dalvetia.Dashboard {
                         }
                     }
                 }
+                OnPropertyChanged("PlanListCollection");
                 OnPropertyChanged("IsValidData");
                 OnPropertyChanged("Title");
                 OnPropertyChanged("ToolTipString");
@@ -398,7 +398,7 @@ namespace Dalvetia.Dashboard {
                                         ProductLabel = device.ProductLabel,
                                         ProductID = device.ProductID,
                                         Image = device.MiddleImage,
-                                        VolumeSerialNumber = device.DeviceType == DeviceType.eDalvetiaCloud ? 0 : rootPath.GetVolumeSerialNumber()
+                                        VolumeSerialNumber = device.DeviceType == DeviceType.eDalvetiaCloud ? 0 : UtilityFunctions.GetVolumeSerialNumber(rootPath)
                                     };
                                     allPartitions.Add(partitionData);
                                 }
@@ -1046,7 +1046,7 @@ namespace Dalvetia.Dashboard {
                 uiJobData.Data = null;
                 planViewModel = new PlanListItemViewModel()
                 {
-                    ShowBackground = (PlanListCollection.Count > 0 && PlanListCollection[0].ShowBackground != 0) ? 0 : 1,
+                    ShowBackground = (PlanListCollection.Count > 0 && PlanListCollection[0].ShowBackground != 0) ? CellColor.NoColor : CellColor.Shader,
                     IsVirtualPlan = true,
                     UIJobData = uiJobData
                 };
