@@ -149,10 +149,28 @@ namespace Dalvetia.Dashboard
         /// </summary>
         public void Subscribe(Dispatcher dispatcher)
         {
-            WebManager.Instance.Subscribe<SnsCallback>(result => dispatcher.BeginInvoke(new Action(() => Receive(result))));
-            WebManager.Instance.Subscribe<TaskProgress>(result => dispatcher.BeginInvoke(new Action(() => Receive(result))));
-            WebManager.Instance.Subscribe<MobileBackupLogParm>(result => dispatcher.BeginInvoke(new Action(() => Receive(result))));
-            WebManager.Instance.Subscribe<WebAccessError>(result => dispatcher.BeginInvoke(new Action(() => Receive(result))));
+            WebManager.Instance.Subscribe<SnsCallback>(result => Post(dispatcher, result));
+            WebManager.Instance.Subscribe<TaskProgress>(result => Post(dispatcher, result));
+            WebManager.Instance.Subscribe<MobileBackupLogParm>(result => Post(dispatcher, result));
+            WebManager.Instance.Subscribe<WebAccessError>(result => Post(dispatcher, result));
+        }
+
+        /// <summary>
+        /// Has dispatcher's thread receive result; a failure is logged, as Dispatch does.
+        /// </summary>
+        private void Post(Dispatcher dispatcher, object result)
+        {
+            dispatcher.BeginInvoke(new Action(() =>
+            {
+                try
+                {
+                    Receive(result);
+                }
+                catch (Exception e)
+                {
+                    Utilities.Log.Loger.WriteLine("WebAdapter Receive Exception: " + e);
+                }
+            }));
         }
 
         /// <summary>
