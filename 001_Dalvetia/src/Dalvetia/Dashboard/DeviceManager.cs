@@ -29,8 +29,6 @@ namespace Dalvetia.Dashboard
     /// </summary>
     public static class DeviceManager
     {
-        private const string SsdpAddress = "239.255.255.250";
-        private const int SsdpPort = 1900;
         private const int NasSearchSeconds = 5;
 
         private static readonly object listLock = new object();
@@ -41,13 +39,11 @@ namespace Dalvetia.Dashboard
         private static UdpClient nasSearch;
 
         /// <summary>
-        /// Asks the DAS service for its drives, starts looking for NAS boxes and follows the
-        /// device changes of the main window.
+        /// Asks the DAS service for its drives and starts looking for NAS boxes.
         /// </summary>
         static DeviceManager()
         {
             FindPluggedDrives();
-            MainWindow.DeviceChanged += OnDeviceChanged;
             try
             {
                 deviceManagementService = Container.Instance.Resolve<IDeviceManagementService>();
@@ -105,11 +101,12 @@ namespace Dalvetia.Dashboard
 
         /// <summary>
         /// The folder (under the device folder) that holds the pictures of the NAS with that UDN:
-        /// the NAS's model, when the folder has one for it; empty otherwise.
+        /// the model's, when the folder has one for it; empty otherwise.
         /// </summary>
         public static string GetNasFolderName(string udn)
         {
-            NasDeviceInfo nas = NasInfoHelper.GetNasByID(udn);
+            NasDeviceInfo nas = DeviceListView.Where(o => o.DeviceType == DeviceType.eDalvetiaNas).Select(o => NasInfoHelper.GetNasByID(o.UniqueId))
+                .FirstOrDefault(o => o != null && !string.IsNullOrEmpty(udn) && udn.Replace("uuid:", string.Empty).StartsWith(o.DeviceUDN, StringComparison.OrdinalIgnoreCase));
             if (nas == null || string.IsNullOrEmpty(nas.ModelName) || !Directory.Exists(Path.Combine(UtilityFunctions.DeviceFolderPath, nas.ModelName)))
             {
                 return string.Empty;
@@ -118,16 +115,19 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
-        /// Searches the network for NAS boxes (UPnP root devices) and adds each one that answers
-        /// the NAS's own requests; the search runs in the background for a few seconds.
+        /// Searches the network for NAS boxes (UPnP root devices, at the NasSearchAddress setting)
+        /// and adds each one that answers the NAS's own requests; the search runs in the
+        /// background for a few seconds.
         /// </summary>
         public static void StartDetectNas()
         {
             try
             {
+                string address = Properties.Settings.Default.NasSearchAddress;
                 UdpClient search = new UdpClient(0);
-                byte[] request = Encoding.ASCII.GetBytes("M-SEARCH * HTTP/1.1\r\nHOST: " + SsdpAddress + ":" + SsdpPort + "\r\nMAN: \"ssdp:discover\"\r\nMX: 3\r\nST: upnp:rootdevice\r\n\r\n");
-                search.Send(request, request.Length, new IPEndPoint(IPAddress.Parse(SsdpAddress), SsdpPort));
+                byte[] request = Encoding.ASCII.GetBytes("M-SEARCH * HTTP/1.1\r\nHOST: " + address + "\r\nMAN: \"ssdp:discover\"\r\nMX: 3\r\nST: upnp:rootdevice\r\n\r\n");
+                int colon = address.LastIndexOf(':');
+                search.Send(request, request.Length, new IPEndPoint(IPAddress.Parse(address.Substring(0, colon)), int.Parse(address.Substring(colon + 1))));
                 nasSearch = search;
                 new Thread(() => ReceiveNasAnswers(search)) { IsBackground = true, Name = "NAS search" }.Start();
             }
@@ -220,10 +220,10 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
-        /// A drive came or went: the NAS shares whose drive letters are gone are taken off their
-        /// NAS.
+        /// A drive came or went (the main window's device change): the NAS shares whose drive
+        /// letters are gone are taken off their NAS.
         /// </summary>
-        private static void OnDeviceChanged()
+        public static void OnDeviceChanged()
         {
             var changed = new List<string>();
             NasDeviceInfo nas;
@@ -357,15 +357,13 @@ namespace Dalvetia.Dashboard
                 XmlNamespaceManager names = new XmlNamespaceManager(description.NameTable);
                 names.AddNamespace("u", "urn:schemas-upnp-org:device-1-0");
                 XmlNode deviceNode = description.SelectSingleNode("/u:root/u:device", names);
-                string udn = deviceNode == null ? null : deviceNode.SelectSingleNode("u:UDN", names).InnerText.Trim();
-                if (string.IsNullOrEmpty(udn) || NasInfoHelper.GetNasByID(udn.Replace("uuid:", string.Empty)) != null)
+                string udn = deviceNode == null ? null : deviceNode.SelectSingleNode("u:UDN", names).InnerText.Trim().Replace("uuid:", string.Empty);
+                if (string.IsNullOrEmpty(udn))
                 {
                     return;
                 }
-                udn = udn.Replace("uuid:", string.Empty);
                 var nas = new NasDeviceInfo
                 {
-                    UniqueId = udn,
                     DeviceUDN = udn.Substring(0, Math.Max(0, udn.LastIndexOf('-'))),
                     IP = new Uri(location).Host,
                     FriendlyName = deviceNode.SelectSingleNode("u:friendlyName", names).InnerText.Trim(),
@@ -387,6 +385,7 @@ namespace Dalvetia.Dashboard
                 {
                     return;
                 }
+                nas.UniqueId = nas.SerialNumber;
                 string publicShare = string.Format(@"\\{0}\Public", nas.IP);
                 string letter = NasMapHelper.GetMapLetter(publicShare);
                 if (!string.IsNullOrEmpty(letter))

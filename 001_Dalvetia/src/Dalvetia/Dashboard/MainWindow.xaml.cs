@@ -1231,9 +1231,11 @@ namespace Dalvetia.Dashboard
             CheckIfDBAgentDiscoveredANewVersion();
             StartWizard();
 
-            // The drives there now are known; those plugged later are offered a sync plan.
+            // The drives there now are known; those plugged later are offered a sync plan, and
+            // the NAS shares whose drive letters go are forgotten.
             DeviceManager.FindPluggedDrives();
             DeviceChanged += ShowPluggedDrives;
+            DeviceChanged += DeviceManager.OnDeviceChanged;
         }
 
         /// <summary>

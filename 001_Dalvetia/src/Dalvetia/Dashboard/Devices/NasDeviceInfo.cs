@@ -11,13 +11,13 @@ namespace Dalvetia.Dashboard.Devices
     {
         private List<NasMapPath> mapPaths = new List<NasMapPath>();
 
-        /// <summary>The NAS's UPnP device name (its UDN without "uuid:"), its id in the device list.</summary>
+        /// <summary>The NAS's id in the device list (its serial number), by which NasInfoHelper keeps it.</summary>
         public string UniqueId { get; set; }
 
         /// <summary>The model's part of the UDN (the UDN without its last, per-box group).</summary>
         public string DeviceUDN { get; set; }
 
-        /// <summary>The NAS's serial number.</summary>
+        /// <summary>The NAS's serial number (its UDN, for a model that tells none).</summary>
         public string SerialNumber { get; set; }
 
         /// <summary>The NAS's firmware version.</summary>

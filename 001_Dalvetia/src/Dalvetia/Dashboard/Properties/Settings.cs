@@ -174,6 +174,17 @@ namespace Dalvetia.Dashboard.Properties
         }
 
         /// <summary>
+        /// Where the NAS search (UPnP's discovery request) is sent: address and port.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("239.255.255.250:1900")]
+        public string NasSearchAddress
+        {
+            get { return (string)this["NasSearchAddress"]; }
+            set { this["NasSearchAddress"] = value; }
+        }
+
+        /// <summary>
         /// An address that replaces every NAS's address when set (a test NAS).
         /// </summary>
         [UserScopedSetting]
