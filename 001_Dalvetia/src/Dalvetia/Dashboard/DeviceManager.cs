@@ -11,6 +11,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using Dalvetia.Dashboard.DependencyInjection;
 using Dalvetia.Dashboard.Devices;
+using Dalvetia.Dashboard.DeviceSettings;
 using Dalvetia.Dashboard.DevMngService;
 using Dalvetia.Dashboard.DevMngService.DasManagementService.Interfaces;
 using Dalvetia.Dashboard.Resource;
@@ -101,17 +102,17 @@ namespace Dalvetia.Dashboard
 
         /// <summary>
         /// The folder (under the device folder) that holds the pictures of the NAS with that UDN:
-        /// the model's, when the folder has one for it; empty otherwise.
+        /// its product's, when the folder has one for it; empty otherwise.
         /// </summary>
         public static string GetNasFolderName(string udn)
         {
-            NasDeviceInfo nas = DeviceListView.Where(o => o.DeviceType == DeviceType.eDalvetiaNas).Select(o => NasInfoHelper.GetNasByID(o.UniqueId))
-                .FirstOrDefault(o => o != null && !string.IsNullOrEmpty(udn) && udn.Replace("uuid:", string.Empty).StartsWith(o.DeviceUDN, StringComparison.OrdinalIgnoreCase));
-            if (nas == null || string.IsNullOrEmpty(nas.ModelName) || !Directory.Exists(Path.Combine(UtilityFunctions.DeviceFolderPath, nas.ModelName)))
+            IDeviceData device = DeviceListView.FirstOrDefault(o => o.DeviceType == DeviceType.eDalvetiaNas && NasInfoHelper.GetNasByID(o.UniqueId) != null
+                && !string.IsNullOrEmpty(udn) && udn.Replace("uuid:", string.Empty).StartsWith(NasInfoHelper.GetNasByID(o.UniqueId).DeviceUDN, StringComparison.OrdinalIgnoreCase));
+            if (device == null || string.IsNullOrEmpty(device.ProductName) || !Directory.Exists(Path.Combine(UtilityFunctions.DeviceFolderPath, device.ProductName)))
             {
                 return string.Empty;
             }
-            return nas.ModelName;
+            return device.ProductName;
         }
 
         /// <summary>
@@ -297,9 +298,24 @@ namespace Dalvetia.Dashboard
                 Capacity = das.Size,
                 DriveLetter = das.DriveLetter,
                 PartitionsRootPath = roots,
+                IsSupportLedSetting = das.LedSupported,
+                IsSupportPowerSetting = das.PowerSupported,
             };
+            SetImages(info);
             info.RefreshFreeSpace();
             return info;
+        }
+
+        /// <summary>
+        /// The device's pictures: in its product's folder under the device folder, in the
+        /// folder of its colour ("Default" when it has none).
+        /// </summary>
+        private static void SetImages(DeviceSettingInfo info)
+        {
+            info.ImagePath = Path.Combine(Path.Combine(UtilityFunctions.DeviceFolderPath, info.ProductName ?? string.Empty), string.IsNullOrEmpty(info.Color) ? "Default" : info.Color);
+            info.SmallImage = Path.Combine(info.ImagePath, StringConstant.DeviceSmallImg);
+            info.MiddleImage = Path.Combine(info.ImagePath, StringConstant.DeviceMiddleImg);
+            info.LargeImage = Path.Combine(info.ImagePath, StringConstant.DeviceLargeImg);
         }
 
         /// <summary>
@@ -366,22 +382,21 @@ namespace Dalvetia.Dashboard
                 {
                     DeviceUDN = udn.Substring(0, Math.Max(0, udn.LastIndexOf('-'))),
                     IP = new Uri(location).Host,
-                    FriendlyName = deviceNode.SelectSingleNode("u:friendlyName", names).InnerText.Trim(),
-                    ModelName = deviceNode.SelectSingleNode("u:modelName", names).InnerText.Trim(),
                 };
+                string firmware;
                 if (nas.DeviceUDN == NasInfoHelper.CirusUDN)
                 {
                     nas.SerialNumber = NasInfoHelper.GetSerialNumber(nas.IP);
-                    nas.Firmware = NasInfoHelper.GetFirmware(nas.IP);
+                    firmware = NasInfoHelper.GetFirmware(nas.IP);
                     nas.AllUserNames = NasInfoHelper.GetAllUserNames(nas.IP);
                 }
                 else
                 {
                     nas.SerialNumber = udn;
-                    nas.Firmware = NasInfoHelper.GetCumulusNasFirmware(nas.IP);
+                    firmware = NasInfoHelper.GetCumulusNasFirmware(nas.IP);
                     nas.AllUserNames = NasInfoHelper.GetCumulusNasUserNames(nas.IP);
                 }
-                if (string.IsNullOrEmpty(nas.SerialNumber) || string.IsNullOrEmpty(nas.Firmware))
+                if (string.IsNullOrEmpty(nas.SerialNumber) || string.IsNullOrEmpty(firmware))
                 {
                     return;
                 }
@@ -394,23 +409,25 @@ namespace Dalvetia.Dashboard
                 }
                 NasInfoHelper.AddNAS(nas);
 
-                device model = FindModel(ReadCatalog(), nas.ModelName, 0);
+                string modelName = deviceNode.SelectSingleNode("u:modelName", names).InnerText.Trim();
+                device model = FindModel(ReadCatalog(), modelName, 0);
                 var info = new DeviceSettingInfo
                 {
                     UniqueId = nas.UniqueId,
                     SerialNumber = nas.SerialNumber,
-                    ProductID = nas.ModelName,
-                    ProductName = model == null ? nas.ModelName : model.product_name,
-                    ProductLabel = nas.FriendlyName,
+                    ProductID = modelName,
+                    ProductName = model == null ? modelName : model.product_name,
+                    ProductLabel = deviceNode.SelectSingleNode("u:friendlyName", names).InnerText.Trim(),
                     Color = model == null ? null : model.color,
                     DeviceFetures = model == null ? null : model.features,
-                    Model = nas.ModelName,
-                    FirmWare = nas.Firmware,
+                    Model = modelName,
+                    FirmWare = firmware,
                     DeviceType = DeviceType.eDalvetiaNas,
                     IsDalvetiaDevice = true,
                     IsConnecting = true,
                     DriveLetter = nas.DriveLetters,
                 };
+                SetImages(info);
                 if (Add(info))
                 {
                     RaiseDeviceListChanged(true, new List<string> { nas.UniqueId });

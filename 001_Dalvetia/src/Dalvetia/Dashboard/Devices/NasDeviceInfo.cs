@@ -20,17 +20,8 @@ namespace Dalvetia.Dashboard.Devices
         /// <summary>The NAS's serial number (its UDN, for a model that tells none).</summary>
         public string SerialNumber { get; set; }
 
-        /// <summary>The NAS's firmware version.</summary>
-        public string Firmware { get; set; }
-
         /// <summary>The NAS's network address.</summary>
         public string IP { get; set; }
-
-        /// <summary>The NAS's name on the network.</summary>
-        public string FriendlyName { get; set; }
-
-        /// <summary>The NAS's model name.</summary>
-        public string ModelName { get; set; }
 
         /// <summary>The NAS's users, who can sign in to their private shares.</summary>
         public List<string> AllUserNames { get; set; }

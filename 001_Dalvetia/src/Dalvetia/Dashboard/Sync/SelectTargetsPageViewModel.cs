@@ -252,8 +252,8 @@ namespace Dalvetia.Dashboard.Sync
 
             AdvanceOptionsProductLabel = partitionData.ProductLabel + partitionData.RootPathDescription;
 
-            string beforeTotal = UtilityFunctions.CoverterCapacityToString(partitionData.TotalSize, true, true);
-            string beforeFree = UtilityFunctions.CoverterCapacityToString(partitionData.FreeSpace, true, true);
+            string beforeTotal = FileSizeToStringConverter.Parse(partitionData.TotalSize);
+            string beforeFree = FileSizeToStringConverter.Parse(partitionData.FreeSpace);
             this.AdvanceOptionsFreeSpace = string.Format(UtilityFunctions.LoadString("IDS_DRIVE_CAPACITY"), beforeFree, beforeTotal);
 
 
