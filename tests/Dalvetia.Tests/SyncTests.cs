@@ -16,8 +16,10 @@ namespace Dalvetia.Tests
 {
     /// <summary>
     /// The sync job's targets: the NAS boxes that the device list finds on the network, against
-    /// a local UPnP responder and a local server that stand for the NAS.
+    /// a local UPnP responder and a local server that stand for the NAS. The tests that change
+    /// the NAS settings share a collection, so they run one after the other.
     /// </summary>
+    [Collection("NAS settings")]
     public class SyncTests
     {
         private const string Udn = "3b2b54a3-5512-4a2b-93f2-0011aabbccdd";
