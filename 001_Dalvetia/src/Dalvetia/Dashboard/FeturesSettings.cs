@@ -1,6 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using System.Globalization;
+using System.Linq;
 using System.Collections.ObjectModel;
 using System.Threading;
 using System.Diagnostics;
@@ -212,9 +213,9 @@ namespace Dalvetia.Dashboard
                 {
                     if (_backupIndex == 1)
                     {
-                        for (int i = 0; i < BackupPageViewModel.Instance.PlanList.Count; i++)
+                        for (int i = 0; i < BackupPageViewModel.Instance.PlanList.Count(); i++)
                         {
-                            var p = BackupPageViewModel.Instance.PlanList[i];
+                            var p = BackupPageViewModel.Instance.PlanList.ElementAt(i);
                             // Running enabled jobs are marked canceled and stopped before being
                             // disabled, so no job keeps running while protection is off.
                             if (CommandsManager.IsJobInAction(p.UIJobData) && p.UIJobData.JobEnableState == EnableState.Enabled)
@@ -237,9 +238,9 @@ namespace Dalvetia.Dashboard
                         // feature is supported.
                         if (SettingsViewModel.Instance.FeturesSettings.IsSupportProtectFeature)
                         {
-                            for(int i = 0; i < BackupPageViewModel.Instance.PlanList.Count;i++)
+                            for(int i = 0; i < BackupPageViewModel.Instance.PlanList.Count();i++)
                             {
-                                var p = BackupPageViewModel.Instance.PlanList[i];
+                                var p = BackupPageViewModel.Instance.PlanList.ElementAt(i);
                                 if (p.UIJobData.JobEnableState == EnableState.Disabled)
                                 {
                                     p.UIJobData.ToggleStatus();

@@ -17,6 +17,7 @@ namespace Dalvetia.Dashboard
 
         private readonly NavigationViewModel navigationService = new NavigationViewModel();
         private ICommand homeCommand;
+        private ICommand signOutCloudAccountCommand;
         private bool isShowWarn;
         private string warnContent;
         private string warnDescription;
@@ -165,6 +166,39 @@ namespace Dalvetia.Dashboard
 
         /// <summary>The Google Drive account that the device list shows.</summary>
         public CloudUserInfo GoogleDriveData { get; } = new CloudUserInfo();
+
+        /// <summary>
+        /// Whether a cloud drive can still be added: one of Dropbox, OneDrive and Google Drive is
+        /// not signed in.
+        /// </summary>
+        public bool AddEnable
+        {
+            get { return !DropBoxData.IsLogin || !OneDriveData.IsLogin || !GoogleDriveData.IsLogin; }
+        }
+
+        /// <summary>
+        /// Signs the dashboard's cloud account out of the lists (its caller clears the account):
+        /// the device list may add a cloud again and the backup plans are read again.
+        /// </summary>
+        public ICommand SignOutCloudAccountCommand
+        {
+            get
+            {
+                return signOutCloudAccountCommand ?? (signOutCloudAccountCommand = new DelegateCommand<object>(parameter =>
+                {
+                    DevicesViewModel.AddCloudIsEnable = AddEnable;
+                    UpdateBackupPlanlist();
+                }));
+            }
+        }
+
+        /// <summary>
+        /// Reads the backup plans again, after a cloud drive was signed out (its plans can't run).
+        /// </summary>
+        public void UpdateBackupPlanlist()
+        {
+            BackupPageViewModel.Instance.RefreshPlanListCollectionManually(null);
+        }
 
         /// <summary>The device list of the main window.</summary>
         public DevicesViewModel DevicesViewModel

@@ -15,6 +15,8 @@ using System.Windows.Controls;
 using System.IO;
 using System.Windows;
 using Utilities;
+using BackupSelectFile = Dalvetia.Dashboard.Sync.SelectFile;
+using BackupSelectLocation = Dalvetia.Dashboard.Sync.SelectLocation;
 
 namespace Dalvetia.Dashboard
 {
@@ -560,7 +562,7 @@ namespace Dalvetia.Dashboard
                         // A profile whose pattern property isn't a string gives null here and is
                         // skipped.
                         string patternString = profile.GetProperty(NB_PROFILE_PROPERTY_TYPE.NB_PROFILE_PROPERTY_PATTERNSTRING) as string;
-                        if (!patternString.IsNullOrEmpty())
+                        if (!string.IsNullOrEmpty(patternString))
                         {
                             excludePaths += patternString;
                         }
