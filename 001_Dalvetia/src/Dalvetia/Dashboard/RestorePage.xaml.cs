@@ -62,11 +62,25 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
-        /// Restores what the steps chose, then goes back to the home page.
+        /// Has each visited step save what it chose (a step that can't is shown again), restores
+        /// it, then goes back to the home page.
         /// </summary>
         private void buttonRestore_Click(object sender, RoutedEventArgs e)
         {
-            if (host != null && host.SaveData() == ResultCode.OK)
+            if (host == null)
+            {
+                return;
+            }
+            foreach (INavigationStep step in navigation.NavigationSteps.ToList())
+            {
+                INavigationStepController controller = step.ViewModel as INavigationStepController;
+                if (controller != null && controller.SaveData(step) != ResultCode.OK)
+                {
+                    navigation.Navigate(step);
+                    return;
+                }
+            }
+            if (host.SaveData() == ResultCode.OK)
             {
                 MainWindowViewModel.Instance.HomeCommand.Execute(null);
             }

@@ -256,6 +256,10 @@ namespace Dalvetia.Dashboard.FileExplorer.ViewModels
             }
         }
 
+        /// <summary>
+        /// Loads (and expands) the folders that ask for it; a folder whose children are still to
+        /// be listed gets the placeholder, so that it shows that it can be expanded.
+        /// </summary>
         private void ExpandWhenInit(FolderInfo folder)
         {
             if (folder.IsExpandWhenInit || folder.IsLoadedWhenInit)
@@ -263,12 +267,13 @@ namespace Dalvetia.Dashboard.FileExplorer.ViewModels
                 RefreshData(folder);
                 folder.IsExpanded = folder.IsExpandWhenInit;
             }
+            else if (!folder.IsLoaded && folder.ChildNodes.Count == 0)
+            {
+                folder.ChildNodes.Add(new FolderInfo { IsDefaultNull = true });
+            }
             foreach (FolderInfo child in folder.LoadedChildren)
             {
-                if (child.IsExpandWhenInit)
-                {
-                    ExpandWhenInit(child);
-                }
+                ExpandWhenInit(child);
             }
         }
 

@@ -16,8 +16,9 @@ namespace Dalvetia.Dashboard.Navigation
     /// <summary>
     /// A navigation host for the steps of the restore: the plan (and its backup found on the
     /// devices or the cloud drives), the files of one of its backups, and the place to restore
-    /// them to. The steps share one RestoreFilesArgs; finishing saves each step into it and has
-    /// the engine run the restore job that it holds.
+    /// them to. The steps share one RestoreFilesArgs; when the wizard finishes, its page has
+    /// each visited step save into it, and the host has the engine run the restore job that it
+    /// holds.
     /// </summary>
     public class RestoreNavigationHost : NavigationHostBase
     {
@@ -70,24 +71,15 @@ namespace Dalvetia.Dashboard.Navigation
         }
 
         /// <summary>
-        /// Saves the steps in their order into the shared RestoreFilesArgs (the first that fails
-        /// stops it), points the restore job at the chosen place (none: where the files were),
-        /// then saves the job and has the engine run it.
+        /// Finishing, once the steps saved their data into the shared RestoreFilesArgs: points
+        /// the restore job at the chosen place (none: where the files were), then saves the job
+        /// and has the engine run it. Failed when no restore job was made (no files checked).
         /// </summary>
         public override ResultCode SaveData()
         {
-            ResultCode result = ResultCode.OK;
-            foreach (INavigationStep step in _steps)
-            {
-                INavigationStepController controller = step.ViewModel as INavigationStepController;
-                result = controller == null ? ResultCode.OK : controller.SaveData(step);
-                if (result != ResultCode.OK)
-                {
-                    break;
-                }
-            }
+            // The place's step lets go of the arguments when it saves; they stay the steps' own.
             _steps.ForEach(step => step.UserData = _args);
-            if (result != ResultCode.OK || _args.SelectedRestoreJob == null)
+            if (_args.SelectedRestoreJob == null)
             {
                 return ResultCode.Failed;
             }
@@ -105,7 +97,7 @@ namespace Dalvetia.Dashboard.Navigation
             }
 
             UIJobData restore = new UIJobData(restoreJob, true) { JobFilePath = string.Empty };
-            result = restore.Save();
+            ResultCode result = restore.Save();
             if (result != ResultCode.OK)
             {
                 return result;
