@@ -291,8 +291,8 @@ namespace Ellemex.BackItUp.Models
         #region Plan calls
 
         /// <summary>
-        /// Writes the plan to its file through the engine (which also schedules it); Failed when
-        /// the engine refuses it.
+        /// Writes the plan to its file through the engine (which also schedules it); a plan that
+        /// had no file yet joins the dashboard's plan lists. Failed when the engine refuses it.
         /// </summary>
         public ResultCode Save()
         {
@@ -303,8 +303,13 @@ namespace Ellemex.BackItUp.Models
 
             try
             {
+                bool isNew = string.IsNullOrEmpty(JobFilePath);
                 data.Save(READ_DATA_TYPES.RD_DEFAULT, JobFilePath ?? string.Empty);
                 Data = data;
+                if (isNew)
+                {
+                    new global::BackItUp.NotifyingAndUpdating.NotifyUpdating(this, IsDalvetiaSync ? ActionStatus.eCreateAsyncJob : ActionStatus.eCreateAFileBackupJob);
+                }
                 return ResultCode.OK;
             }
             catch (COMException ex)
