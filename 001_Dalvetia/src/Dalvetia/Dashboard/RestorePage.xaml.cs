@@ -35,8 +35,8 @@ namespace Dalvetia.Dashboard
             host = new RestoreNavigationHost();
             navigation.NavigationHostController = host;
             navigation.NavigationSteps = null;
-            listSteps.ItemsSource = host.Steps;
             host.Preprocessor();
+            listSteps.ItemsSource = host.Steps;
             navigation.Navigate(host.Steps.First());
         }
 

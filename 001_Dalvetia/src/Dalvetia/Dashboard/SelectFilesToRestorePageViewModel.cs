@@ -100,7 +100,7 @@ namespace Dalvetia.Dashboard
                 _backups.Add(new BackupInfo
                 {
                     JobGUID = backup.JobGuid,
-                    BackupGUID = backup.Data.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_GUID) as string,
+                    BackupGUID = backup.BackupGuid,
                     JobName = _args.JobName,
                     BackupName = backup.BackupName,
                     BackupDate = backup.BackupDateTime,
