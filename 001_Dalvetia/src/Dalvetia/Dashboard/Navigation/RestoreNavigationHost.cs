@@ -72,8 +72,9 @@ namespace Dalvetia.Dashboard.Navigation
 
         /// <summary>
         /// Finishing, once the steps saved their data into the shared RestoreFilesArgs: points
-        /// the restore job at the chosen place (none: where the files were), then saves the job
-        /// and has the engine run it. Failed when no restore job was made (no files checked).
+        /// the restore job at the chosen place (none: where the files were), then has the engine
+        /// save the job and its task scheduler run it. Failed when no restore job was made (no
+        /// files checked) or the engine refuses it.
         /// </summary>
         public override ResultCode SaveData()
         {
@@ -96,15 +97,17 @@ namespace Dalvetia.Dashboard.Navigation
                 UtilityFunctions.DisposeCOMObject(targetPaths);
             }
 
-            UIJobData restore = new UIJobData(restoreJob, true) { JobFilePath = string.Empty };
-            ResultCode result = restore.Save();
-            if (result != ResultCode.OK)
-            {
-                return result;
-            }
+            // Saved and run as the engine's job rather than as a plan, so that it joins no plan
+            // list; the engine's task scheduler starts it under its name.
+            UIJobData restore = new UIJobData(restoreJob, true);
             try
             {
-                restore.Run();
+                restoreJob.Save(READ_DATA_TYPES.RD_DEFAULT, string.Empty);
+                if (restore.TaskScheduler == null)
+                {
+                    throw new COMException("The engine's task scheduler isn't installed.");
+                }
+                restore.TaskScheduler.RunTask(restore.Name);
             }
             catch (COMException ex)
             {
