@@ -1,10 +1,8 @@
 using System;
 using System.Windows;
 using System.Xml.Serialization;
-using System.DirectoryServices;
 using System.Management;
 using System.Windows.Controls;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System.Runtime.CompilerServices;
 
 namespace Dalvetia.Dashboard

@@ -85,9 +85,7 @@ namespace Dalvetia.Dashboard
                             return;
                         }
                         //change language, prompt msg
-                        if (BackItUp.Common.CustomMessageBox.Show(Utilities.UtilityFunctions.LoadString("IDS_CHANGE_LANGUAGE_WARNING"), BackItUp.App.AppTitle,
-                                                       MessageBoxButton.YesNo,
-                                                       MessageBoxImage.Question) == MessageBoxResult.Yes)
+                        if (ConfirmLanguageChange())
                             bSelect = true;
                         if (bSelect)
                         {
@@ -99,7 +97,7 @@ namespace Dalvetia.Dashboard
                             // a bound selector drop the rejected choice and show the old one
                             // again.
                             bRevert = true;
-                            Ellemex.Framework.Wpf.EllemexApplication.Current.Dispatcher.BeginInvoke(new Action(() =>
+                            BeginInvoke(new Action(() =>
                             {
                                 // Assigning -1 first forces a property change even when the old
                                 // index equals the stored one, otherwise the control would keep
@@ -134,7 +132,7 @@ namespace Dalvetia.Dashboard
                         Utilities.UtilityFunctions.ConvertToLanguageCode(LanguageIndex).ToString());
                     // Queued on the dispatcher so the setter returns and the new index is stored
                     // before settings are saved and the app exits.
-                    Ellemex.Framework.Wpf.EllemexApplication.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    BeginInvoke(new Action(() =>
                     {
                         SettingsViewModel.Instance.Save();
                         var hideWindowManager = BackItUp.App.NBInstanceManager as NBEngineLib.IHideWindowManager;
@@ -208,7 +206,7 @@ namespace Dalvetia.Dashboard
 
                 // Deferred to the dispatcher because it changes UI-bound plan lists and home page
                 // tasks.
-                Ellemex.Framework.Wpf.EllemexApplication.Current.Dispatcher.BeginInvoke(new Action(() =>
+                BeginInvoke(new Action(() =>
                 {
                     if (_backupIndex == 1)
                     {
@@ -326,6 +324,7 @@ namespace Dalvetia.Dashboard
 
 
                 _backupRated = value;
+                OfferRating(value);
 
             }
         }
@@ -343,6 +342,7 @@ namespace Dalvetia.Dashboard
 
 
                 _mobileRated = value;
+                OfferRating(value);
 
             }
         }
@@ -360,6 +360,7 @@ namespace Dalvetia.Dashboard
 
 
                 _shareRated = value;
+                OfferRating(value);
 
             }
         }
@@ -377,6 +378,7 @@ namespace Dalvetia.Dashboard
 
 
                 _saveRated = value;
+                OfferRating(value);
 
             }
         }
@@ -394,6 +396,7 @@ namespace Dalvetia.Dashboard
 
 
                 _smartcopyRated = value;
+                OfferRating(value);
 
             }
         }
@@ -712,6 +715,38 @@ namespace Dalvetia.Dashboard
             if (IsFacebookFeatureDisabled && IsFlickrFeatureDisabled && IsYouTubeFeatureDisabled)
             {
                 SocialNetworkIndex = 1;
+            }
+        }
+
+        /// <summary>
+        /// Asks the user whether to change the language, which restarts the dashboard.
+        /// </summary>
+        private static bool ConfirmLanguageChange()
+        {
+            return BackItUp.Common.CustomMessageBox.Show(Utilities.UtilityFunctions.LoadString("IDS_CHANGE_LANGUAGE_WARNING"), BackItUp.App.AppTitle,
+                                                       MessageBoxButton.YesNo,
+                                                       MessageBoxImage.Question) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>
+        /// Runs action later on the dashboard's thread. This and ConfirmLanguageChange hold the
+        /// setters' calls into the WPF application, so that the settings can be read and written
+        /// where WPF is missing (Mono fails a method that names a WPF type as a whole).
+        /// </summary>
+        private static void BeginInvoke(Action action)
+        {
+            Ellemex.Framework.Wpf.EllemexApplication.Current.Dispatcher.BeginInvoke(action);
+        }
+
+        /// <summary>
+        /// A kind of job has finished for the first time (its Rated mark is set): the user is
+        /// asked to rate the dashboard, unless it is rated already or the settings are being read.
+        /// </summary>
+        private void OfferRating(bool offered)
+        {
+            if (offered && !IsRated && !SettingsViewModel.Instance.IsDeserializing)
+            {
+                MainWindowViewModel.Instance.OfferRating();
             }
         }
 

@@ -1241,6 +1241,9 @@ namespace Dalvetia.Dashboard
             // The drives there now are known; those plugged later are offered a sync plan.
             DeviceManager.FindPluggedDrives();
             DeviceChanged += ShowPluggedDrives;
+            // The view models and the download folder of saved files follow the devices.
+            DeviceChanged += () => MainWindowViewModel.OnDeviceListChanged(false, null);
+            DeviceChanged += SettingsViewModel.Instance.SaveSettings.WindowMain_DeviceChanged;
         }
 
         /// <summary>

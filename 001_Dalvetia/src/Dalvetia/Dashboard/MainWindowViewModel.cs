@@ -1,8 +1,14 @@
+using System;
+using System.Windows;
 using System.Windows.Input;
+using BackItUp.Common;
 using Dalvetia.Dashboard.Devices;
+using Dalvetia.Dashboard.Help;
+using Dalvetia.Dashboard.Setting;
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Navigation;
 using Ellemex.BackItUp.ViewModels;
+using UserDataCollection;
 
 namespace Dalvetia.Dashboard
 {
@@ -17,6 +23,7 @@ namespace Dalvetia.Dashboard
 
         private readonly NavigationViewModel navigationService = new NavigationViewModel();
         private ICommand homeCommand;
+        private ICommand helpCommand;
         private bool isShowWarn;
         private string warnContent;
         private string warnDescription;
@@ -35,7 +42,6 @@ namespace Dalvetia.Dashboard
 
         private MainWindowViewModel()
         {
-            MainWindow.DeviceChanged += () => OnDeviceListChanged(false, null);
         }
 
         /// <summary>
@@ -74,6 +80,15 @@ namespace Dalvetia.Dashboard
         public ICommand HomeCommand
         {
             get { return homeCommand ?? (homeCommand = new DelegateCommand<object>(parameter => GoHome(), CanExcute)); }
+        }
+
+        /// <summary>
+        /// Opens the user manual at the help page of the page shown (its view model's
+        /// UserManualName, the contents for a page without one) in the help window.
+        /// </summary>
+        public ICommand HelpCommand
+        {
+            get { return helpCommand ?? (helpCommand = new DelegateCommand<object>(parameter => ShowHelp(), CanExcute)); }
         }
 
         /// <summary>Whether the warning banner is shown.</summary>
@@ -217,9 +232,30 @@ namespace Dalvetia.Dashboard
         public string currentRestorePage { get; set; }
 
         /// <summary>
-        /// Tells the view models that the devices changed.
+        /// Asks the user to rate the dashboard (the rating window over the main window), on the
+        /// dashboard's thread; stars given mark the dashboard as rated, so that it isn't asked
+        /// again.
         /// </summary>
-        private static void OnDeviceListChanged(bool added, System.Collections.Generic.List<string> uniqueIds)
+        public void OfferRating()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                NewUserDataHelper.Instance.DisplayRating();
+                RatingWindow rating = new RatingWindow { Owner = Application.Current.MainWindow };
+                rating.ShowDialog();
+                if (rating.RateDialog.uStars > 0)
+                {
+                    SettingsViewModel.Instance.FeturesSettings.IsRated = true;
+                    SettingsViewModel.Instance.Save();
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Tells the view models that the devices changed (the main window hands on its device
+        /// changes).
+        /// </summary>
+        internal static void OnDeviceListChanged(bool added, System.Collections.Generic.List<string> uniqueIds)
         {
             DeviceListChangeEventHandler handler = DeviceListChanged;
             if (handler != null)
@@ -257,6 +293,14 @@ namespace Dalvetia.Dashboard
                 MobileBackupViewModel.Instance.RefreshPlans();
             }
             IsShowLoadingSpalash = false;
+        }
+
+        private void ShowHelp()
+        {
+            INavigationStep step = navigationService.CurrentStep;
+            string page = step == null || string.IsNullOrEmpty(step.UserManualName) ? "toc.html" : step.UserManualName;
+            AnalyticsHelper.TrackEvent(AnalyticsHelper.Categories.Help, 1, AnalyticsHelper.Action.Support, AnalyticsHelper.Label.UserManual);
+            new HelpWindow(new Uri(new Uri(Properties.Settings.Default.UserManualUrl), page).ToString()) { Owner = Application.Current.MainWindow }.Show();
         }
 
         private void GoHome()

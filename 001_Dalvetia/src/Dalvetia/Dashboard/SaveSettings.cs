@@ -26,8 +26,6 @@ namespace Dalvetia.Dashboard
             // Fallback used when no matching external drive is found, e.g. <user profile>\My
             // Online Documents.
             defualtSavePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), DOWNLOADFOLDER);
-            // Subscribes on construction so device changes can move the download path.
-            MainWindow.DeviceChanged += WindowMain_DeviceChanged;
         }
 
         string downloadPath = String.Empty;
@@ -99,7 +97,11 @@ namespace Dalvetia.Dashboard
             }
         }
 
-        void WindowMain_DeviceChanged()
+        /// <summary>
+        /// A device came or went (the main window hands on its device changes): the download
+        /// folder follows its drive to the drive's new root.
+        /// </summary>
+        internal void WindowMain_DeviceChanged()
         {
             // The path is never moved while any service is downloading, so an active download
             // keeps its target.

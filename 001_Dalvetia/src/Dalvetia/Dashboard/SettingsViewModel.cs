@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 using Dalvetia.Dashboard.Devices;
 using Dalvetia.Dashboard.Resource;
@@ -154,9 +157,24 @@ namespace Dalvetia.Dashboard
             }
 
             FeturesSettings = file.FeturesSettings;
+            FillChoices(FeturesSettings);
             UpdateSettings = file.UpdateSettings ?? new UpdateSettings();
             SaveSettings = file.SaveSettings ?? new SaveSettings();
             ShareSettings = file.ShareSettings ?? new ShareSettings();
+        }
+
+        /// <summary>
+        /// The choices that the settings page offers: the languages (in the order of their
+        /// codes), the countries, and on and off for the protect and social features.
+        /// </summary>
+        private static void FillChoices(FeturesSettings features)
+        {
+            features.LanguageStrings = new ObservableCollection<string>(UtilityFunctions.GetLanguageNames());
+            features.CountryStrings = new ObservableCollection<string>(CultureInfo.GetCultures(CultureTypes.SpecificCultures)
+                .Select(culture => new RegionInfo(culture.Name).EnglishName).Distinct().OrderBy(name => name));
+            string[] onOff = { UtilityFunctions.LoadString("IDS_SETTING_FEATURE_ON"), UtilityFunctions.LoadString("IDS_SETTING_FEATURE_OFF") };
+            features.BackupCtrlStrings = new ObservableCollection<string>(onOff);
+            features.SocialNetworkCtrlStrings = new ObservableCollection<string>(onOff);
         }
 
         /// <summary>

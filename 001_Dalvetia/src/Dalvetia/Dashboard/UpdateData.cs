@@ -165,13 +165,13 @@ namespace Dalvetia.Dashboard
                         _currentVersion = UtilityFunctions.GetCurrentVersionFromReg();
                         if (string.IsNullOrEmpty(_currentVersion))
                         {
-                            _currentVersion = EllemexApplication.Current.Version;
+                            _currentVersion = ApplicationVersion();
                         }
 					}
                 }
                 if (string.IsNullOrEmpty(_currentVersion))
                 {
-                    _currentVersion = EllemexApplication.Current.Version;
+                    _currentVersion = ApplicationVersion();
                 }
 
                 return _currentVersion;
@@ -538,11 +538,7 @@ namespace Dalvetia.Dashboard
 						//Remind you that exit app for download
 						if (!IsInstallOrNot)
 						{
-							string messageText = Utilities.UtilityFunctions.LoadString("IDS_SETTINGS_UPDATES_WILLEXIT");
-							string tip = App.AppTitle;
-							MessageBoxResult result = BackItUp.Common.CustomMessageBox.Show(messageText, tip, MessageBoxButton.YesNo, MessageBoxImage.Question);
-
-							if (result == MessageBoxResult.Yes)
+							if (ConfirmExitForSetup())
 							{
 								if (!IsFileHashMatch(DownloadedFile, MD5))
 								{
@@ -561,7 +557,7 @@ namespace Dalvetia.Dashboard
 								this.MD5 = null;
 
 								//Close current app.
-								Application.Current.MainWindow.Close();
+								CloseMainWindow();
 								this.CurrentStep = UpdateStep.ReadySetup;
 							}
 						}
@@ -655,7 +651,7 @@ namespace Dalvetia.Dashboard
 					{
 						throw new OperationCanceledException("Configuration information not found.");
 					}
-					else if (_updateItemParsed.IsDebug && !App.IsDebug)
+					else if (_updateItemParsed.IsDebug && !IsDebugBuild())
 					{
 						throw new OperationCanceledException("Configured for testing mode only.");
 					}
@@ -714,7 +710,7 @@ namespace Dalvetia.Dashboard
 						}
 
 						//Delete profile.
-						if (!App.IsDebug && _profileParser != null && File.Exists(_profileParser.ProfilePath))
+						if (!IsDebugBuild() && _profileParser != null && File.Exists(_profileParser.ProfilePath))
 						{
 							File.Delete(_profileParser.ProfilePath);
 						}
@@ -750,7 +746,7 @@ namespace Dalvetia.Dashboard
 					newStep = UpdateStep.ReadyDownload;
 					CurrentStep = UpdateStep.ReadyDownload;
 
-					Application.Current.MainWindow.Dispatcher.BeginInvoke(new System.Action(this.OnMethodExec));
+					BeginInvokeOnMainWindow(this.OnMethodExec);
                 }
 			}
 			catch (PathTooLongException)
@@ -856,6 +852,53 @@ namespace Dalvetia.Dashboard
 			{
 				Loger.WriteLine(ex.ToString());
 			}
+		}
+
+		/// <summary>
+		/// The running program's version, where the registry doesn't tell the installed one.
+		/// This and the four below hold UpdateData's calls into the WPF application, so that the
+		/// update check runs where WPF is missing (Mono fails a method that names a WPF type as
+		/// a whole).
+		/// </summary>
+		private static string ApplicationVersion()
+		{
+			return EllemexApplication.Current.Version;
+		}
+
+		/// <summary>
+		/// Whether this build takes the updates meant for testing.
+		/// </summary>
+		private static bool IsDebugBuild()
+		{
+			return App.IsDebug;
+		}
+
+		/// <summary>
+		/// Asks the user whether the dashboard may end for the setup to run.
+		/// </summary>
+		private static bool ConfirmExitForSetup()
+		{
+			string messageText = Utilities.UtilityFunctions.LoadString("IDS_SETTINGS_UPDATES_WILLEXIT");
+			string tip = App.AppTitle;
+			MessageBoxResult result = BackItUp.Common.CustomMessageBox.Show(messageText, tip, MessageBoxButton.YesNo, MessageBoxImage.Question);
+
+			return result == MessageBoxResult.Yes;
+		}
+
+		/// <summary>
+		/// Ends the dashboard by closing its main window.
+		/// </summary>
+		private static void CloseMainWindow()
+		{
+			Application.Current.MainWindow.Close();
+		}
+
+		/// <summary>
+		/// Runs action later on the main window's thread.
+		/// </summary>
+		private static void BeginInvokeOnMainWindow(System.Action action)
+		{
+			Application.Current.MainWindow.Dispatcher.BeginInvoke(action);
 		}
 
 		/// <summary>

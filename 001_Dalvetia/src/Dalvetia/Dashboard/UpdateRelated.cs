@@ -297,7 +297,10 @@ namespace Dalvetia.Dashboard
         private static bool ReadLocalLanguage(string latestVersion, string languageKey, ref string languageValue)
         {
             string localLanguageCachePath = LanguageCachePath;
-            string culture = Ellemex.Framework.Wpf.EllemexApplication.CurrentApp.UICulture.Name.ToString();
+            // Read on the dashboard's thread, whose language is the application's; unlike the
+            // application, the thread's language names no WPF type (see UpdateData's
+            // ApplicationVersion).
+            string culture = System.Globalization.CultureInfo.CurrentUICulture.Name.ToString();
             localLanguageCachePath = localLanguageCachePath + latestVersion + @"\ReleaseNotes_" + culture + @".txt";
             string localLanguageCachePathExpand = Environment.ExpandEnvironmentVariables(localLanguageCachePath);
 

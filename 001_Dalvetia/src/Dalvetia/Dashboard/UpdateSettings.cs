@@ -1,7 +1,6 @@
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Models;
 using Newtonsoft.Json;
-using Dalvetia.Dashboard.Controls.Converters;
 using Dalvetia.Dashboard.Utils;
 using System;
 using System.Collections.ObjectModel;
@@ -66,7 +65,7 @@ namespace Dalvetia.Dashboard
                 {
                     ReleaseNotes = UpdateRelatedLanguageHelper.GetLocalCurrentReleaseNote(LatestVersion);
                     Loger.WriteLine("LatestVersion:" + LatestVersion.ToString());
-                    WarnMessageShow();
+                    updateMsg.WarnMessageShow();
                 }
                 else if (LatestVersion == null && LastCheckedDate != null && CheckVersion != null
                     && CheckVersion != CurrentVersion && DateTime.Parse(LastCheckedDate) <= DateTime.Now)
@@ -74,7 +73,7 @@ namespace Dalvetia.Dashboard
                     // The fallback version is written back into the entry, so OnIgnore later reads
                     // it as LatestVersion.
                     updateMsg.LatestVersion = CheckVersion;
-                    WarnMessageShow();
+                    updateMsg.WarnMessageShow();
                 }
                 else
                 {

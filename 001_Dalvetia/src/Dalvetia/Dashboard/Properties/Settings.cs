@@ -20,6 +20,29 @@ namespace Dalvetia.Dashboard.Properties
         }
 
         /// <summary>
+        /// The highest level of the page views and events that the analytics report (1 the
+        /// main ones, 3 all); 0 reports none.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("3")]
+        public int AnalyticsLevel
+        {
+            get { return (int)this["AnalyticsLevel"]; }
+            set { this["AnalyticsLevel"] = value; }
+        }
+
+        /// <summary>
+        /// The analytics account that the page views and events go to; empty reports nothing.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("UA-00000000-1")]
+        public string AnalyticsTrackingId
+        {
+            get { return (string)this["AnalyticsTrackingId"]; }
+            set { this["AnalyticsTrackingId"] = value; }
+        }
+
+        /// <summary>
         /// The app store page of the phone app, opened from the mobile backup page.
         /// </summary>
         [UserScopedSetting]
@@ -204,6 +227,17 @@ namespace Dalvetia.Dashboard.Properties
         {
             get { return (string)this["UpdatingProfileUrl"]; }
             set { this["UpdatingProfileUrl"] = value; }
+        }
+
+        /// <summary>
+        /// The online user manual, under which the help opens a page's own help page.
+        /// </summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("http://127.0.0.1:8990/help/")]
+        public string UserManualUrl
+        {
+            get { return (string)this["UserManualUrl"]; }
+            set { this["UserManualUrl"] = value; }
         }
     }
 }

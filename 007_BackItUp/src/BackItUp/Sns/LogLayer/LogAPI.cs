@@ -25,11 +25,11 @@ namespace BackItUp.Sns.LogLayer
         {
             try
             {
-                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Dalvetia", applicationName, "Log");
-                Directory.CreateDirectory(folder);
+                string path = GetUserLogFilePath(applicationName, logFileName);
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 lock (lines)
                 {
-                    logFilePath = Path.Combine(folder, string.IsNullOrEmpty(logFileName) ? DEFAULT_LOG_FILE_NAME : logFileName);
+                    logFilePath = path;
                     lines.Clear();
                 }
                 return true;
@@ -39,6 +39,16 @@ namespace BackItUp.Sns.LogLayer
                 Utilities.Log.Loger.WriteLine("LogAPI.CreateUserLogFile ex {0}", e);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The log file logFileName (SNS.log when empty) of applicationName: in its log folder
+        /// under the user's application data.
+        /// </summary>
+        public static string GetUserLogFilePath(string applicationName, string logFileName)
+        {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Dalvetia", applicationName, "Log");
+            return Path.Combine(folder, string.IsNullOrEmpty(logFileName) ? DEFAULT_LOG_FILE_NAME : logFileName);
         }
 
         /// <summary>
