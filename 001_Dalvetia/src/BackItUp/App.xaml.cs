@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Threading;
 using System.Windows;
+using BackItUp.Common;
 using BackItUp.Messaging;
 using Dalvetia.Dashboard;
 using Dalvetia.Dashboard.DependencyInjection;
@@ -102,6 +103,7 @@ namespace BackItUp
             NBEngine.InitInstance();
             NBInstanceManager = new InstanceManager();
             NBPreferences = new Preferences();
+            StartAnalytics();
 
             new AssemblyLoader().AutoLoad();
             WebAdapter.Instance.Subscribe(Dispatcher);
@@ -125,11 +127,24 @@ namespace BackItUp
         protected override void OnExit(ExitEventArgs e)
         {
             ThreadManager.Instance.Destory();
+            AnalyticsHelper.StopAnalyticsTrack();
             if (NBEngine != null)
             {
                 NBEngine.ExitInstance();
             }
             base.OnExit(e);
+        }
+
+        /// <summary>
+        /// Starts reporting the page views and events (AnalyticsHelper) to the account of the
+        /// settings, as this installation's client (the engine's client id).
+        /// </summary>
+        private void StartAnalytics()
+        {
+            UIPreferences preferences = new UIPreferences(NBPreferences);
+            preferences.LoadFromPreferences(NBPreferences);
+            Dalvetia.Dashboard.Properties.Settings settings = Dalvetia.Dashboard.Properties.Settings.Default;
+            AnalyticsHelper.StartAnalyticsTrack(settings.AnalyticsTrackingId, AppTitle, preferences.ClientID, settings.AnalyticsLevel, UICulture.Name);
         }
 
         /// <summary>
