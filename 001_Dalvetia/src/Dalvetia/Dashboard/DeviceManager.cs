@@ -11,6 +11,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using Dalvetia.Dashboard.DependencyInjection;
 using Dalvetia.Dashboard.Devices;
+using Dalvetia.Dashboard.DeviceSettings;
 using Dalvetia.Dashboard.DevMngService;
 using Dalvetia.Dashboard.DevMngService.DasManagementService.Interfaces;
 using Dalvetia.Dashboard.Resource;
@@ -29,8 +30,6 @@ namespace Dalvetia.Dashboard
     /// </summary>
     public static class DeviceManager
     {
-        private const string SsdpAddress = "239.255.255.250";
-        private const int SsdpPort = 1900;
         private const int NasSearchSeconds = 5;
 
         private static readonly object listLock = new object();
@@ -41,13 +40,11 @@ namespace Dalvetia.Dashboard
         private static UdpClient nasSearch;
 
         /// <summary>
-        /// Asks the DAS service for its drives, starts looking for NAS boxes and follows the
-        /// device changes of the main window.
+        /// Asks the DAS service for its drives and starts looking for NAS boxes.
         /// </summary>
         static DeviceManager()
         {
             FindPluggedDrives();
-            MainWindow.DeviceChanged += OnDeviceChanged;
             try
             {
                 deviceManagementService = Container.Instance.Resolve<IDeviceManagementService>();
@@ -105,29 +102,33 @@ namespace Dalvetia.Dashboard
 
         /// <summary>
         /// The folder (under the device folder) that holds the pictures of the NAS with that UDN:
-        /// the NAS's model, when the folder has one for it; empty otherwise.
+        /// its product's, when the folder has one for it; empty otherwise.
         /// </summary>
         public static string GetNasFolderName(string udn)
         {
-            NasDeviceInfo nas = NasInfoHelper.GetNasByID(udn);
-            if (nas == null || string.IsNullOrEmpty(nas.ModelName) || !Directory.Exists(Path.Combine(UtilityFunctions.DeviceFolderPath, nas.ModelName)))
+            IDeviceData device = DeviceListView.FirstOrDefault(o => o.DeviceType == DeviceType.eDalvetiaNas && NasInfoHelper.GetNasByID(o.UniqueId) != null
+                && !string.IsNullOrEmpty(udn) && udn.Replace("uuid:", string.Empty).StartsWith(NasInfoHelper.GetNasByID(o.UniqueId).DeviceUDN, StringComparison.OrdinalIgnoreCase));
+            if (device == null || string.IsNullOrEmpty(device.ProductName) || !Directory.Exists(Path.Combine(UtilityFunctions.DeviceFolderPath, device.ProductName)))
             {
                 return string.Empty;
             }
-            return nas.ModelName;
+            return device.ProductName;
         }
 
         /// <summary>
-        /// Searches the network for NAS boxes (UPnP root devices) and adds each one that answers
-        /// the NAS's own requests; the search runs in the background for a few seconds.
+        /// Searches the network for NAS boxes (UPnP root devices, at the NasSearchAddress setting)
+        /// and adds each one that answers the NAS's own requests; the search runs in the
+        /// background for a few seconds.
         /// </summary>
         public static void StartDetectNas()
         {
             try
             {
+                string address = Properties.Settings.Default.NasSearchAddress;
                 UdpClient search = new UdpClient(0);
-                byte[] request = Encoding.ASCII.GetBytes("M-SEARCH * HTTP/1.1\r\nHOST: " + SsdpAddress + ":" + SsdpPort + "\r\nMAN: \"ssdp:discover\"\r\nMX: 3\r\nST: upnp:rootdevice\r\n\r\n");
-                search.Send(request, request.Length, new IPEndPoint(IPAddress.Parse(SsdpAddress), SsdpPort));
+                byte[] request = Encoding.ASCII.GetBytes("M-SEARCH * HTTP/1.1\r\nHOST: " + address + "\r\nMAN: \"ssdp:discover\"\r\nMX: 3\r\nST: upnp:rootdevice\r\n\r\n");
+                int colon = address.LastIndexOf(':');
+                search.Send(request, request.Length, new IPEndPoint(IPAddress.Parse(address.Substring(0, colon)), int.Parse(address.Substring(colon + 1))));
                 nasSearch = search;
                 new Thread(() => ReceiveNasAnswers(search)) { IsBackground = true, Name = "NAS search" }.Start();
             }
@@ -220,10 +221,10 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
-        /// A drive came or went: the NAS shares whose drive letters are gone are taken off their
-        /// NAS.
+        /// A drive came or went (the main window's device change): the NAS shares whose drive
+        /// letters are gone are taken off their NAS.
         /// </summary>
-        private static void OnDeviceChanged()
+        public static void OnDeviceChanged()
         {
             var changed = new List<string>();
             NasDeviceInfo nas;
@@ -297,9 +298,24 @@ namespace Dalvetia.Dashboard
                 Capacity = das.Size,
                 DriveLetter = das.DriveLetter,
                 PartitionsRootPath = roots,
+                IsSupportLedSetting = das.LedSupported,
+                IsSupportPowerSetting = das.PowerSupported,
             };
+            SetImages(info);
             info.RefreshFreeSpace();
             return info;
+        }
+
+        /// <summary>
+        /// The device's pictures: in its product's folder under the device folder, in the
+        /// folder of its colour ("Default" when it has none).
+        /// </summary>
+        private static void SetImages(DeviceSettingInfo info)
+        {
+            info.ImagePath = Path.Combine(Path.Combine(UtilityFunctions.DeviceFolderPath, info.ProductName ?? string.Empty), string.IsNullOrEmpty(info.Color) ? "Default" : info.Color);
+            info.SmallImage = Path.Combine(info.ImagePath, StringConstant.DeviceSmallImg);
+            info.MiddleImage = Path.Combine(info.ImagePath, StringConstant.DeviceMiddleImg);
+            info.LargeImage = Path.Combine(info.ImagePath, StringConstant.DeviceLargeImg);
         }
 
         /// <summary>
@@ -357,36 +373,34 @@ namespace Dalvetia.Dashboard
                 XmlNamespaceManager names = new XmlNamespaceManager(description.NameTable);
                 names.AddNamespace("u", "urn:schemas-upnp-org:device-1-0");
                 XmlNode deviceNode = description.SelectSingleNode("/u:root/u:device", names);
-                string udn = deviceNode == null ? null : deviceNode.SelectSingleNode("u:UDN", names).InnerText.Trim();
-                if (string.IsNullOrEmpty(udn) || NasInfoHelper.GetNasByID(udn.Replace("uuid:", string.Empty)) != null)
+                string udn = deviceNode == null ? null : deviceNode.SelectSingleNode("u:UDN", names).InnerText.Trim().Replace("uuid:", string.Empty);
+                if (string.IsNullOrEmpty(udn))
                 {
                     return;
                 }
-                udn = udn.Replace("uuid:", string.Empty);
                 var nas = new NasDeviceInfo
                 {
-                    UniqueId = udn,
                     DeviceUDN = udn.Substring(0, Math.Max(0, udn.LastIndexOf('-'))),
                     IP = new Uri(location).Host,
-                    FriendlyName = deviceNode.SelectSingleNode("u:friendlyName", names).InnerText.Trim(),
-                    ModelName = deviceNode.SelectSingleNode("u:modelName", names).InnerText.Trim(),
                 };
+                string firmware;
                 if (nas.DeviceUDN == NasInfoHelper.CirusUDN)
                 {
                     nas.SerialNumber = NasInfoHelper.GetSerialNumber(nas.IP);
-                    nas.Firmware = NasInfoHelper.GetFirmware(nas.IP);
+                    firmware = NasInfoHelper.GetFirmware(nas.IP);
                     nas.AllUserNames = NasInfoHelper.GetAllUserNames(nas.IP);
                 }
                 else
                 {
                     nas.SerialNumber = udn;
-                    nas.Firmware = NasInfoHelper.GetCumulusNasFirmware(nas.IP);
+                    firmware = NasInfoHelper.GetCumulusNasFirmware(nas.IP);
                     nas.AllUserNames = NasInfoHelper.GetCumulusNasUserNames(nas.IP);
                 }
-                if (string.IsNullOrEmpty(nas.SerialNumber) || string.IsNullOrEmpty(nas.Firmware))
+                if (string.IsNullOrEmpty(nas.SerialNumber) || string.IsNullOrEmpty(firmware))
                 {
                     return;
                 }
+                nas.UniqueId = nas.SerialNumber;
                 string publicShare = string.Format(@"\\{0}\Public", nas.IP);
                 string letter = NasMapHelper.GetMapLetter(publicShare);
                 if (!string.IsNullOrEmpty(letter))
@@ -395,23 +409,25 @@ namespace Dalvetia.Dashboard
                 }
                 NasInfoHelper.AddNAS(nas);
 
-                device model = FindModel(ReadCatalog(), nas.ModelName, 0);
+                string modelName = deviceNode.SelectSingleNode("u:modelName", names).InnerText.Trim();
+                device model = FindModel(ReadCatalog(), modelName, 0);
                 var info = new DeviceSettingInfo
                 {
                     UniqueId = nas.UniqueId,
                     SerialNumber = nas.SerialNumber,
-                    ProductID = nas.ModelName,
-                    ProductName = model == null ? nas.ModelName : model.product_name,
-                    ProductLabel = nas.FriendlyName,
+                    ProductID = modelName,
+                    ProductName = model == null ? modelName : model.product_name,
+                    ProductLabel = deviceNode.SelectSingleNode("u:friendlyName", names).InnerText.Trim(),
                     Color = model == null ? null : model.color,
                     DeviceFetures = model == null ? null : model.features,
-                    Model = nas.ModelName,
-                    FirmWare = nas.Firmware,
+                    Model = modelName,
+                    FirmWare = firmware,
                     DeviceType = DeviceType.eDalvetiaNas,
                     IsDalvetiaDevice = true,
                     IsConnecting = true,
                     DriveLetter = nas.DriveLetters,
                 };
+                SetImages(info);
                 if (Add(info))
                 {
                     RaiseDeviceListChanged(true, new List<string> { nas.UniqueId });
