@@ -21,7 +21,7 @@ namespace Dalvetia.Dashboard
     {
         private static MainWindowViewModel instance;
 
-        private readonly NavigationViewModel navigationService = new NavigationViewModel();
+        private NavigationViewModel navigation;
         private ICommand homeCommand;
         private ICommand helpCommand;
         private ICommand signOutCloudAccountCommand;
@@ -60,11 +60,21 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
+        /// The navigation, made at its first use: it holds the frame's navigation, a WPF type,
+        /// which the members that pages and the update check use here do without (Mono fails
+        /// to make an object whose field's type it can't load).
+        /// </summary>
+        private NavigationViewModel Navigation
+        {
+            get { return navigation ?? (navigation = new NavigationViewModel()); }
+        }
+
+        /// <summary>
         /// The navigation of the main window's pages; the main window hands it its frame.
         /// </summary>
         public INavigationService NavigationService
         {
-            get { return navigationService; }
+            get { return Navigation; }
         }
 
         /// <summary>
@@ -72,7 +82,7 @@ namespace Dalvetia.Dashboard
         /// </summary>
         public ICommand NavigateCommand
         {
-            get { return navigationService.NavigateCommand; }
+            get { return Navigation.NavigateCommand; }
         }
 
         /// <summary>
@@ -303,7 +313,7 @@ namespace Dalvetia.Dashboard
         /// </summary>
         public void gotoMobilePage()
         {
-            navigationService.NavigateCommand.Execute(NavigationSourceName.MobileBackupTypeName);
+            Navigation.NavigateCommand.Execute(NavigationSourceName.MobileBackupTypeName);
         }
 
         /// <summary>
@@ -331,7 +341,7 @@ namespace Dalvetia.Dashboard
 
         private void ShowHelp()
         {
-            INavigationStep step = navigationService.CurrentStep;
+            INavigationStep step = Navigation.CurrentStep;
             string page = step == null || string.IsNullOrEmpty(step.UserManualName) ? "toc.html" : step.UserManualName;
             AnalyticsHelper.TrackEvent(AnalyticsHelper.Categories.Help, 1, AnalyticsHelper.Action.Support, AnalyticsHelper.Label.UserManual);
             new HelpWindow(new Uri(new Uri(Properties.Settings.Default.UserManualUrl), page).ToString()) { Owner = Application.Current.MainWindow }.Show();
@@ -339,12 +349,12 @@ namespace Dalvetia.Dashboard
 
         private void GoHome()
         {
-            int home = navigationService.FindStep(NavigationSourceName.HomePageTypeName, -1L);
-            INavigationStep homeStep = home >= 0 ? navigationService.NavigationSteps[home] : new NavigationStep(NavigationSourceName.HomePageTypeName, null);
-            if (navigationService.Navigate(homeStep))
+            int home = Navigation.FindStep(NavigationSourceName.HomePageTypeName, -1L);
+            INavigationStep homeStep = home >= 0 ? Navigation.NavigationSteps[home] : new NavigationStep(NavigationSourceName.HomePageTypeName, null);
+            if (Navigation.Navigate(homeStep))
             {
-                home = navigationService.NavigationSteps.IndexOf(homeStep);
-                navigationService.RemoveSteps(home + 1, navigationService.NavigationSteps.Count - home - 1);
+                home = Navigation.NavigationSteps.IndexOf(homeStep);
+                Navigation.RemoveSteps(home + 1, Navigation.NavigationSteps.Count - home - 1);
             }
         }
     }

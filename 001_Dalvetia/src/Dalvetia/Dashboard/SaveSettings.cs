@@ -210,7 +210,7 @@ namespace Dalvetia.Dashboard
             long maxFreeSpace = 0;
             foreach (IDeviceData dev in DeviceManager.DeviceListView)
             {
-                if (dev != null && dev.IsDalvetiaDevice && dev.DeviceType == DeviceType.Backup)
+                if (dev != null && dev.IsDalvetiaDevice && dev.DeviceType == DeviceType.eDalvetiaDas)
                 {
 
                     if (dev.PartitionsRootPath != null && dev.PartitionsRootPath.Count() != 0)

@@ -856,9 +856,9 @@ namespace Dalvetia.Dashboard
 
 		/// <summary>
 		/// The running program's version, where the registry doesn't tell the installed one.
-		/// This and the four below hold UpdateData's calls into the WPF application, so that the
-		/// update check runs where WPF is missing (Mono fails a method that names a WPF type as
-		/// a whole).
+		/// This, ConfirmExitForSetup, CloseMainWindow and BeginInvokeOnMainWindow hold
+		/// UpdateData's calls into the WPF application, so that the update check runs where WPF
+		/// is missing (Mono fails a method that names a WPF type as a whole).
 		/// </summary>
 		private static string ApplicationVersion()
 		{
@@ -866,11 +866,16 @@ namespace Dalvetia.Dashboard
 		}
 
 		/// <summary>
-		/// Whether this build takes the updates meant for testing.
+		/// Whether this build takes the updates meant for testing: a debug build, as App.IsDebug
+		/// tells (this assembly's own build, read here without naming the WPF application).
 		/// </summary>
 		private static bool IsDebugBuild()
 		{
-			return App.IsDebug;
+#if DEBUG
+			return true;
+#else
+			return false;
+#endif
 		}
 
 		/// <summary>
