@@ -1243,6 +1243,9 @@ namespace Dalvetia.Dashboard
             DeviceManager.FindPluggedDrives();
             DeviceChanged += ShowPluggedDrives;
             DeviceChanged += DeviceManager.OnDeviceChanged;
+            // The view models and the download folder of saved files follow the devices.
+            DeviceChanged += () => MainWindowViewModel.OnDeviceListChanged(false, null);
+            DeviceChanged += SettingsViewModel.Instance.SaveSettings.WindowMain_DeviceChanged;
         }
 
         /// <summary>

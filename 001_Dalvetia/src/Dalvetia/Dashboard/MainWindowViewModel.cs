@@ -1,8 +1,14 @@
+using System;
+using System.Windows;
 using System.Windows.Input;
+using BackItUp.Common;
 using Dalvetia.Dashboard.Devices;
+using Dalvetia.Dashboard.Help;
+using Dalvetia.Dashboard.Setting;
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Navigation;
 using Ellemex.BackItUp.ViewModels;
+using UserDataCollection;
 
 namespace Dalvetia.Dashboard
 {
@@ -15,8 +21,9 @@ namespace Dalvetia.Dashboard
     {
         private static MainWindowViewModel instance;
 
-        private readonly NavigationViewModel navigationService = new NavigationViewModel();
+        private NavigationViewModel navigation;
         private ICommand homeCommand;
+        private ICommand helpCommand;
         private ICommand signOutCloudAccountCommand;
         private bool isShowWarn;
         private string warnContent;
@@ -36,7 +43,6 @@ namespace Dalvetia.Dashboard
 
         private MainWindowViewModel()
         {
-            MainWindow.DeviceChanged += () => OnDeviceListChanged(false, null);
         }
 
         /// <summary>
@@ -54,11 +60,21 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
+        /// The navigation, made at its first use: it holds the frame's navigation, a WPF type,
+        /// which the members that pages and the update check use here do without (Mono fails
+        /// to make an object whose field's type it can't load).
+        /// </summary>
+        private NavigationViewModel Navigation
+        {
+            get { return navigation ?? (navigation = new NavigationViewModel()); }
+        }
+
+        /// <summary>
         /// The navigation of the main window's pages; the main window hands it its frame.
         /// </summary>
         public INavigationService NavigationService
         {
-            get { return navigationService; }
+            get { return Navigation; }
         }
 
         /// <summary>
@@ -66,7 +82,7 @@ namespace Dalvetia.Dashboard
         /// </summary>
         public ICommand NavigateCommand
         {
-            get { return navigationService.NavigateCommand; }
+            get { return Navigation.NavigateCommand; }
         }
 
         /// <summary>
@@ -75,6 +91,15 @@ namespace Dalvetia.Dashboard
         public ICommand HomeCommand
         {
             get { return homeCommand ?? (homeCommand = new DelegateCommand<object>(parameter => GoHome(), CanExcute)); }
+        }
+
+        /// <summary>
+        /// Opens the user manual at the help page of the page shown (its view model's
+        /// UserManualName, the contents for a page without one) in the help window.
+        /// </summary>
+        public ICommand HelpCommand
+        {
+            get { return helpCommand ?? (helpCommand = new DelegateCommand<object>(parameter => ShowHelp(), CanExcute)); }
         }
 
         /// <summary>Whether the warning banner is shown.</summary>
@@ -251,9 +276,30 @@ namespace Dalvetia.Dashboard
         public string currentRestorePage { get; set; }
 
         /// <summary>
-        /// Tells the view models that the devices changed.
+        /// Asks the user to rate the dashboard (the rating window over the main window), on the
+        /// dashboard's thread; stars given mark the dashboard as rated, so that it isn't asked
+        /// again.
         /// </summary>
-        private static void OnDeviceListChanged(bool added, System.Collections.Generic.List<string> uniqueIds)
+        public void OfferRating()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                NewUserDataHelper.Instance.DisplayRating();
+                RatingWindow rating = new RatingWindow { Owner = Application.Current.MainWindow };
+                rating.ShowDialog();
+                if (rating.RateDialog.uStars > 0)
+                {
+                    SettingsViewModel.Instance.FeturesSettings.IsRated = true;
+                    SettingsViewModel.Instance.Save();
+                }
+            }));
+        }
+
+        /// <summary>
+        /// Tells the view models that the devices changed (the main window hands on its device
+        /// changes).
+        /// </summary>
+        internal static void OnDeviceListChanged(bool added, System.Collections.Generic.List<string> uniqueIds)
         {
             DeviceListChangeEventHandler handler = DeviceListChanged;
             if (handler != null)
@@ -267,7 +313,7 @@ namespace Dalvetia.Dashboard
         /// </summary>
         public void gotoMobilePage()
         {
-            navigationService.NavigateCommand.Execute(NavigationSourceName.MobileBackupTypeName);
+            Navigation.NavigateCommand.Execute(NavigationSourceName.MobileBackupTypeName);
         }
 
         /// <summary>
@@ -293,14 +339,22 @@ namespace Dalvetia.Dashboard
             IsShowLoadingSpalash = false;
         }
 
+        private void ShowHelp()
+        {
+            INavigationStep step = Navigation.CurrentStep;
+            string page = step == null || string.IsNullOrEmpty(step.UserManualName) ? "toc.html" : step.UserManualName;
+            AnalyticsHelper.TrackEvent(AnalyticsHelper.Categories.Help, 1, AnalyticsHelper.Action.Support, AnalyticsHelper.Label.UserManual);
+            new HelpWindow(new Uri(new Uri(Properties.Settings.Default.UserManualUrl), page).ToString()) { Owner = Application.Current.MainWindow }.Show();
+        }
+
         private void GoHome()
         {
-            int home = navigationService.FindStep(NavigationSourceName.HomePageTypeName, -1L);
-            INavigationStep homeStep = home >= 0 ? navigationService.NavigationSteps[home] : new NavigationStep(NavigationSourceName.HomePageTypeName, null);
-            if (navigationService.Navigate(homeStep))
+            int home = Navigation.FindStep(NavigationSourceName.HomePageTypeName, -1L);
+            INavigationStep homeStep = home >= 0 ? Navigation.NavigationSteps[home] : new NavigationStep(NavigationSourceName.HomePageTypeName, null);
+            if (Navigation.Navigate(homeStep))
             {
-                home = navigationService.NavigationSteps.IndexOf(homeStep);
-                navigationService.RemoveSteps(home + 1, navigationService.NavigationSteps.Count - home - 1);
+                home = Navigation.NavigationSteps.IndexOf(homeStep);
+                Navigation.RemoveSteps(home + 1, Navigation.NavigationSteps.Count - home - 1);
             }
         }
     }
