@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using Dalvetia.Dashboard;
 using Dalvetia.Dashboard.Devices;
 using Dalvetia.Dashboard.Properties;
@@ -33,8 +32,9 @@ namespace Dalvetia.Tests
                 string address = "http://127.0.0.1:" + FreePort() + "/";
                 nas.Prefixes.Add(address);
                 nas.Start();
-                Task.Run(() => ServeNas(nas));
-                Task.Run(() => AnswerSearches(responder, address + "description.xml"));
+                // Threads of their own: the search waits a few seconds only, and the pool may be busy with other tests.
+                new Thread(() => ServeNas(nas)) { IsBackground = true }.Start();
+                new Thread(() => AnswerSearches(responder, address + "description.xml")) { IsBackground = true }.Start();
 
                 string searchAddress = Settings.Default.NasSearchAddress;
                 string testIP = Settings.Default.NasTestIP;

@@ -129,8 +129,10 @@ namespace Dalvetia.Dashboard
                 byte[] request = Encoding.ASCII.GetBytes("M-SEARCH * HTTP/1.1\r\nHOST: " + address + "\r\nMAN: \"ssdp:discover\"\r\nMX: 3\r\nST: upnp:rootdevice\r\n\r\n");
                 int colon = address.LastIndexOf(':');
                 search.Send(request, request.Length, new IPEndPoint(IPAddress.Parse(address.Substring(0, colon)), int.Parse(address.Substring(colon + 1))));
+                Socket socket = search.Client;
+                socket.ReceiveTimeout = 1000;
                 nasSearch = search;
-                new Thread(() => ReceiveNasAnswers(search)) { IsBackground = true, Name = "NAS search" }.Start();
+                new Thread(() => ReceiveNasAnswers(search, socket)) { IsBackground = true, Name = "NAS search" }.Start();
             }
             catch (Exception ex)
             {
@@ -320,22 +322,23 @@ namespace Dalvetia.Dashboard
 
         /// <summary>
         /// Reads the answers to a NAS search until it ends or is stopped, and looks at each device
-        /// that answered once.
+        /// that answered once. It reads the search's socket itself, which StopDetectNas may close
+        /// at any time (the UdpClient forgets its socket when closed).
         /// </summary>
-        private static void ReceiveNasAnswers(UdpClient search)
+        private static void ReceiveNasAnswers(UdpClient search, Socket socket)
         {
             var seen = new HashSet<string>();
+            var buffer = new byte[65536];
             DateTime end = DateTime.Now.AddSeconds(NasSearchSeconds);
             try
             {
-                search.Client.ReceiveTimeout = 1000;
                 while (DateTime.Now < end && nasSearch == search)
                 {
-                    IPEndPoint from = null;
+                    EndPoint from = new IPEndPoint(IPAddress.Any, 0);
                     string answer;
                     try
                     {
-                        answer = Encoding.ASCII.GetString(search.Receive(ref from));
+                        answer = Encoding.ASCII.GetString(buffer, 0, socket.ReceiveFrom(buffer, ref from));
                     }
                     catch (SocketException)
                     {
