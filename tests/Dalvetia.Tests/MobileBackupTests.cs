@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using BackItUp.WebAccess;
 using Dalvetia.Dashboard;
+using Dalvetia.Dashboard.Contract.DataItem;
 using Dalvetia.Dashboard.Models;
 using Dalvetia.Dashboard.NordeRix;
 using Dalvetia.Dashboard.Properties;
+using Dalvetia.Dashboard.SNSBLL;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -97,6 +100,25 @@ namespace Dalvetia.Tests
             Assert.Equal("4", answer.error);
             Assert.Equal("wrong password", answer.error_message);
             Assert.Null(answer.token);
+        }
+
+        [Fact]
+        public void CloudDownload_ReachesTheAccountsManager_AndEndsFailedWithoutAnAccountOnTheDrive()
+        {
+            var ended = new List<string>();
+            WebAccessDownloadProgressChangedEventHandler listen = (percent, state, planID, site) => ended.Add(percent + " " + state + " " + planID + " " + site);
+            WebAccessManager.Instance.DownloadProgressChanged += listen;
+            try
+            {
+                // A cloud-to-DAS plan's run (MobileBackupPlanUI.onBackup).
+                UITaskFactory.CreateDownLoadTask(new WebAccessTask { PlanID = "plan-7", Site = SnsSite.GoogleDrive, CloudAccount = "a@b.example", CloudPath = "a@b.example\\Phone", DownloadPath = appData });
+
+                Assert.Equal(new[] { "100 Failed plan-7 GoogleDrive" }, ended);
+            }
+            finally
+            {
+                WebAccessManager.Instance.DownloadProgressChanged -= listen;
+            }
         }
     }
 }

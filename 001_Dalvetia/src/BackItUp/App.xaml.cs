@@ -10,6 +10,7 @@ using Dalvetia.Dashboard.Uploader.Online;
 using Ellemex.Framework.Wpf;
 using Microsoft.Win32;
 using NBEngineLib;
+using UserDataCollection;
 using Utilities;
 using Utilities.Log;
 
@@ -17,7 +18,8 @@ namespace BackItUp
 {
     /// <summary>
     /// The dashboard's start: it sets the user's language and the strings, creates the backup
-    /// engine's objects and the mediator, keeps the command line, loads the dependency container,
+    /// engine's objects and the mediator, keeps the command line, starts the analytics and the
+    /// usage data (NewUserDataHelper's client start), loads the dependency container,
     /// starts the SNS workers with WebAdapter listening to them, and shows the main window, to
     /// which it passes the engine's job events.
     /// </summary>
@@ -104,6 +106,7 @@ namespace BackItUp
             NBInstanceManager = new InstanceManager();
             NBPreferences = new Preferences();
             StartAnalytics();
+            NewUserDataHelper.Instance.ClientStart(UICulture.Name);
 
             new AssemblyLoader().AutoLoad();
             WebAdapter.Instance.Subscribe(Dispatcher);

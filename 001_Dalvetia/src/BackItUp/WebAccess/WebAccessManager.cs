@@ -16,16 +16,19 @@ namespace BackItUp.WebAccess
     /// <summary>
     /// The cloud drive accounts that the user signed in to (Dropbox, OneDrive): a client each,
     /// kept from one run to the next in a folder of its own under the users' folder
-    /// (Users\site\account id), where the client keeps its authorization; and the progress of
-    /// their downloads.
+    /// (Users\site\account id), where the client keeps its authorization; their downloads, which
+    /// the dashboard asks for through WebManager (WebAccessTask), a DownloadHelper a plan (a new
+    /// one, with the account's client of the time, for each run); and their progress.
     /// </summary>
     public class WebAccessManager
     {
         private static readonly WebAccessManager instance = new WebAccessManager();
         private readonly List<WebAccessBase> clients = new List<WebAccessBase>();
+        private readonly Dictionary<string, DownloadHelper> downloads = new Dictionary<string, DownloadHelper>();
 
         private WebAccessManager()
         {
+            WebManager.Instance.Subscribe<WebAccessTask>(OnDownloadTask);
         }
 
         /// <summary>The one manager of the dashboard.</summary>
@@ -165,6 +168,41 @@ namespace BackItUp.WebAccess
             {
                 handler(progress.Progress, progress.TaskState, progress.PlanID, progress.SnsSite);
             }
+        }
+
+        /// <summary>
+        /// Starts the download of a plan's backup with its account's client, or cancels the
+        /// plan's download when the task names the plan only; a site without a signed-in account
+        /// ends the plan's download failed.
+        /// </summary>
+        private void OnDownloadTask(WebAccessTask task)
+        {
+            DownloadHelper download;
+            lock (downloads)
+            {
+                downloads.TryGetValue(task.PlanID ?? string.Empty, out download);
+                if (task.CloudPath == null)
+                {
+                    if (download != null)
+                    {
+                        download.CancelDownload();
+                    }
+                    return;
+                }
+                WebAccessBase client = Find(task.CloudAccount, task.Site) ?? GetClient(task.Site);
+                if (client == null)
+                {
+                    Loger.WriteLine("WebAccessManager: no {0} account for plan {1}", task.Site, task.PlanID);
+                    UpdateProgress(new TaskProgress { Progress = 100, TaskState = TaskState.Failed, PlanID = task.PlanID, SnsSite = task.Site });
+                    return;
+                }
+                if (download == null || !download.IsRunning)
+                {
+                    download = new DownloadHelper(client) { PlanID = task.PlanID };
+                    downloads[task.PlanID ?? string.Empty] = download;
+                }
+            }
+            download.StartDownload(task);
         }
 
         private WebAccessBase Find(string account, SnsSite site)

@@ -1243,9 +1243,11 @@ namespace Dalvetia.Dashboard
             DeviceManager.FindPluggedDrives();
             DeviceChanged += ShowPluggedDrives;
             DeviceChanged += DeviceManager.OnDeviceChanged;
-            // The view models and the download folder of saved files follow the devices.
+            // The view models and the download folder of saved files follow the devices; the
+            // folder goes to a drive there now when its own is gone.
             DeviceChanged += () => MainWindowViewModel.OnDeviceListChanged(false, null);
             DeviceChanged += SettingsViewModel.Instance.SaveSettings.WindowMain_DeviceChanged;
+            SettingsViewModel.Instance.SaveSettings.UpdateDownLoadPath();
         }
 
         /// <summary>

@@ -292,7 +292,9 @@ namespace Ellemex.BackItUp.Models
 
         /// <summary>
         /// Writes the plan to its file through the engine (which also schedules it); a plan that
-        /// had no file yet joins the dashboard's plan lists. Failed when the engine refuses it.
+        /// had no file yet joins the dashboard's plan lists as the engine wrote it (read back from
+        /// its file, as the lists read it at their next load: a sync plan to the sync list).
+        /// Failed when the engine refuses it.
         /// </summary>
         public ResultCode Save()
         {
@@ -308,7 +310,7 @@ namespace Ellemex.BackItUp.Models
                 Data = data;
                 if (isNew)
                 {
-                    new global::BackItUp.NotifyingAndUpdating.NotifyUpdating(this, IsDalvetiaSync ? ActionStatus.eCreateAsyncJob : ActionStatus.eCreateAFileBackupJob);
+                    new global::BackItUp.NotifyingAndUpdating.NotifyUpdating(JobFilePath, true);
                 }
                 return ResultCode.OK;
             }

@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using BackItUp.Common;
+using BackItUp.Sns.UIModel;
 using Dalvetia.Dashboard;
+using Dalvetia.Dashboard.Navigation;
 using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Models;
 
@@ -10,7 +12,8 @@ namespace Ellemex.BackItUp.Navigation
 {
     /// <summary>
     /// The wizard of a NavigationPage: the step to the page names it (its SourceId, a
-    /// NavigationSourceType) and hands it the plan to edit (its UserData; none for a new plan).
+    /// NavigationSourceType) and hands it the plan to edit (its UserData; none for a new plan),
+    /// or the share's site and files.
     /// Finish lets each visited step write its data to the plan, then the wizard's host saves
     /// (and runs) it; finish and cancel go back to the page the wizard was opened from.
     /// </summary>
@@ -83,13 +86,23 @@ namespace Ellemex.BackItUp.Navigation
                     };
                     returnPage = NavigationSourceName.SyncPageTypeName;
                     break;
+                case NavigationSourceType.RestoreSubNavigation:
+                    host = new RestoreNavigationHost();
+                    Steps = host.Steps.ToList();
+                    returnPage = NavigationSourceName.BackupPageTypeName;
+                    break;
+                case NavigationSourceType.ShareSubNavigation:
+                    host = new SNSShareNavigationHost(stepMyself.UserData as ShareJobData);
+                    Steps = host.Steps.ToList();
+                    returnPage = NavigationSourceName.SelectAccountPageTypeName;
+                    break;
                 default:
                     return ResultCode.InvalidParams;
             }
 
             // The pages (and with them their view models) are made before the host hands the
-            // plan to the steps.
-            if (Steps.Any(step => step.SourceElement == null))
+            // plan to the steps; a step without a page (the share's account) is a title only.
+            if (Steps.Any(step => step.SourceUri != null && step.SourceElement == null))
             {
                 return ResultCode.InvalidParams;
             }
@@ -101,7 +114,7 @@ namespace Ellemex.BackItUp.Navigation
             ResultCode result = host.Preprocessor();
             if (result == ResultCode.OK)
             {
-                Navigate(Steps[stepMyself.TargetPageIndex < Steps.Count ? stepMyself.TargetPageIndex : 0]);
+                Navigate(Steps.Skip(stepMyself.TargetPageIndex < Steps.Count ? stepMyself.TargetPageIndex : 0).First(step => step.SourceElement != null));
             }
             return result;
         }

@@ -11,7 +11,9 @@ namespace Ellemex.BackItUp.Navigation
     /// current one among them, and the commands that go to a page, back and forward. A step
     /// that is navigated to again becomes current; a new step replaces the steps after the
     /// current one. The step left and the step reached are asked first (LeaveTo, the host's
-    /// CanNavigate) and told after (LoadData).
+    /// CanNavigate) and told after (LoadData). Without a wizard host, which prepares and closes
+    /// its own steps, a step is prepared when it comes in (Preprocessor) and closed when it goes
+    /// (Close), as the main window's pages are.
     /// </summary>
     public class NavigationViewModel : ViewModelBase, INavigationService
     {
@@ -127,6 +129,7 @@ namespace Ellemex.BackItUp.Navigation
             INavigationStep current = CurrentStep;
             for (int i = 0; i < count && index < navigationSteps.Count; i++)
             {
+                CloseStep(navigationSteps[index]);
                 navigationSteps.RemoveAt(index);
             }
             currentIndex = current == null ? -1 : navigationSteps.IndexOf(current);
@@ -169,6 +172,7 @@ namespace Ellemex.BackItUp.Navigation
             {
                 while (navigationSteps.Count > currentIndex + 1)
                 {
+                    CloseStep(navigationSteps[navigationSteps.Count - 1]);
                     navigationSteps.RemoveAt(navigationSteps.Count - 1);
                 }
                 navigationSteps.Add(step);
@@ -176,6 +180,10 @@ namespace Ellemex.BackItUp.Navigation
             }
             else
             {
+                if (navigationSteps[index] != step)
+                {
+                    CloseStep(navigationSteps[index]);
+                }
                 navigationSteps[index] = step;
             }
             currentIndex = index;
@@ -188,6 +196,10 @@ namespace Ellemex.BackItUp.Navigation
             INavigationStepController arriving = step.ViewModel as INavigationStepController;
             if (arriving != null)
             {
+                if (isFirst && NavigationHostController == null)
+                {
+                    arriving.Preprocessor(step);
+                }
                 arriving.LoadData(isFirst, step, from);
             }
 
@@ -220,6 +232,18 @@ namespace Ellemex.BackItUp.Navigation
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Closes a step that leaves the list, unless a wizard host closes its steps itself.
+        /// </summary>
+        private void CloseStep(INavigationStep step)
+        {
+            INavigationStepController controller = step.ViewModel as INavigationStepController;
+            if (controller != null && NavigationHostController == null)
+            {
+                controller.Close(step);
+            }
         }
 
         private INavigationStep StepAt(int index)
