@@ -66,9 +66,13 @@ namespace Dalvetia.Tests
             bool? canceled = null;
             var queue = new TaskQueue();
             queue.Finished += (sender, e) => { canceled = e.Cancel; finished.Set(); };
+            // The run waits until both steps are in, so that it can't end between the two.
+            var added = new ManualResetEvent(false);
+            queue.Starting += (sender, e) => added.WaitOne();
 
             queue.AddTask(new Step("one", runs, true));
             queue.AddTask(new Step("two", runs, true));
+            added.Set();
 
             Assert.True(finished.WaitOne(5000));
             Assert.Equal(new[] { "one", "two" }, runs);
@@ -84,9 +88,12 @@ namespace Dalvetia.Tests
             CancelEventArgs args = null;
             var queue = new TaskQueue();
             queue.Finished += (sender, e) => { args = e; finished.Set(); };
+            var added = new ManualResetEvent(false);
+            queue.Starting += (sender, e) => added.WaitOne();
 
             queue.AddTask(new Step("sign in", runs, false));
             queue.AddTask(new Step("load plans", runs, true));
+            added.Set();
 
             Assert.True(finished.WaitOne(5000));
             Assert.Equal(new[] { "sign in" }, runs);

@@ -15,6 +15,7 @@ namespace Dalvetia.Tests
     {
         private readonly string appData = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         private readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        private readonly string oldAppData = Environment.GetEnvironmentVariable("appdata");
 
         public UserDataCollectionTests()
         {
@@ -27,7 +28,7 @@ namespace Dalvetia.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
-            Environment.SetEnvironmentVariable("appdata", null);
+            Environment.SetEnvironmentVariable("appdata", oldAppData);
             if (Directory.Exists(appData))
             {
                 Directory.Delete(appData, true);
