@@ -256,6 +256,8 @@ namespace Dalvetia.Tests
 
             ConnectPhone("phone-2", "StateIsBackingUp");
             Assert.Equal("started OperationBackup", callbacks.Next());
+            ConnectPhone("phone-2", "StateIsConnnected");
+            Assert.Equal("ended OperationBackup", callbacks.Next());
             ConnectPhone("phone-2", "StateIsDisconnected");
             Assert.Equal("disconnected phone-2", callbacks.Next());
         }

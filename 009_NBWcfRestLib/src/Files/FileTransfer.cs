@@ -176,6 +176,19 @@ namespace NBWcfRestLib.Files
                 {
                     case WifiDeviceState.StateIsConnnected:
                         LogHelper.WriteLine("SetConnectionState StateIsConnnected");
+                        // A phone that reports itself connected again has ended the operation it ran.
+                        switch (WifiStatus.Instance.GetDeviceState(information.Id, information.ModelName))
+                        {
+                            case WifiDeviceState.StateIsBackingUp:
+                                WifiStatus.Instance.OnBackupEnded(information.Id, information.ModelName);
+                                break;
+                            case WifiDeviceState.StateIsRestoring:
+                                WifiStatus.Instance.OnRestoreEnded(information.Id, information.ModelName);
+                                break;
+                            case WifiDeviceState.StateIsRemoving:
+                                WifiStatus.Instance.OnRemoveBackupEnded(information.Id, information.ModelName);
+                                break;
+                        }
                         WifiStatus.Instance.CurrentRunningDeviceID = information.Id;
                         WifiStatus.Instance.Status = WifiPlanStatus.NotStart;
                         WifiStatus.Instance.OnDeviceConnected(information.Id, information.ModelName);
