@@ -17,7 +17,7 @@ namespace Dalvetia.Dashboard
     /// </summary>
     public class DeletePlanWindowViewModel : ViewModelBase
     {
-        private readonly PlanListItemViewModel plan;
+        protected readonly PlanListItemViewModel plan;
         private ICommand okCommand;
 
         /// <summary>The dialog for the row of the delete button (the parameter).</summary>
@@ -30,7 +30,13 @@ namespace Dalvetia.Dashboard
         /// <summary>The question, with the plan's name.</summary>
         public string Message
         {
-            get { return string.Format(UtilityFunctions.LoadString("IDS_DELETE_PLAN_DESC"), plan == null ? string.Empty : plan.UIJobData.Name); }
+            get { return string.Format(UtilityFunctions.LoadString("IDS_DELETE_PLAN_DESC"), plan == null ? string.Empty : ShownName(plan.UIJobData)); }
+        }
+
+        /// <summary>How the question names the plan.</summary>
+        protected virtual string ShownName(UIJobData job)
+        {
+            return job.Name;
         }
 
         /// <summary>Deletes the plan and closes the dialog (the parameter).</summary>
@@ -55,16 +61,22 @@ namespace Dalvetia.Dashboard
                 File.Delete(job.JobFilePath);
             }
 
-            new NotifyUpdating(job, ActionStatus.eDeleteABackupJob);
-            BackupPageViewModel.Instance.Remove(plan);
-            NewUserDataHelper.Instance.BackupDelete(job.JobGuid);
-            BackupTask.Instance.RefreshStatus();
+            Removed(job);
 
             Window window = parameter as Window;
             if (window != null)
             {
                 window.Close();
             }
+        }
+
+        /// <summary>Tells of the deleted plan and takes it out of its page's list.</summary>
+        protected virtual void Removed(UIJobData job)
+        {
+            new NotifyUpdating(job, ActionStatus.eDeleteABackupJob);
+            BackupPageViewModel.Instance.Remove(plan);
+            NewUserDataHelper.Instance.BackupDelete(job.JobGuid);
+            BackupTask.Instance.RefreshStatus();
         }
     }
 }

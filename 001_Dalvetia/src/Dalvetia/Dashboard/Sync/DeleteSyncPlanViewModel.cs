@@ -1,71 +1,33 @@
-using System.IO;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
 using BackItUp.NotifyingAndUpdating;
-using Ellemex.BackItUp.Commands;
 using Ellemex.BackItUp.Models;
-using Ellemex.BackItUp.ViewModels;
 using UserDataCollection;
-using Utilities;
 
 namespace Dalvetia.Dashboard.Sync
 {
     /// <summary>
-    /// Deleting a sync plan from its row (DeletePlanMessageWindow's view model): asks, then stops
-    /// the plan when it runs, switches its scheduled task off, deletes its file and takes it out
-    /// of the sync page's list.
+    /// Deleting a sync plan from its row (DeletePlanMessageWindow's view model): as a backup plan
+    /// is deleted, but the question names the plan by its description and the plan leaves the
+    /// sync page's list.
     /// </summary>
-    public class DeleteSyncPlanViewModel : ViewModelBase
+    public class DeleteSyncPlanViewModel : DeletePlanWindowViewModel
     {
-        private readonly PlanListItemViewModel plan;
-        private ICommand okCommand;
-
         /// <summary>The dialog for the row of the delete button (the parameter).</summary>
         public DeleteSyncPlanViewModel(object parameter)
+            : base(parameter)
         {
-            Button button = parameter as Button;
-            plan = button == null ? null : button.DataContext as PlanListItemViewModel;
         }
 
-        /// <summary>The question, with the plan's description.</summary>
-        public string Message
+        protected override string ShownName(UIJobData job)
         {
-            get { return string.Format(UtilityFunctions.LoadString("IDS_DELETE_PLAN_DESC"), plan == null ? string.Empty : plan.UIJobData.JobDescription); }
+            return job.JobDescription;
         }
 
-        /// <summary>Deletes the plan and closes the dialog (the parameter).</summary>
-        public ICommand OkCommand
+        protected override void Removed(UIJobData job)
         {
-            get { return okCommand ?? (okCommand = new DelegateCommand<object>(OnOk, parameter => plan != null && plan.UIJobData != null)); }
-        }
-
-        private void OnOk(object parameter)
-        {
-            UIJobData job = plan.UIJobData;
-            if (CommandsManager.IsJobInAction(job))
-            {
-                DashboardUtilityFunctions.StopRunningJob(job.Name);
-            }
-            if (job.TaskScheduler != null)
-            {
-                job.TaskScheduler.EnableTask(job.Name, false);
-            }
-            if (!string.IsNullOrEmpty(job.JobFilePath) && File.Exists(job.JobFilePath))
-            {
-                File.Delete(job.JobFilePath);
-            }
-
             new NotifyUpdating(job, ActionStatus.eDeleteAsyncJob);
             SyncPageViewModel.Instance.Remove(plan);
             NewUserDataHelper.Instance.SmartCopyDelete(job.JobGuid);
             SyncTask.Instance.RefreshStatus();
-
-            Window window = parameter as Window;
-            if (window != null)
-            {
-                window.Close();
-            }
         }
     }
 }
