@@ -12,6 +12,20 @@ namespace Dalvetia.Dashboard.Uploader.Helper
     /// </summary>
     public abstract class DownloadFileStream
     {
+        protected readonly string destPath;
+        protected readonly DownloadFile file;
+        private readonly DownloadTaskProgressCallbackDelegate progressCallback;
+
+        /// <summary>
+        /// A download of file to destPath, which calls progressCallback as it comes further.
+        /// </summary>
+        protected DownloadFileStream(string destPath, DownloadFile file, DownloadTaskProgressCallbackDelegate progressCallback)
+        {
+            this.destPath = destPath;
+            this.file = file;
+            this.progressCallback = progressCallback;
+        }
+
         public bool IsCancelled
         {
             get;
@@ -34,7 +48,7 @@ namespace Dalvetia.Dashboard.Uploader.Helper
         /// UserCanceled (the part written is deleted), or Failed. True when the whole file was
         /// written.
         /// </summary>
-        protected bool SaveStream(Func<byte[], int> read, long length, string destPath, DownloadFile file, DownloadTaskProgressCallbackDelegate progressCallback)
+        protected bool SaveStream(Func<byte[], int> read, long length)
         {
             try
             {

@@ -12,20 +12,15 @@ namespace Dalvetia.Dashboard.Uploader.Helper
     public class HttpsDownloadFileStream : DownloadFileStream
     {
         private readonly string url;
-        private readonly string destPath;
-        private readonly DownloadFile file;
-        private readonly DownloadTaskProgressCallbackDelegate progressCallback;
 
         /// <summary>
         /// A download of file from url to destPath, which calls progressCallback as it comes
         /// further.
         /// </summary>
         public HttpsDownloadFileStream(string url, string destPath, DownloadFile file, DownloadTaskProgressCallbackDelegate progressCallback)
+            : base(destPath, file, progressCallback)
         {
             this.url = url;
-            this.destPath = destPath;
-            this.file = file;
-            this.progressCallback = progressCallback;
         }
 
         /// <summary>
@@ -38,7 +33,7 @@ namespace Dalvetia.Dashboard.Uploader.Helper
                 using (WebResponse response = WebRequest.Create(url).GetResponse())
                 using (Stream input = response.GetResponseStream())
                 {
-                    return SaveStream(buffer => input.Read(buffer, 0, buffer.Length), response.ContentLength, destPath, file, progressCallback);
+                    return SaveStream(buffer => input.Read(buffer, 0, buffer.Length), response.ContentLength);
                 }
             }
             catch (Exception e)

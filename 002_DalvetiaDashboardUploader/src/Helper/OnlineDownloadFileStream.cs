@@ -14,20 +14,15 @@ namespace Dalvetia.Dashboard.Uploader.Helper
         private const int STATFLAG_NONAME = 1;
 
         private readonly IStream stream;
-        private readonly string destPath;
-        private readonly DownloadFile file;
-        private readonly DownloadTaskProgressCallbackDelegate progressCallback;
 
         /// <summary>
         /// A download of file from the plug-in's stream to destPath, which calls progressCallback
         /// as it comes further.
         /// </summary>
         public OnlineDownloadFileStream(IStream stream, string destPath, DownloadFile file, DownloadTaskProgressCallbackDelegate progressCallback)
+            : base(destPath, file, progressCallback)
         {
             this.stream = stream;
-            this.destPath = destPath;
-            this.file = file;
-            this.progressCallback = progressCallback;
         }
 
         /// <summary>
@@ -44,7 +39,7 @@ namespace Dalvetia.Dashboard.Uploader.Helper
                 {
                     stream.Read(buffer, buffer.Length, readSize);
                     return Marshal.ReadInt32(readSize);
-                }, stat.cbSize, destPath, file, progressCallback);
+                }, stat.cbSize);
             }
             catch (Exception e)
             {
