@@ -6,7 +6,8 @@ namespace Dalvetia.Dashboard
 {
     /// <summary>
     /// A choice that a page lists (a schedule, a week of the month, a day of the week): the value
-    /// it stands for, as an int, with its text, tooltip and images, and whether it is checked.
+    /// it stands for, as the enum value and as an int, with its text, tooltip and images, and
+    /// whether it is checked.
     /// </summary>
     public class PresentationSourceItem : ModelBase
     {
@@ -17,6 +18,7 @@ namespace Dalvetia.Dashboard
         /// </summary>
         public PresentationSourceItem(Enum id)
         {
+            Value = id;
             ID = Convert.ToInt32(id);
         }
 
@@ -33,6 +35,11 @@ namespace Dalvetia.Dashboard
         /// The value that the choice stands for.
         /// </summary>
         public int ID { get; private set; }
+
+        /// <summary>
+        /// The enum value that the choice stands for (a schedule's JobType).
+        /// </summary>
+        public Enum Value { get; private set; }
 
         /// <summary>
         /// The choice's text.
