@@ -225,8 +225,8 @@ namespace Dalvetia.Dashboard
         {
             get
             {
-                // Computed lazily on first read. The private setter also raises
-                // ProtectNowDescription.
+                // Computed lazily on first read. The private setter also renews
+                // CopyNowDescription.
                 if (_defaultPartitionData == null)
                 {
                     _defaultPartitionData = GetDefaultTarget();
@@ -237,8 +237,8 @@ namespace Dalvetia.Dashboard
             private set
             {
                 _defaultPartitionData = value;
-
-                OnPropertyChanged("ProtectNowDescription");
+                _copyNowDescription = null;
+                OnPropertyChanged("CopyNowDescription");
             }
         }
 
@@ -276,13 +276,9 @@ namespace Dalvetia.Dashboard
         {
             get
             {
-                // Computed once and cached. Setting DefaultPartitionData here refreshes the
-                // default target as a side effect. Later drive changes do not update this text
-                // unless it is reset through the setter.
+                // Cached until the default target changes (its setter clears the cache).
                 if (_copyNowDescription == null)
                 {
-                    DefaultPartitionData = GetDefaultTarget();
-
                     if (DefaultPartitionData == null)
                     {
                         _copyNowDescription = UtilityFunctions.LoadString("IDS_SYNC_COPY_NOTARGETDESC");
@@ -912,8 +908,8 @@ namespace Dalvetia.Dashboard
 
         private void checkDisconnectDevice()
         {
-            // Recomputes the target after a device change. The private setter also raises
-            // ProtectNowDescription.
+            // Recomputes the target after a device change. The private setter also renews
+            // CopyNowDescription.
             DefaultPartitionData = GetDefaultTarget();
         }
 
@@ -1046,8 +1042,8 @@ namespace Dalvetia.Dashboard
         }
         public ResultCode Preprocessor(INavigationStep stepMyself)
         {
-            // Device event subscriptions start when the page becomes a navigation step. Close
-            // unsubscribes the window device event.
+            // Device event subscriptions start when the page becomes a navigation step; Close
+            // takes both off.
             MainWindow.DeviceChanged += OnWindowsDeviceChanged;
             DeviceManager.DeviceListChanged += DeviceManager_DeviceListChanged;
 
@@ -1086,6 +1082,7 @@ namespace Dalvetia.Dashboard
         public ResultCode Close(INavigationStep stepMyself)
         {
             MainWindow.DeviceChanged -= OnWindowsDeviceChanged;
+            DeviceManager.DeviceListChanged -= DeviceManager_DeviceListChanged;
             return ResultCode.OK;
         }
     }
