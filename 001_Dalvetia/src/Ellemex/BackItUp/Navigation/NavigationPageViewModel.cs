@@ -14,8 +14,10 @@ namespace Ellemex.BackItUp.Navigation
     /// The wizard of a NavigationPage: the step to the page names it (its SourceId, a
     /// NavigationSourceType) and hands it the plan to edit (its UserData; none for a new plan),
     /// or the share's site and files.
-    /// Finish lets each visited step write its data to the plan, then the wizard's host saves
-    /// (and runs) it; finish and cancel go back to the page the wizard was opened from.
+    /// Finish is offered once every step's data is valid (the host's CanFinish, with the steps'
+    /// defaults); it lets every step write its data to the plan, a step not shown yet after
+    /// loading the plan's values as its first showing would, then the wizard's host saves (and
+    /// runs) it; finish and cancel go back to the page the wizard was opened from.
     /// </summary>
     public class NavigationPageViewModel : NavigationViewModel, INavigationStepController
     {
@@ -157,9 +159,13 @@ namespace Ellemex.BackItUp.Navigation
 
         private void Finish()
         {
-            foreach (INavigationStep step in NavigationSteps.ToList())
+            foreach (INavigationStep step in Steps)
             {
                 INavigationStepController controller = step.ViewModel as INavigationStepController;
+                if (controller != null && !NavigationSteps.Contains(step))
+                {
+                    controller.LoadData(true, step, null);
+                }
                 if (controller != null && controller.SaveData(step) != ResultCode.OK)
                 {
                     Navigate(step);
