@@ -272,8 +272,8 @@ namespace BackItUp.NotifyingAndUpdating
         }
 
         /// <summary>
-        /// .nbi files are marked non-local and anything else local. A load exception is logged and
-        /// returns false. _uiJobData is assigned only after a successful Load, so on failure it
+        /// .nbi files are marked non-local and anything else local; either keeps the file it was
+        /// loaded from as its JobFilePath. A load exception is logged and returns false. _uiJobData is assigned only after a successful Load, so on failure it
         /// keeps its earlier value.
         /// </summary>
         Boolean PreUpdating()
@@ -296,6 +296,7 @@ namespace BackItUp.NotifyingAndUpdating
                                 false);
 
                     _uiJobData = new UIJobData(jobData,bLocal);
+                    _uiJobData.JobFilePath = _filePath;
                 }
             }
             catch (Exception e)

@@ -53,7 +53,7 @@ namespace Ellemex.BackItUp.Models
 
         /// <summary>
         /// The engine's job data. Setting it (again, after changing its properties) reads the
-        /// plan's name, guid and file path from it anew.
+        /// plan's name and guid from it anew, and a backup's file path.
         /// </summary>
         public IJobData Data
         {
@@ -65,7 +65,10 @@ namespace Ellemex.BackItUp.Models
                 {
                     Name = GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOBNAME);
                     JobGuid = GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOBGUID);
-                    JobFilePath = GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUPFILEPATH);
+                    if (IsBackupList)
+                    {
+                        JobFilePath = GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUPFILEPATH);
+                    }
                     BackupDateTime = GetDate(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_LATEST_DATE);
                 }
                 OnPropertyChanged("Data");
@@ -84,7 +87,10 @@ namespace Ellemex.BackItUp.Models
             get { return GetString(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_GUID); }
         }
 
-        /// <summary>The file of the plan or of the backup.</summary>
+        /// <summary>
+        /// The file of the backup, or the plan's own file (the one it was loaded from or saved
+        /// to; none while the dashboard doesn't know it), never its backup's.
+        /// </summary>
         public string JobFilePath { get; set; }
 
         /// <summary>The name of the plan's backup.</summary>
@@ -292,9 +298,8 @@ namespace Ellemex.BackItUp.Models
 
         /// <summary>
         /// Writes the plan to its file through the engine (which also schedules it); a plan that
-        /// had no file yet joins the dashboard's plan lists as the engine wrote it (read back from
-        /// its file, as the lists read it at their next load: a sync plan to the sync list).
-        /// Failed when the engine refuses it.
+        /// no list holds yet (by its guid) joins the dashboard's plan lists (a sync plan the sync
+        /// list). Failed when the engine refuses it.
         /// </summary>
         public ResultCode Save()
         {
@@ -305,12 +310,12 @@ namespace Ellemex.BackItUp.Models
 
             try
             {
-                bool isNew = string.IsNullOrEmpty(JobFilePath);
+                bool isNew = !DataManager.Instance.JobList.Concat(DataManager.Instance.SyncJobList).Any(job => job.JobGuid == JobGuid);
                 data.Save(READ_DATA_TYPES.RD_DEFAULT, JobFilePath ?? string.Empty);
                 Data = data;
                 if (isNew)
                 {
-                    new global::BackItUp.NotifyingAndUpdating.NotifyUpdating(JobFilePath, true);
+                    new global::BackItUp.NotifyingAndUpdating.NotifyUpdating(this, IsDalvetiaSync ? ActionStatus.eCreateAsyncJob : ActionStatus.eCreateAFileBackupJob);
                 }
                 return ResultCode.OK;
             }

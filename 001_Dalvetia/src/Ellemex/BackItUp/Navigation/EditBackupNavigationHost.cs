@@ -136,9 +136,10 @@ namespace Ellemex.BackItUp.Navigation
             // The plan file is the job's own folder joined with the file name of the stored backup
             // file path. For example, a backup path "D:\b\job.nbk" and a job file path
             // "C:\j\x.xml" give "C:\j\job.nbk". With no backslash past the start of the path,
-            // planFile stays empty and nothing is deleted later.
+            // or no known job file (a plan listed from the engine's history), planFile stays
+            // empty and nothing is deleted later.
             int fileNameStartPos = configFile.LastIndexOf('\\');
-            if (fileNameStartPos > 0)
+            if (fileNameStartPos > 0 && !string.IsNullOrEmpty(this._uiJobData.JobFilePath))
             {
                 string fileName = configFile.Substring(fileNameStartPos + 1);
 

@@ -100,8 +100,9 @@ namespace Ellemex.BackItUp.Navigation
             var index = filePath.LastIndexOf('\\');
             // Builds the path of the old file name inside the current job folder. For example,
             // "C:\a\Job1.xml" with JobFilePath "D:\b\Job2.xml" gives "D:\b\Job1.xml". A
-            // JobFilePath with no '\' makes Substring throw.
-            if (index > 0)
+            // JobFilePath with no '\' makes Substring throw; with none known (a plan listed from
+            // the engine's history) nothing is deleted.
+            if (index > 0 && !string.IsNullOrEmpty(_uiJobData.JobFilePath))
             {
                 var fileName = filePath.Substring(index + 1);
                 newFilePath = _uiJobData.JobFilePath;
