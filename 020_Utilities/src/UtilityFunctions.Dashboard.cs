@@ -25,14 +25,15 @@ namespace Utilities
         private static readonly int[] LanguageCodes = { 1033, 1031, 1036, 1040, 3082, 1043, 1046, 1049, 1041, 2052, 1028, 1042 };
 
         /// <summary>
-        /// The folder that holds the device descriptions (a folder per product, each with its
-        /// images and ProductInfo.xml), under the common application data folder.
+        /// The folder that holds the device descriptions (the device catalog, devices.xml, and a
+        /// folder per product, each with its images and ProductInfo.xml): Devices beside the
+        /// program, where the dashboard's build puts the catalog.
         /// </summary>
         public static string DeviceFolderPath
         {
             get
             {
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Dalvetia\Dalvetia Dashboard 2.0\Devices");
+                return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Devices");
             }
         }
 
