@@ -9,6 +9,9 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
+using BackItUp.WebAccess;
+using Dalvetia.Dashboard.Contract.DataItem;
+using Dalvetia.Dashboard.DateModel;
 using Dalvetia.Dashboard.DependencyInjection;
 using Dalvetia.Dashboard.Devices;
 using Dalvetia.Dashboard.DeviceSettings;
@@ -24,9 +27,9 @@ namespace Dalvetia.Dashboard
     /// <summary>
     /// The devices that the dashboard shows and copies to: the DAS drives that the DAS service
     /// reports (through 015's device management service), the NAS boxes found on the network
-    /// (UPnP search), and the cloud drives. Each device is described by its model's entry in
-    /// the device catalog (devices.xml in the device folder). DeviceListChanged tells of each
-    /// change, possibly off the UI thread.
+    /// (UPnP search), and the cloud drive accounts that WebAccessManager holds. Each DAS and NAS
+    /// is described by its model's entry in the device catalog (devices.xml in the device
+    /// folder). DeviceListChanged tells of each change, possibly off the UI thread.
     /// </summary>
     public static class DeviceManager
     {
@@ -40,11 +43,14 @@ namespace Dalvetia.Dashboard
         private static UdpClient nasSearch;
 
         /// <summary>
-        /// Asks the DAS service for its drives and starts looking for NAS boxes.
+        /// Asks the DAS service for its drives, starts looking for NAS boxes and lists the cloud
+        /// drive accounts kept from an earlier run.
         /// </summary>
         static DeviceManager()
         {
             FindPluggedDrives();
+            WebAccessManager.Instance.Init();
+            AddClouds();
             try
             {
                 deviceManagementService = Container.Instance.Resolve<IDeviceManagementService>();
@@ -160,6 +166,51 @@ namespace Dalvetia.Dashboard
             List<string> removed = Remove(o => o.DeviceType == DeviceType.eDalvetiaNas);
             removed.ForEach(NasInfoHelper.RemoveNAS);
             RaiseDeviceListChanged(false, removed);
+        }
+
+        /// <summary>
+        /// Lists each cloud drive account that WebAccessManager holds (signed in, or kept from an
+        /// earlier run) and that is still authorized (not signed out since) and the list lacks,
+        /// as a cloud device named as the drive's client names it (Dropbox, OneDrive, Google
+        /// Drive), and marks its account (MainWindowViewModel's DropBoxData and the others)
+        /// signed in.
+        /// </summary>
+        public static void AddClouds()
+        {
+            var added = new List<string>();
+            foreach (SnsSite site in new[] { SnsSite.Dropbox, SnsSite.OneDrive, SnsSite.GoogleDrive })
+            {
+                WebAccessBase client = WebAccessManager.Instance.GetClient(site);
+                if (client == null || !client.IsAuthorized(false))
+                {
+                    continue;
+                }
+                long total;
+                long used;
+                long.TryParse(client.LoginTotal, out total);
+                long.TryParse(client.LoginUsedSpace, out used);
+                var info = new DeviceSettingInfo
+                {
+                    UniqueId = client.SiteName,
+                    ProductID = client.SiteName,
+                    ProductName = client.SiteName,
+                    ProductLabel = client.SiteName,
+                    DeviceType = DeviceType.eDalvetiaCloud,
+                    IsDalvetiaDevice = true,
+                    IsConnecting = true,
+                    Capacity = total,
+                    FreeSpace = total - used,
+                };
+                CloudUserInfo account = site == SnsSite.Dropbox ? MainWindowViewModel.Instance.DropBoxData
+                    : site == SnsSite.OneDrive ? MainWindowViewModel.Instance.OneDriveData : MainWindowViewModel.Instance.GoogleDriveData;
+                account.EmailAddress = client.LoginEmail;
+                account.IsLogin = true;
+                if (Add(info))
+                {
+                    added.Add(info.UniqueId);
+                }
+            }
+            RaiseDeviceListChanged(true, added);
         }
 
         /// <summary>Takes Dropbox off the list (its user signed out).</summary>

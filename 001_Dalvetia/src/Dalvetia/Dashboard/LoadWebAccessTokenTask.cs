@@ -13,11 +13,13 @@ namespace Dalvetia.Dashboard
         {
         }
         /// <summary>
-        /// Initialises web access before handing back to the base task handling.
+        /// Loads the cloud drive accounts kept from an earlier run, which join the devices,
+        /// before handing back to the base task handling.
         /// </summary>
         protected override void PerformTask(object param)
         {
             WebAccessManager.Instance.Init(); 
+            DeviceManager.AddClouds();
             base.PerformTask(param);
         }
     }
