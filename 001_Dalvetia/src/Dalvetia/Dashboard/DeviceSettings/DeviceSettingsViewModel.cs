@@ -846,8 +846,8 @@ namespace Dalvetia.Dashboard.DeviceSettings
         /// <summary>
         /// Resets to tab 0, then builds the panels through their setters so bindings are notified.
         /// For NAS, InfoPanel must be set first because NasManagePanelData takes it, and the page
-        /// opens on Manage when IsDisplayInfo is false. Cloud gets its info panel lazily on first
-        /// read. SelectScreen runs last so analytics sees the final tab.
+        /// opens on Manage when IsDisplayInfo is false. SelectScreen runs last so analytics sees
+        /// the final tab.
         /// </summary>
         private void Init(DeviceSettingInfo deviceInfo)
         {
@@ -867,6 +867,7 @@ namespace Dalvetia.Dashboard.DeviceSettings
                     break;
                 case DeviceType.eDalvetiaCloud:
                     ManagePanel = new CloudMessageData();
+                    InfoPanel = new CloudInfoPanelData(deviceInfo);
                     break;
                 case DeviceType.eOtherDevice:
                     break;
