@@ -1,24 +1,19 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using BackItUp.WebAccess;
 using Dalvetia.Dashboard;
 using Dalvetia.Dashboard.DateModel;
 using Dalvetia.Dashboard.Devices;
-using Dalvetia.Dashboard.Properties;
 using Utilities;
 using Xunit;
 
 namespace Dalvetia.Tests
 {
     /// <summary>
-    /// The dashboard's device list: the devices described by the catalog that the dashboard's
-    /// build ships, and the cloud drives whose accounts WebAccessManager holds. It shares the NAS
-    /// settings' collection, as the NAS search does.
+    /// The dashboard's device list: the cloud drives whose accounts WebAccessManager holds (the
+    /// catalog's part is in SyncTests' NAS rescan). It shares the NAS settings' collection, as
+    /// the device list's other tests do.
     /// </summary>
     [Collection("NAS settings")]
     public class DevicesTests
@@ -37,54 +32,6 @@ namespace Dalvetia.Tests
             public override bool IsAuthorized(bool bRefresh)
             {
                 return true;
-            }
-        }
-
-        [Fact]
-        public void NasFound_IsDescribedByTheShippedCatalog_SoTheSyncPageOffersIt()
-        {
-            // The device list's start searches at the address of the settings; that search ends here.
-            DeviceManager.StopDetectNas();
-            string searchAddress = Settings.Default.NasSearchAddress;
-            string testIP = Settings.Default.NasTestIP;
-            using (var nas = new LocalHttpServer())
-            using (var responder = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-            {
-                Settings.Default.NasSearchAddress = responder.Client.LocalEndPoint.ToString();
-                Settings.Default.NasTestIP = new Uri(nas.Address).Authority;
-                try
-                {
-                    // The device list's rescan.
-                    DeviceManager.RemoveAllNasBeforeRescan();
-                    DeviceManager.StopDetectNas();
-                    DeviceManager.StartDetectNas();
-                    IPEndPoint from = null;
-                    responder.Client.ReceiveTimeout = 30000;
-                    responder.Receive(ref from);
-                    byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nLOCATION: " + nas.Address + "description.xml\r\n\r\n");
-                    responder.Send(answer, answer.Length, from);
-                    nas.Answer(200, "<root xmlns=\"urn:schemas-upnp-org:device-1-0\"><device><friendlyName>Office NAS</friendlyName>"
-                        + "<modelName>Cirus</modelName><UDN>uuid:" + NasInfoHelper.CirusUDN + "-0011aabbccee</UDN></device></root>");
-                    nas.Answer(200, "<info><serialno>NAS-0077</serialno></info>");
-                    nas.Answer(200, "<firmware><version>2.1.7</version></firmware>");
-                    nas.Answer(200, "<users><user username=\"alice\"/></users>");
-
-                    IDeviceData target = null;
-                    for (int wait = 0; target == null && wait < 300; wait++)
-                    {
-                        Thread.Sleep(100);
-                        target = DeviceManager.SyncDeviceListView.FirstOrDefault(o => o.UniqueId == "NAS-0077");
-                    }
-
-                    Assert.NotNull(target);
-                }
-                finally
-                {
-                    DeviceManager.StopDetectNas();
-                    DeviceManager.RemoveAllNasBeforeRescan();
-                    Settings.Default.NasSearchAddress = searchAddress;
-                    Settings.Default.NasTestIP = testIP;
-                }
             }
         }
 

@@ -24,7 +24,7 @@ namespace Dalvetia.Tests
         private const string Udn = "3b2b54a3-5512-4a2b-93f2-0011aabbccdd";
 
         [Fact]
-        public void NasRescan_ListsTheNasThatAnswersTheSearch_WithItsSerialNumberFirmwareAndUsers()
+        public void NasRescan_ListsTheNasThatAnswersTheSearch_WithItsSerialNumberFirmwareAndUsers_AsASyncTarget()
         {
             using (var nas = new HttpListener())
             using (var responder = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
@@ -63,6 +63,8 @@ namespace Dalvetia.Tests
                     Assert.Equal("NAS-0042", device.SerialNumber);
                     Assert.Equal("2.1.7", device.FirmWare);
                     Assert.Equal("Living room NAS", device.ProductLabel);
+                    // The shipped device catalog describes its model, so the Sync page offers it.
+                    Assert.Contains(DeviceManager.SyncDeviceListView, o => o.UniqueId == "NAS-0042");
                     lock (added)
                     {
                         Assert.Contains("NAS-0042", added);
