@@ -63,7 +63,7 @@ namespace Dalvetia.Dashboard
 
         /// <summary>
         /// Has each visited step save what it chose (a step that can't is shown again), restores
-        /// it, then goes back to the home page.
+        /// it, then goes back to the home page; a restore that can't be started is told.
         /// </summary>
         private void buttonRestore_Click(object sender, RoutedEventArgs e)
         {
@@ -83,6 +83,10 @@ namespace Dalvetia.Dashboard
             if (host.SaveData() == ResultCode.OK)
             {
                 MainWindowViewModel.Instance.HomeCommand.Execute(null);
+            }
+            else
+            {
+                CustomMessageBox.Show(Utilities.UtilityFunctions.LoadString("IDS_FAILED"), Utilities.UtilityFunctions.LoadString("IDS_RESTORE_TITLE"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 

@@ -53,8 +53,9 @@ namespace Dalvetia.Dashboard {
         public SelectLocationPageViewModel(IFileTree iUserControlFilesExplorer) {
             this._iUserControlFilesExplorer = iUserControlFilesExplorer;
             // Whenever the selected plan changes, the handler resets Title and the tooltip to the
-            // original-location texts.
+            // original-location texts, which the first plan starts with too; Close removes it.
             RestorePlanHelper.RestoreSelectPlanChanged += RestorePlanHelper_RestoreSelectPlanChanged;
+            RestorePlanHelper_RestoreSelectPlanChanged(null);
         }
         void RestorePlanHelper_RestoreSelectPlanChanged(string newSelectedPlan) {
             this.Title = UtilityFunctions.LoadString("IDS_NAVI_RESTORE_ORG");
@@ -165,6 +166,7 @@ namespace Dalvetia.Dashboard {
             if (this._iUserControlFilesExplorer != null) {
                 this._iUserControlFilesExplorer.ChosePathChanged -= _iUserControlFilesExplorer_ChosedPathChanged;
             }
+            RestorePlanHelper.RestoreSelectPlanChanged -= RestorePlanHelper_RestoreSelectPlanChanged;
             return ResultCode.OK;
         }
         #endregion
