@@ -73,6 +73,11 @@ namespace Dalvetia.Dashboard
             MobileBackupViewModel.Instance.Step = MobileBackupSteps.BackupPlan;
         }
 
+        private void btnAccount_Click(object sender, RoutedEventArgs e)
+        {
+            MobileBackupViewModel.Instance.GotoAccountDetailPage();
+        }
+
         private void btnTutorial_Click(object sender, RoutedEventArgs e)
         {
             MobileBackupTutorialWindow tutorial = new MobileBackupTutorialWindow();
