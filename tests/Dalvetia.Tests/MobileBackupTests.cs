@@ -1,11 +1,19 @@
 using System;
+using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.ServiceModel;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
+using System.Xml.Serialization;
 using BackItUp.WebAccess;
 using Dalvetia.Dashboard;
 using Dalvetia.Dashboard.Contract.DataItem;
+using Dalvetia.Dashboard.DalvetiaWifiService;
 using Dalvetia.Dashboard.Models;
 using Dalvetia.Dashboard.NordeRix;
 using Dalvetia.Dashboard.Properties;
@@ -15,7 +23,17 @@ using Xunit;
 
 namespace Dalvetia.Tests
 {
-    [Collection("ApplicationData")]
+    /// <summary>
+    /// The mobile backup's tests keep the account under %APPDATA%, as the ApplicationData tests
+    /// do, and hand it to a Wi-Fi backup service, which keeps it as the machine's token, as the
+    /// DAS service's tests do; so they run apart from all others.
+    /// </summary>
+    [CollectionDefinition("Mobile backup", DisableParallelization = true)]
+    public class MobileBackupCollection
+    {
+    }
+
+    [Collection("Mobile backup")]
     public class MobileBackupTests : IDisposable
     {
         private readonly string appData = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
@@ -100,6 +118,93 @@ namespace Dalvetia.Tests
             Assert.Equal("4", answer.error);
             Assert.Equal("wrong password", answer.error_message);
             Assert.Null(answer.token);
+        }
+
+        /// <summary>
+        /// The dashboard's start (App), in an application domain of its own: the dashboard's
+        /// singletons, and its config, whose Wi-Fi backup service channel goes to the service
+        /// here. An earlier sign-in saved the account; the mobile backup page is not opened.
+        /// </summary>
+        [Fact]
+        public void DashboardStart_WithASavedAccount_HandsTheWifiServiceTheAccount_AndIsCalledBack()
+        {
+            string users = Path.Combine(appData, @"Dalvetia\Dalvetia Dashboard 2.0\Users");
+            Directory.CreateDirectory(users);
+            using (FileStream saved = File.Create(Path.Combine(users, "LocalUserData.xml")))
+            {
+                new XmlSerializer(typeof(LocalUserData)).Serialize(saved, new LocalUserData { token = "T9", email = "saved@x.example" });
+            }
+            using (var service = new WifiBackupServiceFixture())
+            {
+                // The DAS is attached, and the machine keeps no account from another run.
+                var control = service.Connect(new WifiCallbackRecorder());
+                control.ClearDalvetiaToken();
+                control.SetTargetPathAndSerialNum(service.NewTarget("saved@x.example"), "SN-9", 1);
+                string askForFolders = "{\"das_serial_number\":\"SN-9\",\"device_id\":\"phone-9\",\"dalvetia_account\":\"saved@x.example\"}";
+                Assert.Equal(400, service.Post("get_devices", askForFolders).Item1);
+
+                string build = Path.GetDirectoryName(typeof(MobileBackupTests).Assembly.Location);
+                XDocument config = XDocument.Load(Path.Combine(build, "Dalvetia.Dashboard.exe.config"));
+                config.Descendants("endpoint").Single(item => (string)item.Attribute("name") == MobileWifiService.EndpointName).SetAttributeValue("address", service.ControlAddress);
+                config.Root.Element("system.diagnostics").Remove();
+                string configPath = Path.Combine(appData, "Dalvetia.Dashboard.exe.config");
+                config.Save(configPath);
+                AppDomain dashboard = AppDomain.CreateDomain("dashboard", null, new AppDomainSetup { ApplicationBase = build, ConfigurationFile = configPath });
+                dashboard.SetData("account service", server.Address);
+                dashboard.DoCallBack(StartDashboard);
+
+                Assert.Equal("/api/plan/all/T9", server.Answer(200, "{\"error\":\"0\",\"data\":[]}").Item2);
+                Assert.Equal("/api/info/DAS/T9", server.Answer(200, "{\"error\":\"0\",\"data\":[]}").Item2);
+                dashboard.DoCallBack(WaitForTheStart);
+                Assert.True((bool)dashboard.GetData("started"), "the start-up tasks did not finish");
+
+                // The phone's folders on the DAS under the account, which the service now knows.
+                Tuple<int, string> folders = service.Post("get_devices", askForFolders);
+                Assert.Equal(200, folders.Item1);
+                Assert.Contains("phone_1", folders.Item2);
+                // The phone's backup starts: the dashboard hears of it.
+                service.Post("set_connection_state", "{\"device_id\":\"phone-9\",\"device_model\":\"pixel\",\"device_state\":\"StateIsConnnected\"}");
+                service.Post("set_connection_state", "{\"device_id\":\"phone-9\",\"device_model\":\"pixel\",\"device_state\":\"StateIsBackingUp\"}");
+                dashboard.DoCallBack(TakeWorkState);
+                Assert.Equal("phone-9 True", dashboard.GetData("work state"));
+                AppDomain.Unload(dashboard);
+            }
+        }
+
+        private static readonly ManualResetEventSlim started = new ManualResetEventSlim();
+        private static readonly BlockingCollection<string> workStates = new BlockingCollection<string>();
+
+        private static void StartDashboard()
+        {
+            // Mono's WCF finds a client endpoint's contract among the types of the loaded
+            // assemblies, which it can't read in the dashboard's (WPF): it is handed the contract
+            // as it would have found it there.
+            Assembly wcf = typeof(ChannelFactory).Assembly;
+            Type namedType = wcf.GetType("System.ServiceModel.Configuration.NamedConfigType");
+            object contract = Activator.CreateInstance(namedType, true);
+            BindingFlags any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            namedType.GetProperty("Category", any).SetValue(contract, Enum.ToObject(wcf.GetType("System.ServiceModel.Configuration.NamedConfigCategory"), 1));
+            namedType.GetProperty("Name", any).SetValue(contract, typeof(IWifiControlService).GetCustomAttribute<ServiceContractAttribute>().ConfigurationName);
+            namedType.GetProperty("Type", any).SetValue(contract, typeof(IWifiControlService));
+            ((IList)wcf.GetType("System.ServiceModel.Configuration.ConfigUtil").GetField("cached_named_config_types", any).GetValue(null)).Add(contract);
+
+            Settings.Default.DalvetiaServiceHost = (string)AppDomain.CurrentDomain.GetData("account service");
+            Settings.Default.DalvetiaServiceBaseAddress = "api/";
+            MobileWifiService.Instance.WorkStateChanged += (deviceId, planId, isWorking) => workStates.Add(deviceId + " " + isWorking);
+            MobileBackupViewModel mobileBackup = MobileBackupViewModel.Instance;
+            // After the view model's own handler, which links the service.
+            TaskQueueTable.Instance.GetTaskQueue("Init").Finished += (sender, e) => started.Set();
+        }
+
+        private static void WaitForTheStart()
+        {
+            AppDomain.CurrentDomain.SetData("started", started.Wait(TimeSpan.FromSeconds(30)));
+        }
+
+        private static void TakeWorkState()
+        {
+            string state;
+            AppDomain.CurrentDomain.SetData("work state", workStates.TryTake(out state, 15000) ? state : null);
         }
 
         [Fact]

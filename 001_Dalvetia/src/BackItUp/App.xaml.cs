@@ -20,8 +20,9 @@ namespace BackItUp
     /// The dashboard's start: it sets the user's language and the strings, creates the backup
     /// engine's objects and the mediator, keeps the command line, starts the analytics and the
     /// usage data (NewUserDataHelper's client start), loads the dependency container,
-    /// starts the SNS workers with WebAdapter listening to them, and shows the main window, to
-    /// which it passes the engine's job events.
+    /// starts the SNS workers with WebAdapter listening to them, starts the mobile backup (with
+    /// a saved account: its plans, the cloud drives' accounts and the Wi-Fi backup service's
+    /// link), and shows the main window, to which it passes the engine's job events.
     /// </summary>
     public partial class App : EllemexApplication
     {
@@ -111,6 +112,7 @@ namespace BackItUp
             new AssemblyLoader().AutoLoad();
             WebAdapter.Instance.Subscribe(Dispatcher);
             ThreadManager snsWorkers = ThreadManager.Instance;
+            MobileBackupViewModel mobileBackup = MobileBackupViewModel.Instance;
 
             MainWindow mainWindow = new MainWindow();
             MainWindow = mainWindow;

@@ -90,7 +90,8 @@ namespace Dalvetia.Dashboard
 
         #region Properties
         /// <summary>
-        /// The single instance is created lazily on first access.
+        /// The single instance, created at the dashboard's start (App), so that a saved account's
+        /// start-up runs whether or not the page is opened.
         /// </summary>
         public static MobileBackupViewModel Instance
         {
