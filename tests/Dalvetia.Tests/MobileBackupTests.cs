@@ -107,17 +107,22 @@ namespace Dalvetia.Tests
         }
 
         [Fact]
-        public void SignIn_WithAWrongPassword_GivesTheServicesErrorAndNoToken()
+        public void SignIn_WithAWrongPassword_ShowsItsMessageInTheMainWindow()
         {
-            DalvetiaSession session = new DalvetiaSession(30);
-            Task<UserInfo> login = Task.Run(() => session.Login(new LoginData { email = "a@b.example", password = "wrong-1" }));
+            // As the dashboard starts with nobody signed in.
+            LocalDataManager.Instance.LocalUserData = new LocalUserData();
+            Assert.Equal(MobileBackupSteps.Login, MobileBackupViewModel.Instance.Step);
+            TaskQueue queue = TaskQueueTable.Instance.GetTaskQueue("LoginSession");
+            TaskCompletionSource<bool> ended = new TaskCompletionSource<bool>();
+            TaskQueue.TaskFinishEventHandler finished = (sender, e) => ended.SetResult(e.Cancel);
+            queue.Finished += finished;
+            queue.AddTask(new DalvetiaLoginTask(new LoginData { email = "a@b.example", password = "wrong-1" }, "LoginSession"));
 
             server.Answer(200, "{\"error\":\"4\",\"error_message\":\"wrong password\"}");
 
-            UserInfo answer = login.Result;
-            Assert.Equal("4", answer.error);
-            Assert.Equal("wrong password", answer.error_message);
-            Assert.Null(answer.token);
+            Assert.True(ended.Task.Wait(TimeSpan.FromSeconds(30)), "the sign-in queue did not finish");
+            queue.Finished -= finished;
+            Assert.Equal(Utilities.UtilityFunctions.LoadString("IDS_CLOUD_INCORRECT_PASSWORD_DESC"), MainWindowViewModel.Instance.ErrorContent);
         }
 
         /// <summary>
