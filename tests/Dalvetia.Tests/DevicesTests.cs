@@ -12,10 +12,10 @@ namespace Dalvetia.Tests
 {
     /// <summary>
     /// The dashboard's device list: the cloud drives whose accounts WebAccessManager holds (the
-    /// catalog's part is in SyncTests' NAS rescan). It shares the NAS settings' collection, as
-    /// the device list's other tests do.
+    /// catalog's part is in SyncTests' NAS rescan). It runs in the DAS service's collection, as
+    /// the device list's other tests do (see SyncTests).
     /// </summary>
-    [Collection("NAS settings")]
+    [Collection("DAS service")]
     public class DevicesTests
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Dalvetia.Tests
     /// The NAS's calls of the device settings' NAS Manage panel (its link button), against a
     /// local server that stands for the NAS.
     /// </summary>
-    [Collection("NAS settings")]
+    [Collection("DAS service")]
     public class NasInfoHelperTests
     {
         [Fact]

@@ -16,9 +16,11 @@ namespace Dalvetia.Tests
     /// <summary>
     /// The sync job's targets: the NAS boxes that the device list finds on the network, against
     /// a local UPnP responder and a local server that stand for the NAS. The tests that change
-    /// the NAS settings share a collection, so they run one after the other.
+    /// the NAS settings, or start the device list, which asks the DAS service for its drives, run
+    /// in the DAS service's collection: one after the other, and never while another test calls
+    /// the DAS service (Mono's WCF can lose a reply when a host first answers two calls at once).
     /// </summary>
-    [Collection("NAS settings")]
+    [Collection("DAS service")]
     public class SyncTests
     {
         private const string Udn = "3b2b54a3-5512-4a2b-93f2-0011aabbccdd";
