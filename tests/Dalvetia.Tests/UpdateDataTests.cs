@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Threading;
 using Dalvetia.Dashboard;
 using Dalvetia.Dashboard.Properties;
 using Microsoft.Win32;
@@ -141,7 +142,9 @@ namespace Dalvetia.Tests
             server.Answer(200, Profile());
             Assert.Equal(UpdateData.UpdateStep.ReadySetup, WaitFor(steps, UpdateData.UpdateStep.ReadyDownload, UpdateData.UpdateStep.ReadySetup));
             Assert.Equal("1.2.0", update.LatestVersion);
-            Assert.False(MainWindowViewModel.Instance.IsShowWarn);
+            // The check's end runs on a thread of its own here (on the UI thread in the dashboard),
+            // so the step may be told before it takes the banner down again.
+            Assert.True(SpinWait.SpinUntil(() => !MainWindowViewModel.Instance.IsShowWarn, TimeSpan.FromSeconds(10)));
         }
     }
 }
