@@ -45,7 +45,7 @@ namespace Dalvetia.Tests
             WebAccessManager.Instance.Add(new SignedInDropbox(tokenPath) { LoginEmail = "a@b.example", LoginTotal = "1000", LoginUsedSpace = "400" });
             try
             {
-                // As the sign-in's end (CloudSignInSignOutViewModel) joins it.
+                // As the sign-in (WebAccessLoginHelper), once the drive authorized it, joins it.
                 DeviceManager.AddClouds();
 
                 IDeviceData cloud = DeviceManager.DeviceListView.Single(o => o.DeviceType == DeviceType.eDalvetiaCloud);

@@ -9,9 +9,8 @@ namespace Dalvetia.Dashboard
 {
     /// <summary>
     /// The sign-in of a cloud drive (Dropbox, OneDrive, Google Drive) that the device lists and
-    /// the backup targets add: AddCloudCmd signs in to the drive that its parameter names; once it
-    /// is signed in, the drive joins the devices (DeviceManager.AddClouds) and DeviceListChanged
-    /// tells the lists to read their devices again.
+    /// the backup targets add: AddCloudCmd signs in to the drive that its parameter names, and
+    /// DeviceListChanged tells the lists to read their devices again once it is signed in.
     /// </summary>
     public class CloudSignInSignOutViewModel : ViewModelBase
     {
@@ -39,10 +38,6 @@ namespace Dalvetia.Dashboard
 
         private void OnLoginCompleted(string email, bool isAuthorize, string cloudName)
         {
-            if (isAuthorize)
-            {
-                DeviceManager.AddClouds();
-            }
             DeviceListChangeEventHandler handler = DeviceListChanged;
             if (isAuthorize && handler != null)
             {

@@ -13,13 +13,11 @@ namespace Dalvetia.Dashboard
         {
         }
         /// <summary>
-        /// Loads the cloud drive accounts kept from an earlier run, which join the devices,
-        /// before handing back to the base task handling.
+        /// Initialises web access before handing back to the base task handling.
         /// </summary>
         protected override void PerformTask(object param)
         {
             WebAccessManager.Instance.Init(); 
-            DeviceManager.AddClouds();
             base.PerformTask(param);
         }
     }

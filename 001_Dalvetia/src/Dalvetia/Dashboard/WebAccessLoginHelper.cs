@@ -17,7 +17,7 @@ namespace Dalvetia.Dashboard
     /// <summary>
     /// A cloud drive account (Dropbox, OneDrive) as the dashboard uses it: its client, and the
     /// sign-in, which shows the drive's authorization page and keeps the account with
-    /// WebAccessManager once the drive authorized the dashboard.
+    /// WebAccessManager, and among the devices, once the drive authorized the dashboard.
     /// </summary>
     public class WebAccessLoginHelper
     {
@@ -87,6 +87,7 @@ namespace Dalvetia.Dashboard
                 {
                     WebAccessBase.GetAccountInfo();
                     WebAccessManager.Instance.Add(WebAccessBase);
+                    DeviceManager.AddClouds();
                     Complete(true);
                     window.Close();
                 }
