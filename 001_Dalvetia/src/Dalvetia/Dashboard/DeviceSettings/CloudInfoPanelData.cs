@@ -7,8 +7,8 @@ using Utilities;
 namespace Dalvetia.Dashboard.DeviceSettings
 {
     /// <summary>
-    /// Panel data for a cloud account: a cloud drive's (Dropbox, OneDrive, Google Drive) by the
-    /// device's ProductID, which the device list fills in as it opens the page; else the
+    /// Panel data for a cloud account: the cloud drive's (Dropbox, OneDrive, Google Drive) that
+    /// the device list chose (CloudSelectName) and fills in as it opens the page; else the
     /// dashboard's own cloud account.
     /// </summary>
     public class CloudInfoPanelData : ModelBase, IInfoPanelData
@@ -18,18 +18,18 @@ namespace Dalvetia.Dashboard.DeviceSettings
 
         public CloudInfoPanelData(DeviceSettingInfo deviceInfo)
         {
-            string productId = deviceInfo == null ? null : deviceInfo.ProductID;
-            if (productId == UtilityFunctions.LoadString("IDS_DROPBOX"))
+            // The device list names the cloud drive that it opens this page for.
+            switch (MainWindowViewModel.Instance.CloudSelectName)
             {
-                _cloudUserInfo = MainWindowViewModel.Instance.DropBoxData;
-            }
-            else if (productId == UtilityFunctions.LoadString("IDS_ONEDRIVE"))
-            {
-                _cloudUserInfo = MainWindowViewModel.Instance.OneDriveData;
-            }
-            else if (productId == "Google Drive")
-            {
-                _cloudUserInfo = MainWindowViewModel.Instance.GoogleDriveData;
+                case NBEngineLib.Cloud_Type.eDropbox:
+                    _cloudUserInfo = MainWindowViewModel.Instance.DropBoxData;
+                    break;
+                case NBEngineLib.Cloud_Type.eOnedrive:
+                    _cloudUserInfo = MainWindowViewModel.Instance.OneDriveData;
+                    break;
+                case NBEngineLib.Cloud_Type.eGoogleDrive:
+                    _cloudUserInfo = MainWindowViewModel.Instance.GoogleDriveData;
+                    break;
             }
         }
 
