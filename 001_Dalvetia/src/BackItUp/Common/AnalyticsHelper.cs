@@ -154,15 +154,15 @@ namespace BackItUp.Common
                 // then discarded.
                 if(_trackItemQueue !=null && _trackItemQueue.Count>0)
                 {
-                    Loger.WriteLine(string.Format("AnalyticsHelper, the following {0} items was pending:", _trackItemQueue.Count));
-                    // This enumeration is outside the lock, so a producer enqueueing at the same
-                    // moment could make it throw.
-                    foreach (var screen in _trackItemQueue)
-                    {
-                        Loger.WriteLine(string.Format("AnalyticsHelper's ({0}) {1} was pending.", screen.Title, screen.Type));
-                    }
                     lock (_trackItemQueue)
                     {
+                        Loger.WriteLine(string.Format("AnalyticsHelper, the following {0} items was pending:", _trackItemQueue.Count));
+                        // This enumeration is inside the lock, so a producer enqueueing at the same
+                        // moment waits until it finishes.
+                        foreach (var screen in _trackItemQueue)
+                        {
+                            Loger.WriteLine(string.Format("AnalyticsHelper's ({0}) {1} was pending.", screen.Title, screen.Type));
+                        }
                         _trackItemQueue.Clear();
                         // Setting the queue to null makes later Track calls no-ops, but it only
                         // happens when items were still pending; with an empty queue the old queue
@@ -215,7 +215,8 @@ namespace BackItUp.Common
         /// </summary>
         public static void TrackEvent(string category, int customData = 1, string action="", string label="", string value="0")
         {
-            if (_trackItemQueue == null)
+            var queue = _trackItemQueue;
+            if (queue == null)
             {
                 return;
             }
@@ -225,10 +226,10 @@ namespace BackItUp.Common
                 return;
             }
 
-            lock(_trackItemQueue)
+            lock(queue)
             {
                 // category becomes the Title, which the worker sends as the event category.
-                _trackItemQueue.Enqueue(new TrackItem(category, customData, action, label, value, TrackItem.TrackItemType.Event));
+                queue.Enqueue(new TrackItem(category, customData, action, label, value, TrackItem.TrackItemType.Event));
             }
             Loger.WriteLine(string.Format("AnalyticsHelper.TrackEvent({0}, {1})", category, action));
         }
@@ -239,7 +240,8 @@ namespace BackItUp.Common
         /// </summary>
         public static void TrackPageView(TrackItem screen)
         {
-            if (_trackItemQueue == null)
+            var queue = _trackItemQueue;
+            if (queue == null)
             {
                 return;
             }
@@ -249,9 +251,9 @@ namespace BackItUp.Common
                 return;
             }
 
-            lock(_trackItemQueue)
+            lock(queue)
             {
-                _trackItemQueue.Enqueue(screen);
+                queue.Enqueue(screen);
             }
             Loger.WriteLine(string.Format("AnalyticsHelper.TrackPageView({0})", screen.Title));
         }
