@@ -43,6 +43,7 @@ namespace BackItUp.Common
                 lastTimestamp = 0;
                 lastPressedKey = string.Empty;
             }
+            lastTimestamp = timestamp;
 
             string sTyping = sKey.ToString();
 
@@ -53,12 +54,12 @@ namespace BackItUp.Common
 
             if (source != null)
             {
-                // The search starts just after the current selection and wraps to 0 only from the
-                // last item; items before the selection are never searched, so an earlier match
-                // can be missed.
+                // The search starts just after the current selection and wraps around, so items
+                // at or before the selection are searched last.
                 int from = (selectedIndex == source.Count - 1) ? 0 : selectedIndex + 1;
-                for (int i = from; i < source.Count; i++)
+                for (int n = 0; n < source.Count; n++)
                 {
+                    int i = (from + n) % source.Count;
                     // start searching from selected item in combobox
                     object item = source.GetItemAt(i);
 
