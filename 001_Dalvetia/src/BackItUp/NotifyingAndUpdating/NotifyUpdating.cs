@@ -178,7 +178,6 @@ namespace BackItUp.NotifyingAndUpdating
                         }
                     }
 
-                    Dalvetia.Dashboard.BackupTask.Instance.LastUIJobData = _uiJobData;
                     // Sync jobs go to the sync list. Drive and file backups use the per-job update
                     // when they start and the fuller update (job list plus backup list) when they
                     // end.
@@ -422,10 +421,18 @@ namespace BackItUp.NotifyingAndUpdating
             }
 
             IJobData jobData = new JobData() as IJobData;
-            jobData.Load(READ_DATA_TYPES.RD_OPEN_BACKUP_FOR_RESTORE,
-                        _filePath,
-                        false,
-                        false);
+            try
+            {
+                jobData.Load(READ_DATA_TYPES.RD_OPEN_BACKUP_FOR_RESTORE,
+                            _filePath,
+                            false,
+                            false);
+            }
+            catch (Exception e)
+            {
+                Loger.WriteLine(e.ToString());
+                return false;
+            }
 
 
             _uiJobData = new UIJobData(jobData, false);
