@@ -92,7 +92,7 @@ namespace BackItUp.Restore.Models
             {
                 isDriveComboBoxVisible = value;
                 if (PropertyChanged != null)
-                    PropertyChanged(this, new PropertyChangedEventArgs("IsDriveExpVisible"));
+                    PropertyChanged(this, new PropertyChangedEventArgs("IsDriveComboBoxVisible"));
             }
         }
 
@@ -397,7 +397,8 @@ namespace BackItUp.Restore.Models
         public void Assign(BackupInfo rhs)
         {
             // Setters that notify report to this object's current handlers up to the
-            // PropertyChanged copy. Setters after that line report to the handlers taken from rhs.
+            // PropertyChanged copy. Setters after that line report to the handlers taken from rhs
+            // only when this object had no handlers of its own.
             if (rhs == null) return;
             ActiveFilePath = rhs.ActiveFilePath;
             BackupDate = rhs.BackupDate;
@@ -428,7 +429,8 @@ namespace BackItUp.Restore.Models
             OnlinePassword = rhs.OnlinePassword;
             password = rhs.password;
             PasswordHint = rhs.PasswordHint;
-            PropertyChanged = rhs.PropertyChanged;
+            if (PropertyChanged == null)
+                PropertyChanged = rhs.PropertyChanged;
             RestoreTargetPath = rhs.RestoreTargetPath;
             SubscriptionID = rhs.SubscriptionID;
             TargetLocation = rhs.TargetLocation;
@@ -503,11 +505,13 @@ namespace BackItUp.Restore.Models
         }
 
         /// <summary>
-        /// Releases the COM collection and nulls the reference, so a second call receives null.
+        /// On Dispose, releases the COM collection; from the finalizer, only drops it. Either way the
+        /// reference is nulled, so a second call receives null.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            UtilityFunctions.DisposeCOMObject(RestoreTargetPaths);
+            if (disposing)
+                UtilityFunctions.DisposeCOMObject(RestoreTargetPaths);
             RestoreTargetPaths = null;
         }
 
