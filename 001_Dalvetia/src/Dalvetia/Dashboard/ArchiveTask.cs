@@ -311,13 +311,12 @@ namespace Dalvetia.Dashboard
                 }
                 else
                 {
-                    // With three or more services in process, no branch matches and Title keeps
-                    // its previous value.
+                    // With two or more services in process, the multi-service title is shown.
                     if (1 == servicesInProcess.Count)
                     {
                         Title = string.Format(STRINGFORMAT_SINGLE, servicesInProcess[0].SnsSite.ToString());
                     }
-                    else if (2 == servicesInProcess.Count)
+                    else
                     {
                         Title = STRINGFORMAT_MULTI;
                     }
