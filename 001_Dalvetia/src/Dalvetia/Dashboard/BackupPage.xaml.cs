@@ -32,7 +32,7 @@ namespace Dalvetia.Dashboard
         {
             try
             {
-                var viewModel = DataContext as SelectFileTypesPageViewModel;
+                var viewModel = DataContext as BackupPageViewModel;
                 DataManager.GetMyNavigationService(viewModel);
             }
             catch (System.Exception ex)
