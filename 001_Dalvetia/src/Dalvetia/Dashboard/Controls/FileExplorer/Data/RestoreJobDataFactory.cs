@@ -123,8 +123,8 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
 
 
         /// <summary>
-        /// The interface calls land here and throw; only a call through a RestoreJobDataFactory
-        /// reference reaches the public method.
+        /// InitDefaultDataSource and CancelInit called through the interface land here and throw;
+        /// only a call through a RestoreJobDataFactory reference reaches the public method.
         /// </summary>
         List<FileExplorerData> IFileExplorerDataSource.InitDefaultDataSource(object source, bool isShowCheckBox)
         {
@@ -138,7 +138,6 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
 
         void IDisposable.Dispose()
         {
-            throw new NotSupportedException();
         }
 
     }
