@@ -54,15 +54,20 @@ namespace Dalvetia.Dashboard
             }
             else if (configs != null)
             {
-                // Each item gets the current token and is deleted in turn; results are not
-                // checked, and base.PerformTask runs once per item.
+                // Each item gets the current token and is deleted in turn; the first error code
+                // other than "0" goes to the network error handler, otherwise base.PerformTask runs once.
                 foreach (ConfigInfo config in configs)
                 {
                     ConfigInfo type = config;
                     type.token = LocalDataManager.Instance.LocalUserData.token;
-                    dalvetiaSession.DeleteInfo(type);
-                    base.PerformTask(param);
+                    ItemInfo itemInfo = dalvetiaSession.DeleteInfo(type);
+                    if (itemInfo != null && !(itemInfo.error == "0"))
+                    {
+                        NetworkErrorOperation.DealWithNetworkError(itemInfo.error, this);
+                        return;
+                    }
                 }
+                base.PerformTask(param);
             }
         }
     }
