@@ -1146,7 +1146,7 @@ namespace Dalvetia.Dashboard.DeviceSettings
         /// <summary>
         /// Follows a run started elsewhere by polling the shared device every second until it
         /// reaches 100 percent. A stopped run with no successes ends the wait and shows the start
-        /// button again.
+        /// button again; one cancelled after some successes shows the counts so far.
         /// </summary>
         public void GetThumbnails_Already()
         {
@@ -1165,6 +1165,14 @@ namespace Dalvetia.Dashboard.DeviceSettings
                     IsShowButton = true;
                     IsShowDetail = false;
                     IsShowProgress = false;
+                    break;
+                }
+                if (device.IsGettingThumbmail == false && device.ThumbmailPercent != 100)
+                {
+                    IsShowProgress = false;
+                    IsShowButton = false;
+                    IsShowDetail = true;
+                    ThumbnailsDetail = String.Format(UtilityFunctions.LoadString("IDS_THUMBNAILS_SUCCEED_COUNT"), device.SucceedCount.ToString(), (device.SucceedCount + device.FailCount).ToString());
                     break;
                 }
                 ThumbnailsPercent = device.ThumbmailPercent;
