@@ -138,9 +138,10 @@ namespace Dalvetia.Dashboard.DeviceSettings
                 return;
             }
 
-            // Capacity, FreeSpace and the rates raise no change notification, so a bound view may
-            // not show new values.
+            // Capacity, FreeSpace and the rates are auto properties, so their change notification
+            // is raised here after they are set.
             this.Capacity = UtilityFunctions.CoverterCapacityToString((double)_deviceSettingInfo.Capacity, true, true);
+            OnPropertyChanged("Capacity");
 
             _nasDeviceInfo = NasInfoHelper.GetNasByID(_deviceSettingInfo.UniqueId);
             if (_nasDeviceInfo != null)
@@ -166,6 +167,9 @@ namespace Dalvetia.Dashboard.DeviceSettings
 
                 this.UsedRate = _deviceSettingInfo.UsedSpacePercent;
                 this.FreeRate = 100 - _deviceSettingInfo.UsedSpacePercent;
+                OnPropertyChanged("FreeSpace");
+                OnPropertyChanged("UsedRate");
+                OnPropertyChanged("FreeRate");
             }
         }
     }
