@@ -491,8 +491,8 @@ namespace Dalvetia.Dashboard.DeviceSettings
 
         /// <summary>
         /// Scan-then-generate worker. Percent goes 1 while scanning, 2 once the list is built, then
-        /// 2 plus the completed share of the remaining 98, reaching 100 only when every listed file
-        /// has been processed.
+        /// 2 plus the completed share of the remaining 98, reaching 100 when every listed file has
+        /// been processed, or at once when none was found.
         /// </summary>
         public void GetThumbnails_Progress()
         {
@@ -583,6 +583,7 @@ namespace Dalvetia.Dashboard.DeviceSettings
                 ThumbnailsDetail = string.Format(UtilityFunctions.LoadString("IDS_THUMBNAILS_SUCCEED_COUNT"), successdcount.ToString(), thumbnailsList.Count.ToString());
                 device.SucceedCount = successdcount;
                 device.FailCount = thumbnailsList.Count - successdcount;
+                device.ThumbmailPercent = 100;
                 if (fail_unknowcount != 0)
                 {
                     string fail_unknowcountdesc = string.Format(UtilityFunctions.LoadString("IDS_THUMBNAILS_FAILEDREASON_UNKNOWN"), fail_unknowcount.ToString());
