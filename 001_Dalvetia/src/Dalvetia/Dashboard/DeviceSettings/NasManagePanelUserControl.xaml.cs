@@ -292,16 +292,17 @@ namespace Dalvetia.Dashboard.DeviceSettings
                 NasAccountHelper.UpdateUser(userName, string.Empty, _nasDeviceInfo.UniqueId);
 
                 string privateDrv = string.Empty;
-                var privateInfo = _nasDeviceInfo.MapPaths.FirstOrDefault(o => o.PathType == NasPathType.Private);
+                string privatePath = string.Format(privateSharePathFormat, _nasDeviceInfo.IP, userName);
+                var privateInfo = _nasDeviceInfo.MapPaths.FirstOrDefault(o => o.PathType == NasPathType.Private && o.IsPathEqual(privatePath));
                 if (privateInfo != null)
                 {
                     privateDrv = privateInfo.DriverLetter;
                     if (!string.IsNullOrEmpty(privateDrv))
                     {
-                        // Only the private drive is unmapped; the public mapping and the MapPaths
-                        // entries remain.
+                        // Only the private drive is unmapped; the public mapping remains.
                         NasMapHelper.UnMapDrive(privateDrv, privateInfo.NetWorkPath);
                     }
+                    _nasDeviceInfo.MapPaths.Remove(privateInfo);
                 }
 
                 Invoke(() =>
