@@ -423,14 +423,15 @@ namespace Dalvetia.Dashboard.Devices
             string templateCMD = @"use {0} /delete /Y";
             string newCMD = string.Format(templateCMD, QuoteArg(letter));
             string ret = execCmd("net.exe", newCMD, ref errorCode);
-            // An empty result means the letter is gone; otherwise net.exe's stdout is returned.
+            // An empty result means the letter is gone; otherwise net.exe's stdout, or the letter
+            // when stdout is empty, is returned.
             if(!Directory.Exists(letter))
             {
                 return string.Empty;
             }
             else
             {
-                return ret;
+                return string.IsNullOrEmpty(ret) ? letter : ret;
             }
         }
 
@@ -447,6 +448,7 @@ namespace Dalvetia.Dashboard.Devices
             int i = 0;
             while (i < 15)
             {
+                errorCode = 0;
                 execCmd("net.exe", newCMD, ref errorCode);
 
                 if (Directory.Exists(letter))
@@ -532,6 +534,7 @@ namespace Dalvetia.Dashboard.Devices
             if (Directory.Exists(letter))
             {
                 Log("map private ok:" + letter);
+                errorCode = 0;
             }
             else
             {
@@ -598,6 +601,7 @@ namespace Dalvetia.Dashboard.Devices
                 psi.UseShellExecute = false;
                 p.StartInfo = psi;
                 p.Start();
+                p.StandardInput.Close();
                 // Stdout is read fully before stderr. A child that filled the stderr pipe first
                 // would block.
                 ret = p.StandardOutput.ReadToEnd();
