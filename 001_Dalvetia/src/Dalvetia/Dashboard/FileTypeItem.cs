@@ -162,9 +162,9 @@ namespace Dalvetia.Dashboard
             IPathListItem pathListItem = new PathListItem();
             pathListItem.SetProperty(NB_PATHLIST_ITEM_PROPERTY.NB_PATHLIST_ITEM_PROPERTY_TYPE, MyFiletype);
             pathListItem.SetProperty(NB_PATHLIST_ITEM_PROPERTY.NB_PATHLIST_ITEM_PROPERTY_IS_DEFAULT, IsDefault);
-            // Passed to the engine as the inverse of the check state, and a partly checked item
-            // counts the same as unchecked.
-            pathListItem.SetProperty(NB_PATHLIST_ITEM_PROPERTY.NB_PATHLIST_ITEM_PROPERTY_IS_INCLUDE, !IsChecked.HasValue || IsChecked == false);
+            // Excluded is the inverse of the check state, and a partly checked item counts the same
+            // as unchecked.
+            pathListItem.SetProperty(NB_PATHLIST_ITEM_PROPERTY.NB_PATHLIST_ITEM_PROPERTY_IS_EXCLUDED, !IsChecked.HasValue || IsChecked == false);
             // Paths goes straight into the conversion with no null check, so it should be set
             // before this call.
             INBCollection pathCollection = NBCollectionWrapper.ConvertAll<string, IPathItem>(Paths, PathItemWrapper.Converter);
