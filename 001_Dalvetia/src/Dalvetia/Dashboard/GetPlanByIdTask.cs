@@ -108,6 +108,11 @@ namespace Dalvetia.Dashboard
 
                 base.PerformTask(param);
             }
+            else
+            {
+                base.PerformTask(param);
+                MobileWifiService.Instance.ClearDownloadPath(0);
+            }
         }
     }
 }
