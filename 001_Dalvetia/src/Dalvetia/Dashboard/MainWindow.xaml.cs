@@ -1299,7 +1299,7 @@ namespace Dalvetia.Dashboard
                 // WM_QUERYENDSESSION, WM_ENDSESSION
                 case 0x0011:
                 case 0x0016:
-                    if (lParam.ToInt32() != 1)
+                    if (lParam.ToInt64() != 1)
                     {
 
                     }
