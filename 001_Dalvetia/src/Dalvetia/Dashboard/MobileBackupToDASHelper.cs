@@ -42,15 +42,14 @@ namespace Dalvetia.Dashboard
                 //refresh free space
                 foreach (var item in DeviceManager.DeviceListView)
                 {
-                    if (item.DeviceType == DeviceType.ePC)
+                    if (item.DeviceType == DeviceType.ePC || item.DeviceType == DeviceType.eDalvetiaDas)
                     {
                         item.RefreshFreeSpace();
                     }
                 }
 
-                // Only eDalvetiaDas devices become targets, while the loop above refreshes free
-                // space only for ePC devices, so freeSpace here is whatever the DAS entry already
-                // held.
+                // Only eDalvetiaDas devices become targets, and the loop above has refreshed their
+                // free space, so freeSpace here is current.
                 devices = DeviceManager.DeviceListView.Where(o => o.DeviceType == DeviceType.eDalvetiaDas)
                     .Select(o=> new MobileTargetDevice {
                     productName = o.ProductLabel,
