@@ -205,7 +205,7 @@ namespace Dalvetia.Dashboard
             }
             else { return string.Empty; }
             var url = Dalvetia.Dashboard.Properties.Settings.Default.NasLogin;
-            return string.Format(url, ip, username, password);
+            return string.Format(url, ip, Uri.EscapeDataString(username ?? string.Empty), Uri.EscapeDataString(password ?? string.Empty));
         }
 
         /// <summary>
@@ -401,7 +401,7 @@ namespace Dalvetia.Dashboard
             try
             {
                 var token = GetCumulusToken(ip, username, password);
-                var url = $"http://{ip}?login={username}&token={token}";
+                var url = $"http://{ip}?login={Uri.EscapeDataString(username ?? string.Empty)}&token={Uri.EscapeDataString(token ?? string.Empty)}";
                 System.Diagnostics.Process.Start(url);
             }
             catch (Exception ex)
