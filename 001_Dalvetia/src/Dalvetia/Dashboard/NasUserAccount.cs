@@ -16,7 +16,7 @@ namespace Dalvetia.Dashboard
 
         public override string ToString()
         {
-            return string.Format("NASID:{0}     UserName:{1}    Password:{2}", NasID, UserName, Password);
+            return string.Format("NASID:{0}     UserName:{1}    Password:{2}", NasID, UserName, "******");
         }
     }
 }
