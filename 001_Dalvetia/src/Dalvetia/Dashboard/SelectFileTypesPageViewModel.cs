@@ -225,7 +225,13 @@ namespace Dalvetia.Dashboard
 
             if (IsSelectedFilesOrFolders)
             {
+                Collection<string> treeCheckedPaths = _iUserControlFilesExplorer.GetCheckedPaths();
                 SelectTypeByPaths();
+                // Put the tree back as the user left it, since the conversion unchecks paths.
+                if (treeCheckedPaths != null && treeCheckedPaths.Count > 0)
+                {
+                    _iUserControlFilesExplorer.SetCheckedItems(new List<string>(treeCheckedPaths));
+                }
             }
             INBCollection iNBCollection= GetFileTypeItemsNBCollection();
             uiJobData.Data.SetCollection(NB_JOBDATA_COLLECTION_TYPE.NB_JOBDATA_COLLECTION_SOURCE_IPATHLISTITEM, iNBCollection);
