@@ -33,6 +33,8 @@ namespace Dalvetia.Dashboard {
     {
         private bool _isCancellingFinding;
         private int _orderCountUnCompleted;
+        // Cloud searches share one cache folder, so they run one at a time.
+        private readonly object _cloudCacheLock = new object();
         private bool bCancel = true;
         
         public string SelectedJobGuid
@@ -460,9 +462,12 @@ namespace Dalvetia.Dashboard {
                     {
                         Loger.WriteLine("*Search plan* OnFindBackups partitions");
                         IsFindingBackups = true;
-                        // Assigned outside the lock. No orders have been booked yet for this
-                        // search at this point.
-                        _orderCountUnCompleted = 0;
+                        // Every order is counted before any is booked, so an order that finishes
+                        // early cannot bring the counter to zero while others are still booked.
+                        lock (this)
+                        {
+                            _orderCountUnCompleted = allPartitions.Count;
+                        }
 
                         // The factory is created once and reused by later searches. Close stops
                         // it, disposes it and clears it.
@@ -488,11 +493,9 @@ namespace Dalvetia.Dashboard {
                             // finishes at once is still counted.
                             order.Completed += OnFindBackupCompleted;
                             order.OrderItems.Add(new OrderItem(FindBackups, partitionData));
-                            _findBackupsOderFactory.BookAnOrder(order);
-
-                            // Orders are counted as they are booked, and OnFindBackupCompleted
+                            // Orders were counted before booking, and OnFindBackupCompleted
                             // counts them down to zero.
-                            _orderCountUnCompleted++;
+                            _findBackupsOderFactory.BookAnOrder(order);
                         }
                     }
                     else
@@ -532,20 +535,23 @@ namespace Dalvetia.Dashboard {
                     Loger.WriteLine("*Search plan* FindBackups partitionData.DeviceType == DeviceType.eDalvetiaCloud");
                     // Dropbox and OneDrive are matched against localized strings, and Google Drive
                     // against a fixed name. Any other cloud product ID does nothing.
-                    if (partitionData.ProductID == UtilityFunctions.LoadString("IDS_DROPBOX"))
+                    lock (_cloudCacheLock)
                     {
-                        Loger.WriteLine("*Search plan* find dropbox");
-                        FindBackupsFromDropbox();
-                    }
-                    else if (partitionData.ProductID == UtilityFunctions.LoadString("IDS_ONEDRIVE"))
-                    {
-                        Loger.WriteLine("*Search plan* find onedrive");
-                        FindBackupsFromOneDrive();
-                    }
-                    else if (partitionData.ProductID == "Google Drive")
-                    {
-                        Loger.WriteLine("*Search plan* find googledrive");
-                        FindBackupsFromGoogleDrive();
+                        if (partitionData.ProductID == UtilityFunctions.LoadString("IDS_DROPBOX"))
+                        {
+                            Loger.WriteLine("*Search plan* find dropbox");
+                            FindBackupsFromDropbox();
+                        }
+                        else if (partitionData.ProductID == UtilityFunctions.LoadString("IDS_ONEDRIVE"))
+                        {
+                            Loger.WriteLine("*Search plan* find onedrive");
+                            FindBackupsFromOneDrive();
+                        }
+                        else if (partitionData.ProductID == "Google Drive")
+                        {
+                            Loger.WriteLine("*Search plan* find googledrive");
+                            FindBackupsFromGoogleDrive();
+                        }
                     }
                 }
                 else
