@@ -396,7 +396,7 @@ namespace Dalvetia.Dashboard
                 foreach (var mapPath in _nasDevice.MapPaths)
                 {
                     rootPath = mapPath.DriverLetter;
-                    if (!rootPath.EndsWith(@"\"))
+                    if (!string.IsNullOrEmpty(rootPath) && !rootPath.EndsWith(@"\"))
                     {
                         rootPath = rootPath + @"\";
                     }
@@ -456,10 +456,10 @@ namespace Dalvetia.Dashboard
             // Signing out clears the stored password for the private login, unmaps its drive
             // letter and drops the private path, then switches the selection to the public path.
             var privateMapPath = _nasDevice.MapPaths.FirstOrDefault(o => o.PathType == NasPathType.Private);
-            NasAccountHelper.UpdateUser(privateMapPath.LoginUserName, String.Empty, _nasDevice.UniqueId);
-
             if (privateMapPath != null)
             {
+                NasAccountHelper.UpdateUser(privateMapPath.LoginUserName, String.Empty, _nasDevice.UniqueId);
+
                 currentDriverLetter = privateMapPath.DriverLetter;
                 if (!string.IsNullOrEmpty(currentDriverLetter))
                 {
