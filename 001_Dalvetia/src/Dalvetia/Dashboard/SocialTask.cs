@@ -758,7 +758,7 @@ namespace Dalvetia.Dashboard
                         service.UploadProcessInfo.Message = Utilities.UtilityFunctions.LoadString("IDS_SHARE_UPLOADING");
                     }
                 }
-                this.JobExecutionStatus = JobStatus.eJobPaused;
+                this.JobExecutionStatus = JobStatus.eJobRunning;
             }
         }
 
