@@ -740,6 +740,7 @@ namespace Dalvetia.Dashboard.Sync
             if (IsSelectedFilesOrFolders)
             {
                 SelectTypeByPaths();
+                SelectPathsByType();
             }
             // _itemOthers is checked only when there is a filter source path. An empty list leaves
             // it as it was.
@@ -1458,6 +1459,8 @@ namespace Dalvetia.Dashboard.Sync
             paths = _iUserControlFilesExplorer.GetCheckedPaths();
             if (paths == null || paths.Count <= 0)
             {
+                _itemCustom.IsChecked = false;
+                _itemCustom.Paths = null;
                 return;
             }
             _itemCustom.IsChecked = true;
