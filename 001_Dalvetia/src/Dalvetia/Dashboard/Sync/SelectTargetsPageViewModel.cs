@@ -653,9 +653,13 @@ namespace Dalvetia.Dashboard.Sync
             {
                 foreach (UIJobData jobTemp in DataManager.Instance.SyncJobList)
                 {
-                    // Each existing sync job is read through its first target list and first path,
-                    // so every job in SyncJobList is expected to carry at least one target path
-                    // here.
+                    // Each existing sync job is read through its first target list and first path;
+                    // a job without any target path is skipped here.
+                    if (jobTemp.TargetPaths == null || jobTemp.TargetPaths.Count == 0
+                        || jobTemp.TargetPaths[0].Paths == null || jobTemp.TargetPaths[0].Paths.Count == 0)
+                    {
+                        continue;
+                    }
                     Int64 tagetVolumeNumber = (Int64)jobTemp.TargetPaths[0].Paths[0].VolumeSN;
                     //We need kick out the self volumenumber check option. It can be choose by self.
                     if (tagetVolumeNumber == patitionVolumeNumber
