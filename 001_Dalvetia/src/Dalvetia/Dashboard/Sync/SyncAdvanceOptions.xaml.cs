@@ -81,9 +81,9 @@ namespace Dalvetia.Dashboard.Sync
             }
             if (shareTextBox.Text[0] == ' ')
             {
-                // Remove(0) yields an empty string. The next assignment then restores the previous
-                // accepted value, so a leading space is rejected whole.
-                string strText = shareTextBox.Text.Remove(0);
+                // strText holds the previous accepted value, and the assignments restore it, so a
+                // leading space is rejected whole.
+                string strText = text;
                 shareTextBox.Text = strText;
                 shareTextBox.Text = text;
                 text = shareTextBox.Text;
@@ -99,7 +99,7 @@ namespace Dalvetia.Dashboard.Sync
             {
                 // A leading dot is rolled back the same way, but it also shows the invalid-start
                 // message.
-                string strText = shareTextBox.Text.Remove(0);
+                string strText = text;
                 shareTextBox.Text = strText;
                 shareTextBox.Text = text;
                 text = shareTextBox.Text;
@@ -112,19 +112,16 @@ namespace Dalvetia.Dashboard.Sync
                 }
                 return;
             }
-            // Growing edit: locate the previous accepted text inside the new value and inspect the
-            // first character outside it. For example, if "ab" becomes "abc", the index is 0 and
-            // the inspected character is 'c'.
-            if (nLength < shareTextBox.Text.Length)
+            // Growing edit that keeps the previous accepted text whole: locate it inside the new
+            // value and inspect every character of the new value. For example, if "ab" becomes
+            // "abc", the index is 0 and 'c' is among the inspected characters.
+            if (nLength < shareTextBox.Text.Length && shareTextBox.Text.Contains(text))
             {
                 var index = shareTextBox.Text.IndexOf(text);
                 if (index >= 0)
                 {
                     shareTextBox.Text.Remove(index, text.Length);
-                    // Indexing [0] throws when the new value only differs by nothing outside text.
-                    // That cannot happen here, because the length grew.
-                    var chString = shareTextBox.Text.Remove(index, text.Length)[0];
-                    if (chString.Equals('/') || chString.Equals('*') || chString.Equals('?') || chString.Equals('"') || chString.Equals('<') || chString.Equals('>') || chString.Equals('|') || chString.Equals('\\') || chString.Equals(':'))
+                    if (shareTextBox.Text.IndexOfAny(new[] { '/', '*', '?', '"', '<', '>', '|', '\\', ':' }) >= 0)
                     {
                         // Caret is placed at the end, because resetting Text would otherwise move
                         // it.
@@ -155,8 +152,9 @@ namespace Dalvetia.Dashboard.Sync
             }
             else
             {
-                // Deletion or same-length replacement, for example a paste. Scans every character,
-                // and any forbidden one reverts to the last accepted value.
+                // Deletion, same-length replacement or an insertion that splits the old text, for
+                // example a paste. Scans every character, and any forbidden one reverts to the last
+                // accepted value.
                 foreach (var ch in shareTextBox.Text)
                 {
                     if (ch.Equals('/') || ch.Equals('*') || ch.Equals('?') || ch.Equals('"') || ch.Equals('<') || ch.Equals('>') || ch.Equals('|') || ch.Equals('\\') || ch.Equals(':'))
@@ -168,13 +166,13 @@ namespace Dalvetia.Dashboard.Sync
                     }
                 }
                 text = shareTextBox.Text;
+                this.SaveButton.IsEnabled = true;
             }
-            // The name is appended directly to rootPath, which has had its trailing backslash
-            // trimmed. No separator is inserted, so the tested path is rootPath immediately
-            // followed by the name.
+            // The name is appended to rootPath, which has had its trailing backslash trimmed. A
+            // backslash separator is inserted between rootPath and the name.
             if (!string.IsNullOrEmpty(rootPath))
             {
-                string newPath = rootPath + shareTextBox.Text;
+                string newPath = rootPath + "\\" + shareTextBox.Text;
                 //check whether the directory already exists
                 if (System.IO.Directory.Exists(newPath))
                 {
