@@ -20,7 +20,7 @@ namespace Dalvetia.Dashboard
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
-            SelectFileTypesPageViewModel viewModel = this.DataContext as SelectFileTypesPageViewModel;
+            SyncPageViewModel viewModel = this.DataContext as SyncPageViewModel;
             DataManager.GetMyNavigationService(viewModel, null, -1);
             // Loaded fires again on each return to this page, so the entrance animation replays
             // every time.
