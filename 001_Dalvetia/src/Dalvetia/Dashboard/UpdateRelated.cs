@@ -138,8 +138,8 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
-        /// The cached version is the name of the first subfolder found. Directory order is not
-        /// guaranteed, so with several version folders the result can be any of them.
+        /// The cached version is the name of the highest-versioned subfolder found, as ranked by
+        /// CompareVersion.
         /// </summary>
         private static string GetCurrentVersion()
         {
@@ -153,8 +153,15 @@ namespace Dalvetia.Dashboard
             var versionArray = System.IO.Directory.GetDirectories(localLanguageCachePathExpand);
             if (versionArray.Length >= 1)
             {
-                string currentVersionFolder = versionArray[0];
-                string currentVersion = System.IO.Path.GetFileName(currentVersionFolder);
+                string currentVersion = string.Empty;
+                foreach (string currentVersionFolder in versionArray)
+                {
+                    string folderVersion = System.IO.Path.GetFileName(currentVersionFolder);
+                    if (string.IsNullOrEmpty(currentVersion) || Utilities.UtilityFunctions.CompareVersion(currentVersion, folderVersion) == -1)
+                    {
+                        currentVersion = folderVersion;
+                    }
+                }
                 return currentVersion;
             }
 
