@@ -715,7 +715,7 @@ namespace Dalvetia.Dashboard
                         processInfo.JobStatus = SNSJobStatus.Faulted;
                         errorReason = GetFailedReason(callbackReason);
                         processInfo.Message = Utilities.UtilityFunctions.LoadString("IDS_FAILED");
-                        bool isNotSpport = true;
+                        bool isNotSpport = processInfo is UploadProcessInfo;
                         if (processInfo is UploadProcessInfo)
                         {
                             foreach (var fileInfo in taskCompletedCallback.UploadFilelList)
