@@ -200,6 +200,7 @@ namespace Ellemex.BackItUp.Navigation
                         {
                             uiJobData.Name = UIJobData.GetUniqueJobName();
                             uiJobData.JobFilePath = string.Empty;
+                            planFile = string.Empty;
 
                             uiJobData.Data.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_JOBNAME, uiJobData.Name);
                             uiJobData.Data.SetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUPNAME, uiJobData.Name);
