@@ -162,7 +162,7 @@ namespace Ellemex.BackItUp.Threads
                     lock (_orders)
                     {
                         // The stack hands out the newest booked order first.
-                        order = _orders.Pop();
+                        order = _orders.Count > 0 ? _orders.Pop() : null;
                     }
 
                     if (order == null)
@@ -187,7 +187,10 @@ namespace Ellemex.BackItUp.Threads
             }
             finally
             {
-                _orders = null;
+                lock (_orders)
+                {
+                    _orders.Clear();
+                }
                 IsRunning = false;
             }
         }
