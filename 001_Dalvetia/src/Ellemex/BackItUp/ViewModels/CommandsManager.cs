@@ -549,9 +549,12 @@ namespace Ellemex.BackItUp.ViewModels
         private bool CanToggleStatus(Object parameter)
         {
             System.Windows.Controls.Button toggleStatusButton = parameter as System.Windows.Controls.Button;
+            if (toggleStatusButton == null)
+                return false;
 
             PlanListItemViewModel ViewModel = toggleStatusButton.DataContext as PlanListItemViewModel;
-
+            if ((ViewModel == null) || (ViewModel.UIJobData == null))
+                return false;
 
             UIJobData jobData = ViewModel.UIJobData;
 
