@@ -377,6 +377,8 @@ namespace Ellemex.BackItUp.ViewModels
             switch (udEnum)
             {
                 case UpDatingEnum.eAdd:
+                    if (JobHasBackupList.Any(o => o.JobData != null && o.JobData.JobGuid == jobData.JobGuid))
+                        break;
 
                     JobBackupData jobBackupData = new JobBackupData();
                     jobBackupData.JobData = jobData;
@@ -719,7 +721,7 @@ namespace Ellemex.BackItUp.ViewModels
                                     // Sorting oldest first lets the loop trim from the front, so
                                     // the newest backups are the ones kept, and each trimmed
                                     // backup is also taken out of BackupList.
-                                    for (Int32 j = index; j >= jobData.INumberOfBackupToKeep; j--)
+                                    for (Int32 j = index; j > jobData.INumberOfBackupToKeep; j--)
                                     {
                                         UIJobData tempjobData = tmpBackupData.BackupDataList[0];
                                         tmpBackupData.BackupDataList.RemoveAt(0);
@@ -737,6 +739,7 @@ namespace Ellemex.BackItUp.ViewModels
                         JobBackupData tmpBackupData = JobHasBackupList[i];
                         if (tmpBackupData.JobData.JobGuid == jobData.JobGuid)
                         {
+                            RemoveSpecialBackup(ref tmpBackupData, jobData);
                             tmpBackupData.BackupDataList.Add(jobData);
                         }
                     }
