@@ -27,9 +27,8 @@ namespace Ellemex.BackItUp.ViewModels
             {
                 if (y == null)
                 {
-                    // Returns -1 when only y is null as well. A null therefore compares lower from
-                    // both sides, which is not a consistent ordering.
-                    return -1;
+                    // A non-null x sorts after a null y, so a null compares lower from both sides.
+                    return 1;
                 }
                 else
                 {
