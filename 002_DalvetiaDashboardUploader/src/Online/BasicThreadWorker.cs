@@ -3101,6 +3101,7 @@ namespace Dalvetia.Dashboard.Uploader.Online
                         if (item.TaskState != TaskState.UserPaused)
                         {
                             item.TaskState = TaskState.SystemHalted;
+                            item.IsHalted = true;
                         }
                         // These halted queued items are reported at once, because they never reach
                         // DoWork while halted.
