@@ -125,16 +125,20 @@ namespace Dalvetia.Dashboard.Uploader.Online
                                 }
                             }
 
-                            // Every end state other than Success counts as failed, including
-                            // paused and cancelled.
-                            if (file.State != TaskState.Success)
+                            // Every end state other than Success and Paused counts as failed,
+                            // including cancelled.
+                            if (file.State != TaskState.Success && file.State != TaskState.Pause)
                             {
                                 workUploadTask.FailedNumber++;
                             }
 
-                            // Counts every file handled here, so CompletedNumber equals
-                            // SuccessedNumber plus FailedNumber for these files.
-                            workUploadTask.CompletedNumber++;
+                            // Counts every file that ended here, so CompletedNumber equals
+                            // SuccessedNumber plus FailedNumber for these files. A paused file is
+                            // counted when it ends after resuming.
+                            if (file.State != TaskState.Pause)
+                            {
+                                workUploadTask.CompletedNumber++;
+                            }
                             workUploadTask.CurrentItem = null;
 
                             // An account reported as missing stops the whole task, not just this
@@ -363,6 +367,11 @@ namespace Dalvetia.Dashboard.Uploader.Online
             catch (Exception ex)
             {
                 Loger.WriteLine("FacebookThreadWorker.UploadFile Failed ex {0}", ex.ToString());
+                if (this.currentTransferStream != null)
+                {
+                    this.currentTransferStream.ReleaseFile();
+                    this.currentTransferStream = null;
+                }
                 upFile.State = TaskState.Failed;
                 upFile.ErrorInfo = GetErrorCode(ErrorType.UploadError);
             }
