@@ -390,7 +390,7 @@ namespace Dalvetia.Dashboard.FileExplorer.Data {
 				}
 				return Directory
 					.EnumerateDirectories(FullPath)
-					.Where(o => CommonProvider.CheckFileAttributes(o) && CommonProvider.IsContains(o, filter))
+					.Where(o => CommonProvider.CheckFileAttributes(o) && CommonProvider.IsContains(Path.GetFileName(o), filter))
 					.Select(o => GetFileSystemEntryDataFromPath(o));
 			}
 			catch (Exception ex) {
