@@ -217,7 +217,7 @@ namespace Dalvetia.Dashboard.FileExplorer
             // The search starts from the current selection, falling back to the first top-level
             // item; an empty tree gives no root and nothing is selected.
             FolderInfo root = treeDirectory.SelectedItem as FolderInfo;
-            if (root == null)
+            if (root == null && treeDirectory.Items.Count > 0)
                 root = treeDirectory.Items.GetItemAt(0) as FolderInfo;
             if (root == null)
                 return;
