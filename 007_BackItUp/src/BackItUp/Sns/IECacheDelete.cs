@@ -11,9 +11,8 @@ namespace BackItUp.Sns
     public class IECacheDelete
     {
         /// <summary>
-        /// The explicit offsets assume 4-byte pointers, which gives a total of 80 bytes.
-        /// PtrToStructure reads the buffer with this layout, so the offsets must stay in step with
-        /// the native structure the process uses.
+        /// The explicit offsets are those of a 32-bit process (4-byte pointers, 80 bytes in all).
+        /// DeleteCache reads the source URL pointer at the native pointer size itself.
         /// </summary>
         [StructLayout(LayoutKind.Explicit, Size = 80)]
         public struct INTERNET_CACHE_ENTRY_INFOA
@@ -257,9 +256,10 @@ namespace BackItUp.Sns
                     // because the previous call may have lowered it to the size of a smaller
                     // entry.
                     cacheEntryInfoBufferSizeInitial = cacheEntryInfoBufferSize;
+                    // The source URL pointer follows the leading DWORD, aligned to the native pointer size.
                     result =
                               DeleteUrlCacheEntry(
-                                internetCacheEntry.lpszSourceUrlName);
+                                Marshal.ReadIntPtr(cacheEntryInfoBuffer, IntPtr.Size));
 
                     result =
                       FindNextUrlCacheEntry(
