@@ -16,12 +16,10 @@ namespace BackItUp.Sns.UIModel
             IsDownloadSupported = false;
         }
 
-        /// <summary>
-        /// Unlike the other constructor, this one does not set SnsSite.
-        /// </summary>
         public GoogleDrive(SNSFileStructuresComponent parent, long handle, string name, string tag, string description, string entryID, int rank)
             : base(parent, handle, name, tag, description, entryID, rank)
         { 
+            this.SnsSite = SnsSite.GoogleDrive;
             IsDownloadSupported = false;
         }
 
