@@ -134,17 +134,17 @@ namespace Dalvetia.Dashboard.DateModel
             if (task == null) return;
             bool isAuthorized = _webAccess.IsAuthorized(false);
             Loger.WriteLine("DownloadHelper.download {0} IsAuthorized:{1}", _webAccess.SiteName, isAuthorized.ToString());
-            // Returns without reporting progress, so listeners get no final state for an
-            // unauthorized account.
+            // An unauthorized account ends the task as Failure at 100.
             if (!isAuthorized)
             {
+                this.reportProgress(100, true, task.PlanID);
                 return;
             }
             string downloadPath = task.DownloadPath;
             string cloudFolderName = task.CloudPath;
             // Cloud paths are compared and stripped below in backslash form, so they are
             // normalised here.
-            cloudFolderName = cloudFolderName.Replace("/","\\");
+            cloudFolderName = cloudFolderName == null ? null : cloudFolderName.Replace("/","\\");
             string planID = task.PlanID;
             bool isDeleteAfterDownload = task.IsDeleteFilesAfterDownload;
             string cloudSite = task.Site.ToString();
@@ -187,9 +187,10 @@ namespace Dalvetia.Dashboard.DateModel
                 Loger.WriteLine("DownloadHelper.download Create download path exception:{0}", ex.ToString());
             }
             // Covers both a failed create and a path that still cannot be seen. This return
-            // reports no progress.
+            // reports Failure at 100.
             if (!Directory.Exists(downloadPath))
             {
+                this.reportProgress(100, true, planID);
                 return;
             }
 
@@ -342,7 +343,7 @@ namespace Dalvetia.Dashboard.DateModel
             // target compare equal.
             _webAccess.DownloadSingleFileProgressChanged -= new DownloadFileProgressChangedEventHandler(_webAccess_DownloadSingleFileProgressChanged);
             Loger.WriteLine("DownloadHelper.download download End:{0}", task);
-            this.reportProgress(100, false, planID);
+            this.reportProgress(100, _downloadFailCount == _waitFiles.Count, planID);
             IsRunning = false;
             logParm.EndTime = DateTime.Now;
             WebManager.Instance.Publish(logParm);
@@ -480,7 +481,7 @@ namespace Dalvetia.Dashboard.DateModel
                             DownloadFile newFile = _webAccess.GetDownloadFile(pairItem);
                             // The first directory with a matching title is used; later folders
                             // with the same title are ignored.
-                            if (newFile.IsDir && string.Equals(newFile.Title, dasFolderName))
+                            if (newFile != null && newFile.IsDir && string.Equals(newFile.Title, dasFolderName))
                             {
                                 dasDownloadFile = newFile;
                                 break;
@@ -509,7 +510,7 @@ namespace Dalvetia.Dashboard.DateModel
                         if (pairItem != null)
                         {
                             DownloadFile newFile = _webAccess.GetDownloadFile(pairItem);
-                            if (newFile.IsDir && string.Equals(newFile.Title, accountFolderName))
+                            if (newFile != null && newFile.IsDir && string.Equals(newFile.Title, accountFolderName))
                             {
                                 accountDownloadFile = newFile;
                                 break;
