@@ -115,7 +115,12 @@ namespace NBWcfRestLib.Files
             MetadataInfo metaInfo = new MetadataInfo();
             try
             {
-                string committedFile = Path.Combine(CommitParam.BasePath.LocalPath, CommitParam.WorkingPath);
+                string rootPath = Path.GetFullPath(CommitParam.BasePath.LocalPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                string committedFile = Path.GetFullPath(Path.Combine(rootPath, CommitParam.WorkingPath));
+                if (!committedFile.StartsWith(rootPath, StringComparison.OrdinalIgnoreCase))
+                {
+                    throw new UnauthorizedAccessException("Path is outside the base folder: " + CommitParam.WorkingPath);
+                }
                 string fileFolder = Path.GetDirectoryName(committedFile);
                 UtilityFunctions.CreateDirectory(fileFolder);
                 if (File.Exists(committedFile))
