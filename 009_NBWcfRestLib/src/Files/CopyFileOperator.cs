@@ -106,6 +106,8 @@ namespace NBWcfRestLib.Files
 
             foreach (DirectoryInfo subdir in cSubDirs)
             {
+                if (string.Compare(subdir.FullName.TrimEnd(Path.DirectorySeparatorChar),
+                        Path.GetFullPath(ToFullPath).TrimEnd(Path.DirectorySeparatorChar), true) == 0) continue;
                 CopyFolder(subdir.FullName, Path.Combine(targetPath, subdir.Name));
             }
 
