@@ -130,7 +130,7 @@ namespace NBWcfRestLib.Files
                 else if (string.IsNullOrEmpty(runningAccount) || runningAccount != restoreParams.DalvetiaAccount)
                 {
                     LogHelper.WriteLine("SetRestorePlan 400 BadRequest: CurrentRunningAccount{0} DalvetiaAccount:{1}", runningAccount, restoreParams.DalvetiaAccount);
-                    WriteWebReponseStatus(ErrorCode.BadRequest);
+                    code = ErrorCode.BadRequest;
                 }
                 else
                 {
@@ -140,10 +140,18 @@ namespace NBWcfRestLib.Files
                     if (string.Equals(directoryInfo.Name, restoreParams.DalvetiaAccount, StringComparison.CurrentCultureIgnoreCase))
                     {
                         path = Path.Combine(new string[] { directoryInfo.FullName, restoreParams.DeviceName });
+                        if (!IsPathUnderBase(directoryInfo.FullName, path))
+                        {
+                            path = string.Empty;
+                        }
                     }
                     else
                     {
                         path = Path.Combine(directoryInfo.Parent.FullName, restoreParams.DeviceName);
+                        if (!IsPathUnderBase(directoryInfo.Parent.FullName, path))
+                        {
+                            path = string.Empty;
+                        }
                     }
                     LogHelper.WriteLine("SetRestorePlan  path:{0}", path);
                     if (Directory.Exists(path))
@@ -457,7 +465,7 @@ namespace NBWcfRestLib.Files
                     WriteWebReponseStatus(ErrorCode.NotFound, description);
                     return null;
                 }
-                FileStream fs = new FileStream(filePath, FileMode.Open);
+                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 //Set the content type as ".*"
                 this.OutgoingResponse.ContentType = ".*";
                 LogHelper.WriteLine("DownloadApi complete");
@@ -868,6 +876,11 @@ namespace NBWcfRestLib.Files
                         relativePath = relativePath.Replace(deviceId + "\\", string.Empty);                        
                     }
                     realPath = Path.Combine(new string[] { basePath, relativePath });
+                    if (!IsPathUnderBase(basePath, realPath)
+                        && !string.Equals(Path.GetFullPath(realPath).TrimEnd(Path.DirectorySeparatorChar), Path.GetFullPath(basePath).TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
+                    {
+                        return null;
+                    }
                 }
                 MetadataInfo metaData = new MetadataInfo()
                 {
