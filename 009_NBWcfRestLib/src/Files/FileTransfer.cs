@@ -738,6 +738,7 @@ namespace NBWcfRestLib.Files
                 else
                 {
                     LogHelper.WriteLine("MoveFileApi failed");
+                    WriteWebReponseStatus(ErrorCode.WriteAccessDeny);
                 }
                 return null;
             }

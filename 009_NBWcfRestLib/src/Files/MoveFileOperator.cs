@@ -71,7 +71,7 @@ namespace NBWcfRestLib.Files
 
         /// <summary>
         /// The root check is repeated here because callers may skip CanPerform. Every failure after
-        /// that check is only traced, so the method still returns true.
+        /// that check is traced, and the method then returns false.
         /// </summary>
         public override bool PerformOperation()
         {
@@ -99,6 +99,7 @@ namespace NBWcfRestLib.Files
             catch (System.Exception e)
             {
                 Trace.WriteLine(e);
+                return false;
             }
             return true;
         }
