@@ -33,7 +33,7 @@ namespace Ellemex.Framework.SmmContracts
         public const char SeparatorChar = ':';
 
         /// <summary>
-        /// Filled on the first ToString call and never cleared, not even by SetId. The two hash
+        /// Filled on the first ToString call and cleared again by SetId. The two hash
         /// fields below are cached the same way.
         /// </summary>
         string mystring;
@@ -119,6 +119,9 @@ namespace Ellemex.Framework.SmmContracts
             // throws FormatException, and one beyond the long range throws OverflowException.
             this.FolderId = long.Parse(idParts[0], CultureInfo.InvariantCulture);
             this.BaseName = idParts[1];
+            mystring = null;
+            fileStoreDistributionHash = 0;
+            longHash = 0;
         }
 
         /// <summary>
