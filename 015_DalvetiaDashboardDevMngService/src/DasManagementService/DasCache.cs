@@ -94,7 +94,7 @@ namespace Dalvetia.Dashboard.DevMngService.DasManagementService
         void FilteredAggregator_DalvetiaDasAdded(object sender, FilteredAggregatorEventArgs e)
         {
             LogHelper.WriteLine("FilteredAggregator_DalvetiaDasAdded in");
-            if (e.DalvetiaDas != null)
+            if (e.DalvetiaDas != null && _dasDeviceList != null)
             {
                 LogHelper.WriteLine("FilteredAggregator_DalvetiaDasAdded CreateDasDevice in");
                 var dasDevice = _dasFactory.CreateDasDevice(e.DalvetiaDas.Item1, e.DalvetiaDas.Item2);
