@@ -35,6 +35,10 @@ namespace Dalvetia.Dashboard.DevMngService
         /// </summary>
         private object _drivesInitLocker = new object();
         /// <summary>
+        /// Serializes rebuilds of the summary list between the background worker and the synchronous call.
+        /// </summary>
+        private readonly object _dasSummaryListLocker = new object();
+        /// <summary>
         /// Locking _driveInitEvent to check if init device is completed.
         /// </summary>
         private ManualResetEvent _driveInitEvent = new ManualResetEvent(true);
@@ -87,7 +91,10 @@ namespace Dalvetia.Dashboard.DevMngService
                         // signals completion.
                         if (forceRefresh || _dasSummaryList == null)
                         {
-                            InitDasSummaryList();
+                            lock (_dasSummaryListLocker)
+                            {
+                                InitDasSummaryList();
+                            }
                         }
                     };
 
@@ -96,14 +103,17 @@ namespace Dalvetia.Dashboard.DevMngService
         }
 
         /// <summary>
-        /// Synchronous variant; it does not take the lock or the event, so it can run alongside the
+        /// Synchronous variant; it does not take the event, but its rebuild is serialized with the
         /// background refresh.
         /// </summary>
         public ObservableCollection<IDasSummary> GetDasSummaryList(bool forceRefresh)
         {
             if (forceRefresh || _dasSummaryList == null)
             {
-                InitDasSummaryList();
+                lock (_dasSummaryListLocker)
+                {
+                    InitDasSummaryList();
+                }
             }
             return _dasSummaryList;
         }
