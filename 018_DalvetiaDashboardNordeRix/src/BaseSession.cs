@@ -110,6 +110,10 @@ namespace Dalvetia.Dashboard.NordeRix
             String log = "!!!!!!!!!!!!!!!!!!!!!!!Timeout: " + m_bTimeout.ToString();
             System.Diagnostics.Trace.WriteLine(log);
             req.Timeout = m_bTimeout > 0 ? m_bTimeout : (60 * 1000); // 60s
+            if (willCompress)
+            {
+                req.Headers.Add("Content-Encoding", "gzip");
+            }
             Stream requestStream = null;
             try
             {
@@ -118,21 +122,21 @@ namespace Dalvetia.Dashboard.NordeRix
             catch (Exception ex)
             {
                 Trace.WriteLine(ex.Message);
+                throw;
             }
 
             if (willCompress)
             {
-                req.Headers.Add("Content-Encoding", "gzip");
                 if (requestStream == null)
                 {
                     Trace.WriteLine("requestStream is null");
                 }
                 else
                 {
-                    // Gzip bodies are written as ASCII; non-ASCII characters in postData are
-                    // replaced during encoding.
+                    // Gzip bodies are written as UTF-8 without a byte order mark, like the
+                    // uncompressed path.
                     using (GZipStream compressedStream = new GZipStream(requestStream, CompressionMode.Compress))
-                    using (StreamWriter requestWriter = new StreamWriter(compressedStream, System.Text.Encoding.ASCII))
+                    using (StreamWriter requestWriter = new StreamWriter(compressedStream, new UTF8Encoding(false)))
                     {
                         requestWriter.Write(postData);
                         requestWriter.Close();
@@ -141,8 +145,7 @@ namespace Dalvetia.Dashboard.NordeRix
             }
             else
             {
-                // Uses the default StreamWriter encoding, UTF-8. If GetRequestStream failed above,
-                // requestStream is null and this throws.
+                // Uses the default StreamWriter encoding, UTF-8.
                 using (StreamWriter requestWriter = new StreamWriter(requestStream))
                 {
                     requestWriter.Write(postData);
