@@ -525,16 +525,15 @@ namespace UserDataCollection
                     {
                         LogHelper.WriteLine("file content: {0}", line);
                         var tokens = line.Split('|');
-                        // Lines that do not split into exactly three fields are skipped. For
-                        // example "abc|XYZ123|1500000000" gives Backup_uuid "abc", Serial_num
-                        // "XYZ123" and TimeStamp 1500000000.
-                        if (tokens.Length == 3)
+                        // Lines that do not split into exactly three fields, or whose third field
+                        // is not a number, are skipped. For example "abc|XYZ123|1500000000" gives
+                        // Backup_uuid "abc", Serial_num "XYZ123" and TimeStamp 1500000000.
+                        long timeStamp;
+                        if (tokens.Length == 3 && long.TryParse(tokens[2], out timeStamp))
                         {
                             var autoContent = new PayloadBackupRun();
                             autoContent.Activity_id = (int)ActivityIds.BackupAuto;
-                            // A third field that is not a number throws FormatException here, and
-                            // nothing in this method catches it.
-                            autoContent.TimeStamp = Convert.ToInt64(tokens[2]);
+                            autoContent.TimeStamp = timeStamp;
                             autoContent.Backup_uuid = tokens[0];
                             autoContent.Serial_num = tokens[1];
                             // Cloud target names are not drive serials, so they are sent as null.
