@@ -233,7 +233,7 @@ namespace Dalvetia.Dashboard.FileExplorer
                     try
                     {
                         var currentFiles = System.IO.Directory.EnumerateFiles(path);
-                        currentCollectPaths = currentFiles.Where(o => CommonProvider.CheckFileAttributes(o) && CommonProvider.IsContains(o, extenFilter));
+                        currentCollectPaths = currentFiles.Where(o => CommonProvider.CheckFileAttributes(o) && CommonProvider.IsContains(System.IO.Path.GetFileName(o), extenFilter));
                     }
                     catch (Exception ex)
                     {
