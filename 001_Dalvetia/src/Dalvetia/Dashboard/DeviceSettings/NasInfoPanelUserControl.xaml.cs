@@ -17,12 +17,11 @@ namespace Dalvetia.Dashboard.DeviceSettings
 
         private void NasInfoPanelUserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // The used rate is read once, when the control loads; later DataContext or value
-            // changes do not update the bar.
+            // The bar follows the used rate, which RefreshData updates.
             var nasInfler = this.DataContext as NasInfoPanelData;
             if (nasInfler != null)
             {
-                this.storageProcess.CapacityValue = nasInfler.UsedRate;
+                this.storageProcess.SetBinding(ProgressBar.ValueProperty, "UsedRate");
             }
         }
     }

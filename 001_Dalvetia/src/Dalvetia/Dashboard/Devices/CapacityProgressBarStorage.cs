@@ -7,11 +7,5 @@ namespace Dalvetia.Dashboard.Devices
     /// </summary>
     public class CapacityProgressBarStorage : ProgressBar
     {
-        /// <summary>The used share of the capacity, from 0 to 100.</summary>
-        public double CapacityValue
-        {
-            get { return Value; }
-            set { Value = value; }
-        }
     }
 }
