@@ -691,6 +691,7 @@ namespace NBWcfRestLib.Files
                 else
                 {
                     LogHelper.WriteLine("CopyFileApi failed");
+                    WriteWebReponseStatus(ErrorCode.WriteAccessDeny);
                 }
                 return null;
             }
