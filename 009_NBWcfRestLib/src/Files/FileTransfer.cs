@@ -410,6 +410,11 @@ namespace NBWcfRestLib.Files
             }
 
             string path = deviceParams.DevicePath.LocalPath;            
+            if (!IsPathUnderBase(deviceParams.BasePath.LocalPath, path))
+            {
+                WriteWebReponseStatus(ErrorCode.InvalidParams);
+                return null;
+            }
             try
             {
                 if (UtilityFunctions.PathExists(path))
