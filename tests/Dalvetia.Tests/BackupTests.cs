@@ -56,6 +56,7 @@ namespace Dalvetia.Tests
             Assert.Same(older, list[0]);
             Assert.Equal(0, comparer.Compare(null, null));
             Assert.Equal(-1, comparer.Compare(null, older));
+            Assert.Equal(1, comparer.Compare(older, null));
         }
 
         [Fact]

@@ -34,6 +34,7 @@ namespace Dalvetia.Tests
             string photo = WriteFile("Photo.JPG");
             string nested = WriteFile("Trip", "Beach.jpg");
             WriteFile("Notes.txt");
+            WriteFile("Old.jpg files", "List.txt");
             WriteFile(".cache", "Thumb.jpg");
             string hidden = WriteFile(".Old.jpg");
             File.SetAttributes(hidden, File.GetAttributes(hidden) | FileAttributes.Hidden);

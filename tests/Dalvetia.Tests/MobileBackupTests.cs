@@ -230,5 +230,28 @@ namespace Dalvetia.Tests
                 WebAccessManager.Instance.DownloadProgressChanged -= listen;
             }
         }
+
+        [Fact]
+        public void CloudDownload_WithAnAccountThatIsNotAuthorized_EndsFailed()
+        {
+            var published = new BlockingCollection<TaskProgress>();
+            Action<TaskProgress> listen = published.Add;
+            WebManager.Instance.Subscribe(listen);
+            try
+            {
+                // The drive's COM client is missing here, so the account reports no authorization.
+                var drive = WebAccessManager.Instance.CreateClient(SnsSite.Dropbox, Path.Combine(appData, "drive"));
+                new Dalvetia.Dashboard.DateModel.DownloadHelper(drive) { PlanID = "plan-8" }
+                    .StartDownload(new WebAccessTask { PlanID = "plan-8", Site = SnsSite.Dropbox, CloudPath = "a@b.example\\Phone", DownloadPath = appData });
+
+                TaskProgress progress;
+                Assert.True(published.TryTake(out progress, 10000), "the download never ended");
+                Assert.Equal("100 Failed plan-8", progress.Progress + " " + progress.TaskState + " " + progress.PlanID);
+            }
+            finally
+            {
+                WebManager.Instance.Unsubscribe(listen);
+            }
+        }
     }
 }

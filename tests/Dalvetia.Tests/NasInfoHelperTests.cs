@@ -30,6 +30,9 @@ namespace Dalvetia.Tests
                     Assert.Equal("POST", login.Item1);
                     Assert.Equal("/login", login.Item2);
                     Assert.Equal("username=admin&password=secret", login.Item3);
+
+                    NasInfoHelper.GotoManagePage("nas.invalid", "admin", "p&ss=1+");
+                    Assert.Equal("username=admin&password=p%26ss%3D1%2B", nas.Answer(200, "signed in").Item3);
                 }
                 finally
                 {

@@ -237,6 +237,28 @@ namespace Dalvetia.Tests
         }
 
         [Fact]
+        public void FileOperationCopy_OfAFolderIntoItsOwnSubfolder_CopiesItOnce()
+        {
+            string target = service.NewTarget("phone@x.example");
+            control.SetTargetPath(target);
+            ConnectPhone("phone-6");
+            Assert.Equal(200, service.Post("upload?device_id=phone-6&path=dir/a.txt", "a").Item1);
+
+            Assert.Equal(200, service.Post("fileops/copy", "{\"device_id\":\"phone-6\",\"from_path\":\"dir\",\"to_path\":\"dir/inner\"}").Item1);
+            Assert.Equal("a", File.ReadAllText(Path.Combine(target, "dir", "inner", "a.txt")));
+            Assert.False(Directory.Exists(Path.Combine(target, "dir", "inner", "inner")));
+        }
+
+        [Fact]
+        public void RestorePlan_OfAnotherAccount_IsRefused()
+        {
+            control.SetTargetPath(service.NewTarget("phone@x.example"));
+            ConnectPhone("phone-7", "StateIsDisconnected");
+
+            Assert.Equal(400, service.Post("set_restore_plan", "{\"device_id\":\"phone-7\",\"device_name\":\"phone_1\",\"dalvetia_account\":\"nobody@x.example\"}").Item1);
+        }
+
+        [Fact]
         public void ControlClient_SetsTheToken_AndIsCalledBackWhenAPhoneConnects()
         {
             string target = service.NewTarget("phone@x.example");
