@@ -132,7 +132,7 @@ namespace Dalvetia.Dashboard.Sync
                     string letter = item3.DriverLetter;
                     // Drive letters are stored in root form with a trailing backslash so later
                     // path comparisons match.
-                    if (!letter.EndsWith(@"\"))
+                    if (!string.IsNullOrEmpty(letter) && !letter.EndsWith(@"\"))
                     {
                         letter += @"\";
                     }
