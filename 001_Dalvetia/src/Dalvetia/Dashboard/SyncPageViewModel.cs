@@ -1023,6 +1023,11 @@ namespace Dalvetia.Dashboard
 
             foreach (var syncJobData in DataManager.Instance.SyncJobList)
             {
+                if (syncJobData.TargetPaths == null || syncJobData.TargetPaths.Count == 0
+                    || syncJobData.TargetPaths[0].Paths == null || syncJobData.TargetPaths[0].Paths.Count == 0)
+                {
+                    continue;
+                }
                 var planVolumeSN = syncJobData.TargetPaths[0].Paths[0].VolumeSN;
                 if (planVolumeSN == patitionVolumeNumber && patitionVolumeNumber != volumeSN)
                 {
