@@ -414,8 +414,8 @@ namespace Dalvetia.Dashboard
 
             if (IsProgressBarPanelVisible)
             {
-                // Zero services restores the default title, one names the site, and two use the
-                // multi text. With three or more, Title keeps whatever it held before.
+                // Zero services restores the default title, one names the site, and two or more use
+                // the multi text.
                 if (progressingServices.Count == 0)
                 {
                     this.Title = socialTitle;
@@ -432,7 +432,7 @@ namespace Dalvetia.Dashboard
                     }
 
                 }
-                else if (2 == progressingServices.Count)
+                else
                 {
                     if (currentSocialType == SocialTypes.Share)
                     {
