@@ -314,9 +314,9 @@ namespace NBEngineLib
     /// </summary>
     public enum BACKUP_FORMAT
     {
-        eZipSingle = ((int)0),
-        eZipCompound = ((int)1),
-        eMTF = ((int)2),
+        eZipSingle = 0,
+        eZipCompound = 1,
+        eMTF = 2,
     }
     
     [global::System.Runtime.InteropServices.ComImportAttribute()]
@@ -364,40 +364,40 @@ namespace NBEngineLib
         /// Copying and no compression sit below zero. No member has the value 2, so casting 2 gives
         /// an unnamed level.
         /// </summary>
-        COMPRESSION_COPY_FILES = ((int)(-2)),
-        COMPRESSION_LEVEL_NONE = ((int)(-1)),
-        COMPRESSION_LEVEL_LOW = ((int)0),
-        COMPRESSION_LEVEL_NORMAL = ((int)1),
-        COMPRESSION_LEVEL_HIGH = ((int)3),
+        COMPRESSION_COPY_FILES = -2,
+        COMPRESSION_LEVEL_NONE = -1,
+        COMPRESSION_LEVEL_LOW = 0,
+        COMPRESSION_LEVEL_NORMAL = 1,
+        COMPRESSION_LEVEL_HIGH = 3,
     }
     
     public enum CRYPT_ALGO_TYPE
     {
-        CRYPT_ALGO_NONE = ((int)(0)),
-        CRYPT_ALGO_OLDZIP = ((int)(1)),
-        CRYPT_ALGO_WINDOWS = ((int)(2)),
-        CRYPT_ALGO_AES = ((int)(3)),
-        CRYPT_ALGO_MD5 = ((int)(4)),
+        CRYPT_ALGO_NONE = 0,
+        CRYPT_ALGO_OLDZIP = 1,
+        CRYPT_ALGO_WINDOWS = 2,
+        CRYPT_ALGO_AES = 3,
+        CRYPT_ALGO_MD5 = 4,
     }
     
     public enum Cloud_Type
     {
-        eEllemex = ((int)(0)),
-        eDropbox = ((int)(1)),
-        eGoogleDrive = ((int)(2)),
-        eOnedrive = ((int)(3)),
+        eEllemex = 0,
+        eDropbox = 1,
+        eGoogleDrive = 2,
+        eOnedrive = 3,
     }
     
     public enum ConflictResolveOptions
     {
-        RO_DONOT_REPLACE = ((int)0),
-        RO_REPLACE_OLDER_FILES = ((int)1),
-        RO_ALWAYS_REPLACE = ((int)2),
-        RO_DELETE_TARGET_FOLDERS = ((int)3),
-        RO_ASK_FOR_EACH_FILE = ((int)4),
-        RO_RENAME_RESTORED_FILE = ((int)5),
-        RO_REPLACE_SOURCE_FILE = ((int)6),
-        RO_REPLACE_TARGET_FILE = ((int)7),
+        RO_DONOT_REPLACE = 0,
+        RO_REPLACE_OLDER_FILES = 1,
+        RO_ALWAYS_REPLACE = 2,
+        RO_DELETE_TARGET_FOLDERS = 3,
+        RO_ASK_FOR_EACH_FILE = 4,
+        RO_RENAME_RESTORED_FILE = 5,
+        RO_REPLACE_SOURCE_FILE = 6,
+        RO_REPLACE_TARGET_FILE = 7,
     }
     
     public enum DRIVE_RESULT
@@ -406,58 +406,58 @@ namespace NBEngineLib
         /// Members are listed from high to low, and new codes must not reuse a number already
         /// taken.
         /// </summary>
-        DRIVE_SUCCESS_UNUSED_SECTORS = ((int)16),
-        DRIVE_END_SEC_SEGMENT = ((int)15),
-        DRIVE_ASYNCHRONOUS_VERITY = ((int)14),
-        DRIVE_ASYNCHRONOUS_RESTORE = ((int)13),
-        DRIVE_ASYNCHRONOUS_BACKUP = ((int)12),
-        DRIVE_END_READ_PARTITION = ((int)11),
-        DRIVE_END_PARTITION = ((int)10),
-        DRIVE_RESTORE_SUCCESS_PARTIAL = ((int)9),
-        DRIVE_VOLUME_VERIFY_ERROR = ((int)8),
-        DRIVE_END_OF_FILE_REGION = ((int)7),
-        DRIVE_SKIP_FILE = ((int)6),
-        DRIVE_LAST_FILE = ((int)5),
-        DRIVE_VERIFY_SUCCESS_FILES_MODIFIED = ((int)4),
-        DRIVE_VERIFY_ALL_SUCCESS = ((int)3),
-        DRIVE_END_PROCESS = ((int)2),
-        DRIVE_END_FILE = ((int)1),
-        DRIVE_SUCCESS = ((int)0),
-        DRIVE_ERROR = ((int)(-1)),
-        DRIVE_NOT_NEROIMAGE = ((int)(-2)),
-        DRIVE_IMAGE_NOT_FOUND = ((int)(-3)),
-        DRIVE_IMAGE_ERROR = ((int)(-4)),
-        DRIVE_ACCESS_DENIED = ((int)(-5)),
-        DRIVE_CANNOT_LOCK = ((int)(-6)),
-        DRIVE_INVALID_POS = ((int)(-7)),
-        DRIVE_WRITE_ERROR = ((int)(-8)),
-        DRIVE_READ_ERROR = ((int)(-9)),
-        DRIVE_CANNOT_CREATE_PRIMARY = ((int)(-10)),
-        DRIVE_CANNOT_CREATE_LOGICAL = ((int)(-11)),
-        DRIVE_CANNOT_CREATE_PARTITION = ((int)(-12)),
-        DRIVE_OVERLAPING_WITH_EXISTING = ((int)(-13)),
-        DRIVE_TARGET_HAS_SMALLER_SIZE = ((int)(-14)),
-        DRIVE_INVALID_PARTITION_NUMBER = ((int)(-15)),
-        DRIVE_MEMORY_ERROR = ((int)(-16)),
-        DRIVE_CANNOT_UNLOCK = ((int)(-17)),
-        DRIVE_VERIFY_NOT_POSIBLE = ((int)(-18)),
-        DRIVE_INVALID_PARAMETERS = ((int)(-19)),
-        DRIVE_PROCESS_CANCEL_BY_USER = ((int)(-20)),
-        DRIVE_LETTER_NOT_FOUND = ((int)(-21)),
-        DRIVE_INSUFFICIENT_FILE_SIZE = ((int)(-22)),
-        DRIVE_DISK_TYPE_NOT_SUPPORTED = ((int)(-23)),
-        DRIVE_IMAGE_DATA_ERROR = ((int)(-24)),
-        DRIVE_CANNOT_CREATE_EXTENDED = ((int)(-25)),
-        DRIVE_CREATE_LOGICAL = ((int)(-26)),
-        DRIVE_CANNOT_DELETE_PARTITION = ((int)(-27)),
-        DRIVE_NOT_SUPPORTED = ((int)(-28)),
-        DRIVE_ERROR_UNUSED_SECTORS = ((int)(-29)),
-        DRIVE_DEFERED_ERROR = ((int)(-30)),
+        DRIVE_SUCCESS_UNUSED_SECTORS = 16,
+        DRIVE_END_SEC_SEGMENT = 15,
+        DRIVE_ASYNCHRONOUS_VERITY = 14,
+        DRIVE_ASYNCHRONOUS_RESTORE = 13,
+        DRIVE_ASYNCHRONOUS_BACKUP = 12,
+        DRIVE_END_READ_PARTITION = 11,
+        DRIVE_END_PARTITION = 10,
+        DRIVE_RESTORE_SUCCESS_PARTIAL = 9,
+        DRIVE_VOLUME_VERIFY_ERROR = 8,
+        DRIVE_END_OF_FILE_REGION = 7,
+        DRIVE_SKIP_FILE = 6,
+        DRIVE_LAST_FILE = 5,
+        DRIVE_VERIFY_SUCCESS_FILES_MODIFIED = 4,
+        DRIVE_VERIFY_ALL_SUCCESS = 3,
+        DRIVE_END_PROCESS = 2,
+        DRIVE_END_FILE = 1,
+        DRIVE_SUCCESS = 0,
+        DRIVE_ERROR = -1,
+        DRIVE_NOT_NEROIMAGE = -2,
+        DRIVE_IMAGE_NOT_FOUND = -3,
+        DRIVE_IMAGE_ERROR = -4,
+        DRIVE_ACCESS_DENIED = -5,
+        DRIVE_CANNOT_LOCK = -6,
+        DRIVE_INVALID_POS = -7,
+        DRIVE_WRITE_ERROR = -8,
+        DRIVE_READ_ERROR = -9,
+        DRIVE_CANNOT_CREATE_PRIMARY = -10,
+        DRIVE_CANNOT_CREATE_LOGICAL = -11,
+        DRIVE_CANNOT_CREATE_PARTITION = -12,
+        DRIVE_OVERLAPING_WITH_EXISTING = -13,
+        DRIVE_TARGET_HAS_SMALLER_SIZE = -14,
+        DRIVE_INVALID_PARTITION_NUMBER = -15,
+        DRIVE_MEMORY_ERROR = -16,
+        DRIVE_CANNOT_UNLOCK = -17,
+        DRIVE_VERIFY_NOT_POSIBLE = -18,
+        DRIVE_INVALID_PARAMETERS = -19,
+        DRIVE_PROCESS_CANCEL_BY_USER = -20,
+        DRIVE_LETTER_NOT_FOUND = -21,
+        DRIVE_INSUFFICIENT_FILE_SIZE = -22,
+        DRIVE_DISK_TYPE_NOT_SUPPORTED = -23,
+        DRIVE_IMAGE_DATA_ERROR = -24,
+        DRIVE_CANNOT_CREATE_EXTENDED = -25,
+        DRIVE_CREATE_LOGICAL = -26,
+        DRIVE_CANNOT_DELETE_PARTITION = -27,
+        DRIVE_NOT_SUPPORTED = -28,
+        DRIVE_ERROR_UNUSED_SECTORS = -29,
+        DRIVE_DEFERED_ERROR = -30,
         /// <summary>
         /// DRIVE_NULL has the same value as DRIVE_ERROR, so the two compare equal, one switch
         /// cannot list both as cases, and ToString on -1 may give either name.
         /// </summary>
-        DRIVE_NULL = ((int)(-1)),
+        DRIVE_NULL = -1,
     }
 
     [global::System.Runtime.InteropServices.ComImportAttribute()]
@@ -508,28 +508,28 @@ namespace NBEngineLib
         /// eFilterNone and eFilterAll are ordinary members in the middle of the range, so code
         /// looping over filter kinds must not treat 5 as an end marker.
         /// </summary>
-        eFilterFile = ((int)0),
-        eFilterDate = ((int)1),
-        eFilterSize = ((int)2),
-        eFilterAttr = ((int)3),
-        eFilterWildcard = ((int)4),
-        eFilterNone = ((int)5),
-        eFilterAll = ((int)6),
-        eFilterPath = ((int)7),
-        eFilterCompression = ((int)8),
+        eFilterFile = 0,
+        eFilterDate = 1,
+        eFilterSize = 2,
+        eFilterAttr = 3,
+        eFilterWildcard = 4,
+        eFilterNone = 5,
+        eFilterAll = 6,
+        eFilterPath = 7,
+        eFilterCompression = 8,
     }
     
     public enum FTP_PROXY_SERVER_TYPE
     {
-        eProxyFtpNone = ((int)0),
-        eProxyFtpSiteUser = ((int)1),
-        eProxyFtpUserAfterLogon = ((int)2),
-        eProxyFtpOpen = ((int)3),
-        eProxyFtpTransparent = ((int)4),
-        eProxyFtpUser1 = ((int)5),
-        eProxyFtpUser2 = ((int)6),
-        eProxyFtpUser3 = ((int)7),
-        eProxyFtpUser4 = ((int)8),
+        eProxyFtpNone = 0,
+        eProxyFtpSiteUser = 1,
+        eProxyFtpUserAfterLogon = 2,
+        eProxyFtpOpen = 3,
+        eProxyFtpTransparent = 4,
+        eProxyFtpUser1 = 5,
+        eProxyFtpUser2 = 6,
+        eProxyFtpUser3 = 7,
+        eProxyFtpUser4 = 8,
     }
     
     public enum Failed_Reasons
@@ -537,20 +537,20 @@ namespace NBEngineLib
         /// <summary>
         /// Zero is eReasonNone, so an unset Failed_Reasons field reads as no reason.
         /// </summary>
-        eReasonNone = ((int)0),
-        SOURCE_NOT_EXIST = ((int)1),
-        NO_ENOUGH_SPACE = ((int)2),
-        eHReasonTargetDisconnected = ((int)3),
-        eHReasonOnlineTargetDisconnected = ((int)4),
-        eHReasonNoInternet = ((int)5),
-        eHReasonUnknown = ((int)6),
-        eFReasonUnknown = ((int)7),
-        eFReasonNoEnoughCloudSpace = ((int)8),
-        eFReasonNoEnoughTransferAmount = ((int)9),
-        eFReasonOnlineIssue = ((int)10),
-        eRReasonUnknown = ((int)11),
-        eRReasonBackupFileIncorrect = ((int)12),
-        eRReasonNoFreeSpace = ((int)13),
-        eRReasonTargetInavailable = ((int)14),
+        eReasonNone = 0,
+        SOURCE_NOT_EXIST = 1,
+        NO_ENOUGH_SPACE = 2,
+        eHReasonTargetDisconnected = 3,
+        eHReasonOnlineTargetDisconnected = 4,
+        eHReasonNoInternet = 5,
+        eHReasonUnknown = 6,
+        eFReasonUnknown = 7,
+        eFReasonNoEnoughCloudSpace = 8,
+        eFReasonNoEnoughTransferAmount = 9,
+        eFReasonOnlineIssue = 10,
+        eRReasonUnknown = 11,
+        eRReasonBackupFileIncorrect = 12,
+        eRReasonNoFreeSpace = 13,
+        eRReasonTargetInavailable = 14,
     }
 }
