@@ -103,8 +103,8 @@ namespace NBEngineLib
             // interface the container exposes.
             global::System.Guid tmpGuid = new global::System.Guid(0xB439512E, 0xA960, 0x4305, 0xB8, 0xDC, 0xA8, 0x92, 0xDE, 0x9C, 0xDC, 0x08);
             ((global::System.Runtime.InteropServices.ComTypes.IConnectionPointContainer) (this.m_wkConnectionPointContainer.Target)).FindConnectionPoint(ref tmpGuid, out tempConnectionPoint);
-            this.m_ConnectionPoint = (global::System.Runtime.InteropServices.ComTypes.IConnectionPoint) (tempConnectionPoint);
-            this.m_aEventSinkHelpers = (global::System.Collections.ArrayList) (new global::System.Collections.ArrayList());
+            this.m_ConnectionPoint = tempConnectionPoint;
+            this.m_aEventSinkHelpers = new global::System.Collections.ArrayList();
         }
         
         public event _INBRemoteHostEvents_UpdateStatusEventHandler UpdateStatus
@@ -124,7 +124,7 @@ namespace NBEngineLib
                     // Every added handler gets its own sink and its own Advise cookie, so the
                     // engine calls one sink per subscription. Only this event's delegate is set on
                     // the sink, so calls for the other two events reach it and are ignored.
-                    eventSink = (_INBRemoteHostEvents_SinkHelper) (new _INBRemoteHostEvents_SinkHelper());
+                    eventSink = new _INBRemoteHostEvents_SinkHelper();
                     int tmpDwCookie;
                     this.m_ConnectionPoint.Advise(eventSink, out tmpDwCookie);
                     // The cookie stays on the sink because Unadvise needs it when the handler is
@@ -151,7 +151,7 @@ namespace NBEngineLib
                             // target and method, so a new delegate built from the same method and
                             // instance also matches. A null handler never matches, so a sink added
                             // with null stays advised.
-                            if ((eventSink.m_UpdateStatusDelegate != null) && (((global::System.Delegate) (eventSink.m_UpdateStatusDelegate)).Equals(((global::System.Delegate) (value)))))
+                            if ((eventSink.m_UpdateStatusDelegate != null) && (eventSink.m_UpdateStatusDelegate.Equals(value)))
                             {
                                 // The sink leaves the list before Unadvise runs; if Unadvise
                                 // throws, the sink is already gone from the list.
@@ -189,7 +189,7 @@ namespace NBEngineLib
                         this.Init();
                     }
 
-                    eventSink = (_INBRemoteHostEvents_SinkHelper) (new _INBRemoteHostEvents_SinkHelper());
+                    eventSink = new _INBRemoteHostEvents_SinkHelper();
                     int tmpDwCookie;
                     this.m_ConnectionPoint.Advise(eventSink, out tmpDwCookie);
                     eventSink.m_dwCookie = tmpDwCookie;
@@ -207,7 +207,7 @@ namespace NBEngineLib
                         for (int i = 0; i < tmpCount; i++)
                         {
                             _INBRemoteHostEvents_SinkHelper eventSink = (_INBRemoteHostEvents_SinkHelper) (this.m_aEventSinkHelpers[i]);
-                            if ((eventSink.m_AddLogMsgDelegate != null) && (((global::System.Delegate) (eventSink.m_AddLogMsgDelegate)).Equals(((global::System.Delegate) (value)))))
+                            if ((eventSink.m_AddLogMsgDelegate != null) && (eventSink.m_AddLogMsgDelegate.Equals(value)))
                             {
                                 this.m_aEventSinkHelpers.RemoveAt(i);
                                  this.m_ConnectionPoint.Unadvise(eventSink.m_dwCookie);
@@ -237,7 +237,7 @@ namespace NBEngineLib
                         this.Init();
                     }
 
-                    eventSink = (_INBRemoteHostEvents_SinkHelper) (new _INBRemoteHostEvents_SinkHelper());
+                    eventSink = new _INBRemoteHostEvents_SinkHelper();
                     int tmpDwCookie;
                     this.m_ConnectionPoint.Advise(eventSink, out tmpDwCookie);
                     eventSink.m_dwCookie = tmpDwCookie;
@@ -255,7 +255,7 @@ namespace NBEngineLib
                         for (int i = 0; i < tmpCount; i++)
                         {
                             _INBRemoteHostEvents_SinkHelper eventSink = (_INBRemoteHostEvents_SinkHelper) (this.m_aEventSinkHelpers[i]);
-                            if ((eventSink.m_ShowDialogDelegate != null) && (((global::System.Delegate) (eventSink.m_ShowDialogDelegate)).Equals(((global::System.Delegate) (value)))))
+                            if ((eventSink.m_ShowDialogDelegate != null) && (eventSink.m_ShowDialogDelegate.Equals(value)))
                             {
                                 this.m_aEventSinkHelpers.RemoveAt(i);
                                  this.m_ConnectionPoint.Unadvise(eventSink.m_dwCookie);
@@ -276,7 +276,7 @@ namespace NBEngineLib
         public _INBRemoteHostEvents_EventProvider(object container)
         {
             // The weak reference keeps the provider from holding the COM container alive.
-            this.m_wkConnectionPointContainer = (global::System.WeakReference) (new global::System.WeakReference((global::System.Runtime.InteropServices.ComTypes.IConnectionPointContainer) container, false));
+            this.m_wkConnectionPointContainer = new global::System.WeakReference((global::System.Runtime.InteropServices.ComTypes.IConnectionPointContainer) container, false);
         }
         
         public void Dispose()
