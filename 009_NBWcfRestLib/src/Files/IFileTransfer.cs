@@ -10,7 +10,7 @@ using System.ServiceModel.Channels;
 namespace NBWcfRestLib.Files
 {
     /// <summary>
-    /// BOTH, WIFI and DAS are used as they stand.
+    /// Which config entries CreateConfigs builds for a drive: the Wi-Fi entry, the DAS entry, or both.
     /// </summary>
     internal enum InfoType
     {
