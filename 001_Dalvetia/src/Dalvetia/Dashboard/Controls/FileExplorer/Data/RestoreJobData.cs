@@ -92,9 +92,9 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
 
         /// <summary>
         /// The child collection holds only the first child; the rest are reached with
-        /// getBrotherNode. Errors and a null item both give null, which ends the caller's loop.
+        /// GetNextSibling. Errors and a null item both give null, which ends the caller's loop.
         /// </summary>
-        internal static IFileBackupItem getFristChild(IFileBackupItem jobData)
+        internal static IFileBackupItem GetFirstChild(IFileBackupItem jobData)
         {
             if (jobData == null)
                 return null;
@@ -115,7 +115,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
         /// <summary>
         /// Next sibling, or null at the end of the list or on any error.
         /// </summary>
-        internal static IFileBackupItem getBrotherNode(IFileBackupItem jobData)
+        internal static IFileBackupItem GetNextSibling(IFileBackupItem jobData)
         {
             if (jobData == null)
                 return null;
@@ -188,7 +188,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                     isEndPage = true;
                     return null;
                 }
-                var child = getFristChild(jobData);
+                var child = GetFirstChild(jobData);
                 if (child == null)
                 {
                     isEndPage = true;
@@ -204,7 +204,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                         SetProperty(node);
                         // Only the direct files of each folder are gathered into AllFiles;
                         // subfolders are not walked.
-                        var itemChild = getFristChild(child);
+                        var itemChild = GetFirstChild(child);
                         var allFiles = new List<string>();
                         while (itemChild != null)
                         {
@@ -213,12 +213,12 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                             {
                                 allFiles.Add(getPath(itemChild));
                             }
-                            itemChild = getBrotherNode(itemChild);
+                            itemChild = GetNextSibling(itemChild);
                         }
                         node.AllFiles = allFiles;
                         list.Add(node);
                     }
-                    child = getBrotherNode(child);
+                    child = GetNextSibling(child);
                    
                 }
             }
@@ -244,13 +244,13 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                     try
                     {
 
-                        var child = getFristChild(jobData);
+                        var child = GetFirstChild(jobData);
                         // Returns null here, while the other paths return a list that may be
                         // empty.
                         if (child == null)
                             return null;
-                        var mItemSheel = new DataSourceShell();
-                        var subitems = mItemSheel.GetSubItems(true);
+                        var shell = new DataSourceShell();
+                        var subitems = shell.GetSubItems(true);
                         // Assumes the shell root lists "This PC"; if it does not, item is null and
                         // the exception is logged, leaving an empty list.
                         var item = subitems.FirstOrDefault(o =>String.Compare(o.ParsingName, "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}", true) == 0);
@@ -270,9 +270,9 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                                 partitionNode.Icon = v.Icon;
                             }
                             list.Add(partitionNode);
-                            child = getBrotherNode(child);
+                            child = GetNextSibling(child);
                         }
-                        mItemSheel.Dispose();
+                        shell.Dispose();
                         item.Dispose();
                     }
                     catch (Exception ex)
@@ -284,7 +284,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                 }
                 else
                 {
-                    var child = getFristChild(jobData);
+                    var child = GetFirstChild(jobData);
                     while (child != null)
                     {
                         var node = new RestoreJobData();
@@ -308,7 +308,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                         }
                         node.BackUpPath = p;
                         list.Add(node);
-                        child = getBrotherNode(child);
+                        child = GetNextSibling(child);
                     }
                 }
             }
@@ -326,7 +326,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
             var jobData = UserData as IFileBackupItem;
             if (jobData != null)
             {
-                var child = getFristChild(jobData);
+                var child = GetFirstChild(jobData);
 
                 while (child != null)
                 {
@@ -350,7 +350,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                         }
                     }
 
-                    child = getBrotherNode(child);
+                    child = GetNextSibling(child);
                 }
             }
             return list;
@@ -366,7 +366,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
             var jobData = UserData as IFileBackupItem;
             if (jobData != null)
             {
-                var child = getFristChild(jobData);
+                var child = GetFirstChild(jobData);
 
                 while (child != null)
                 {
@@ -393,7 +393,7 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                         }
                     }
 
-                    child = getBrotherNode(child);
+                    child = GetNextSibling(child);
                 }
             }
             return list;

@@ -42,12 +42,12 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
             }
 
             var list = new List<FileExplorerData>();
-            var mItemSheel = new DataSourceShell();
-            var subitems = mItemSheel.GetSubItems(true);
+            var shell = new DataSourceShell();
+            var subitems = shell.GetSubItems(true);
             // The root borrows path, name and icon from the shell's "This PC" item; if the shell
             // root does not list it, item is null and the method throws.
             var item = subitems.FirstOrDefault(
-                o1 => String.Compare(o1.ParsingName, "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}", true) == 0);
+                shellItem => String.Compare(shellItem.ParsingName, "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}", true) == 0);
              var node= new RestoreJobData();
             node.IsFolder = true;
             node.UserData = o;
@@ -58,18 +58,18 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
             node.IsShowCheckBox = true;
             node.IsExpandWhenInit = true;
             node.ChildNodes = new List<FileExplorerData>();
-            var child = RestoreJobData.getFristChild(o);
+            var partitionItem = RestoreJobData.GetFirstChild(o);
             var sitems = item.GetSubItems(true);
-            while (child != null)
+            while (partitionItem != null)
             {
                 FileExplorerData partitionNode = new RestoreJobData();
                 partitionNode.IsFolder = true;
-                partitionNode.UserData = child;
+                partitionNode.UserData = partitionItem;
                 RestoreJobData.SetProperty(partitionNode);
                 partitionNode.ChildNodes = new List<FileExplorerData>();
                 var allFiles = new List<string>();
                 var v = sitems.FirstOrDefault(
-                    o1 => CommonProvider.IsPathEqual(partitionNode.FullPath, o1.Path));
+                    shellItem => CommonProvider.IsPathEqual(partitionNode.FullPath, shellItem.Path));
                 if (v != null)
                 {
                     partitionNode.Icon = v.Icon;
@@ -80,42 +80,42 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
                     // from their path instead.
                     partitionNode.Icon = CommonProvider.LoadFileInfo(partitionNode.FullPath, System.IO.FileAttributes.Directory);
                 }
-                var child1 = RestoreJobData.getFristChild(child);
-                while (child1 != null)
+                var entry = RestoreJobData.GetFirstChild(partitionItem);
+                while (entry != null)
                 {
                     // Folders under a drive become child nodes; files directly under the drive go
                     // into the drive's AllFiles.
-                    if (RestoreJobData.GetIsFolder(child1))
+                    if (RestoreJobData.GetIsFolder(entry))
                     {
-                        var child2 = new RestoreJobData();
-                        child2.IsFolder = true;
-                        child2.UserData = child1;
-                        RestoreJobData.SetProperty(child2);
-                        child2.Icon = CommonProvider.LoadFileInfo(child2.FullPath, System.IO.FileAttributes.Directory);
-                        var node4 = RestoreJobData.getFristChild(child1);
+                        var folderNode = new RestoreJobData();
+                        folderNode.IsFolder = true;
+                        folderNode.UserData = entry;
+                        RestoreJobData.SetProperty(folderNode);
+                        folderNode.Icon = CommonProvider.LoadFileInfo(folderNode.FullPath, System.IO.FileAttributes.Directory);
+                        var folderEntry = RestoreJobData.GetFirstChild(entry);
                         var childList = new List<string>();
-                        while (node4 != null)
+                        while (folderEntry != null)
                         {
-                            if (!RestoreJobData.GetIsFolder(node4))
+                            if (!RestoreJobData.GetIsFolder(folderEntry))
                             {
-                                childList.Add(RestoreJobData.getPath(node4));
+                                childList.Add(RestoreJobData.getPath(folderEntry));
                             }
-                            node4 = RestoreJobData.getBrotherNode(node4);
+                            folderEntry = RestoreJobData.GetNextSibling(folderEntry);
                         }
-                        child2.AllFiles = childList;
-                        partitionNode.ChildNodes.Add(child2);
+                        folderNode.AllFiles = childList;
+                        partitionNode.ChildNodes.Add(folderNode);
                     }
                     else
                     {
-                        allFiles.Add(RestoreJobData.getPath(child1));
+                        allFiles.Add(RestoreJobData.getPath(entry));
                     }
-                    child1 = RestoreJobData.getBrotherNode(child1);
+                    entry = RestoreJobData.GetNextSibling(entry);
                 }
                 partitionNode.AllFiles = allFiles;
                 node.ChildNodes.Add(partitionNode);
-                child = RestoreJobData.getBrotherNode(child);
+                partitionItem = RestoreJobData.GetNextSibling(partitionItem);
             }
-            mItemSheel.Dispose();
+            shell.Dispose();
             list.Add(node);
             return list;
 
