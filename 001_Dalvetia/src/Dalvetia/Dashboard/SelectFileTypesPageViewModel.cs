@@ -508,21 +508,21 @@ namespace Dalvetia.Dashboard
             }
         }
 
-        private List<string> _isCustomPath = null;
-        public List<string> IsCustomPath
+        private List<string> _customPaths = null;
+        public List<string> CustomPaths
         {
             set
             {
-                _isCustomPath = value;
-                OnPropertyChanged("IsCustomPath");
+                _customPaths = value;
+                OnPropertyChanged("CustomPaths");
             }
             get
             {
-                if (_isCustomPath == null)
+                if (_customPaths == null)
                 {
-                    _isCustomPath = new List<string>();
+                    _customPaths = new List<string>();
                 }
-                return _isCustomPath;
+                return _customPaths;
             }
         }
 
@@ -932,7 +932,7 @@ namespace Dalvetia.Dashboard
                         if (IsCustom == true)
                         {
                             _itemCustom.IsDefault = IsCustomDefault;
-                            _itemCustom.Paths = IsCustomPath;
+                            _itemCustom.Paths = CustomPaths;
                         }
                     }
                 }
@@ -954,7 +954,7 @@ namespace Dalvetia.Dashboard
             IsVideos = false;
             IsCustom = false;
             IsCustomDefault = false;
-            IsCustomPath = null;
+            CustomPaths = null;
 
             // Equals(false) is false for null, so a partial all-files still goes on.
             if (_itemAllFiles.IsChecked.Equals(false) && _itemCustom.IsChecked.Equals(false))
@@ -977,7 +977,7 @@ namespace Dalvetia.Dashboard
                 if (IsCustom == true)
                 {
                     IsCustomDefault = _itemCustom.IsDefault;
-                    IsCustomPath = _itemCustom.Paths;
+                    CustomPaths = _itemCustom.Paths;
                 }
             }
         }

@@ -1319,7 +1319,7 @@ namespace Dalvetia.Dashboard.Sync
                     {
                         _itemCustom.IsChecked = IsCustom;
                         _itemCustom.IsDefault = IsCustomDefault;
-                        _itemCustom.Paths = IsCustomPath;
+                        _itemCustom.Paths = CustomPaths;
                     }
                 }
             }
@@ -1339,7 +1339,7 @@ namespace Dalvetia.Dashboard.Sync
             IsVideos = false;
             IsCustom = false;
             IsCustomDefault = false;
-            IsCustomPath = null;
+            CustomPaths = null;
             if (_itemPersonal.IsChecked.Equals(false) && _itemCustom.IsChecked.Equals(false))
             {
                 return;
@@ -1363,7 +1363,7 @@ namespace Dalvetia.Dashboard.Sync
                 if (IsCustom == true)
                 {
                     IsCustomDefault = _itemCustom.IsDefault;
-                    IsCustomPath = _itemCustom.Paths;
+                    CustomPaths = _itemCustom.Paths;
                 }
             }
         }
@@ -1815,21 +1815,21 @@ namespace Dalvetia.Dashboard.Sync
             }
         }
 
-        private List<string> _isCustomPath;
-        public List<string> IsCustomPath
+        private List<string> _customPaths;
+        public List<string> CustomPaths
         {
             get
             {
-                if (_isCustomPath == null)
+                if (_customPaths == null)
                 {
-                    _isCustomPath = new List<string>();
+                    _customPaths = new List<string>();
                 }
-                return _isCustomPath;
+                return _customPaths;
             }
             set
             {
-                _isCustomPath = value;
-                OnPropertyChanged("IsCustomPath");
+                _customPaths = value;
+                OnPropertyChanged("CustomPaths");
             }
         }
         #endregion
