@@ -1055,18 +1055,18 @@ namespace Dalvetia.Dashboard.Sync
             else
             {
                 title = UtilityFunctions.LoadString("IDS_TARGET_MULLTITLE");
-                string tempaa = targetSelected.ElementAt(0).DisplayName;
+                string leadingNames = targetSelected.ElementAt(0).DisplayName;
                 int length = targetSelected.Count();
                 // For three names A, B and C this builds "A, B" and keeps "C" apart, so the text
                 // can read "A, B and C".
                 for (int i = 1; i < length - 1; i++)
                 {
-                    tempaa += ", ";
-                    tempaa += targetSelected.ElementAt(i).DisplayName;
+                    leadingNames += ", ";
+                    leadingNames += targetSelected.ElementAt(i).DisplayName;
                 }
-                string tempa = targetSelected.ElementAt(length - 1).DisplayName;
+                string lastName = targetSelected.ElementAt(length - 1).DisplayName;
 
-                message = string.Format(UtilityFunctions.LoadString("IDS_BACKUP_NEW_TOMULTI_DESC"), tempaa, tempa);
+                message = string.Format(UtilityFunctions.LoadString("IDS_BACKUP_NEW_TOMULTI_DESC"), leadingNames, lastName);
             }
             this.Title = title;
             this.ToolTipString = message;
