@@ -908,7 +908,7 @@ namespace Dalvetia.Dashboard.Sync
 
         #endregion
 
-        #region [2014-10-17] Bug 4072
+        #region Update selected targets
 
         private void UpdateSelectedTarget(UIJobData uiJobData)
         {
