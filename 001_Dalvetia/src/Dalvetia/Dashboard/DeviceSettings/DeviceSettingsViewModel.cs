@@ -756,40 +756,40 @@ namespace Dalvetia.Dashboard.DeviceSettings
         /// </summary>
         private void OnRadioButtonClickedCommand(object parameter)
         {
-            CheckBox t = parameter as CheckBox;
-            DeviceSettingsViewModel registeringDevice = t.DataContext as DeviceSettingsViewModel;
-            if (registeringDevice == null)
+            CheckBox checkBox = parameter as CheckBox;
+            DeviceSettingsViewModel settings = checkBox.DataContext as DeviceSettingsViewModel;
+            if (settings == null)
                 return;
 
-            DasInfoPanelData dataInfo = registeringDevice.InfoPanel as DasInfoPanelData;
+            DasInfoPanelData dataInfo = settings.InfoPanel as DasInfoPanelData;
             if (dataInfo == null)
                 return;
 
-            IDeviceData der = dataInfo.DeviceData;
-            if (der == null)
+            IDeviceData device = dataInfo.DeviceData;
+            if (device == null)
                 return;
 
             // This loops over a snapshot (ToList) of the descriptions. Every entry except a
             // connecting match gets IsDefault cleared, so at most one drive is default afterwards.
-            // If der is not connecting, no drive is default.
-            SettingsViewModel.Instance.DeviceDescriptions.ToList<IDeviceData>().ForEach(dd =>
+            // If device is not connecting, no drive is default.
+            SettingsViewModel.Instance.DeviceDescriptions.ToList<IDeviceData>().ForEach(other =>
              {
-                 if (der.Equals(dd) && der.IsConnecting)
+                 if (device.Equals(other) && device.IsConnecting)
                  {
-                     der.IsHidden = false;
-                     der.IsDefault = true;
+                     device.IsHidden = false;
+                     device.IsDefault = true;
 
-                     // Keeps the manage panel's hide flag in step with der.IsHidden.
-                     if (registeringDevice.ManagePanel is DasManagePanelData)
+                     // Keeps the manage panel's hide flag in step with device.IsHidden.
+                     if (settings.ManagePanel is DasManagePanelData)
                      {
-                         (registeringDevice.ManagePanel as DasManagePanelData).IsHide = false;
+                         (settings.ManagePanel as DasManagePanelData).IsHide = false;
                      }
 
-                     BackupPageViewModel.Instance.RefreshPlanListCollectionManually(der);
+                     BackupPageViewModel.Instance.RefreshPlanListCollectionManually(device);
                  }
                  else
                  {
-                     dd.IsDefault = false;
+                     other.IsDefault = false;
                  }
              });
         }
@@ -813,34 +813,34 @@ namespace Dalvetia.Dashboard.DeviceSettings
         /// </summary>
         private void OnHideCheckBoxClickCommand(object parameter)
         {
-            CheckBox t = parameter as CheckBox;
-            DeviceSettingsViewModel registeringDevice = t.DataContext as DeviceSettingsViewModel;
-            if (registeringDevice == null)
+            CheckBox checkBox = parameter as CheckBox;
+            DeviceSettingsViewModel settings = checkBox.DataContext as DeviceSettingsViewModel;
+            if (settings == null)
                 return;
 
-            DasInfoPanelData dataInfo = registeringDevice.InfoPanel as DasInfoPanelData;
+            DasInfoPanelData dataInfo = settings.InfoPanel as DasInfoPanelData;
             if (dataInfo == null)
                 return;
 
-            IDeviceData der = dataInfo.DeviceData;
-            if (der == null)
+            IDeviceData device = dataInfo.DeviceData;
+            if (device == null)
                 return;
 
-            der.IsHidden = t.IsChecked.Value;
+            device.IsHidden = checkBox.IsChecked.Value;
 
             // Hiding also clears the default flag on the drive and on the manage panel, so this
             // path never leaves a hidden drive as default.
-            if (der.IsHidden)
+            if (device.IsHidden)
             {
-                der.IsDefault = false;
-                if (registeringDevice.ManagePanel is DasManagePanelData)
+                device.IsDefault = false;
+                if (settings.ManagePanel is DasManagePanelData)
                 {
-                    (registeringDevice.ManagePanel as DasManagePanelData).IsDefault = false;
+                    (settings.ManagePanel as DasManagePanelData).IsDefault = false;
                 }
             }
 
-            BackupPageViewModel.Instance.RefreshPlanListCollectionManually(der);
-            SyncPageViewModel.Instance.RefreshPlanListCollectionManually(der);
+            BackupPageViewModel.Instance.RefreshPlanListCollectionManually(device);
+            SyncPageViewModel.Instance.RefreshPlanListCollectionManually(device);
         }
 
         /// <summary>
