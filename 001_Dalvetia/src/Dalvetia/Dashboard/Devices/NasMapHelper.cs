@@ -321,24 +321,24 @@ namespace Dalvetia.Dashboard.Devices
                     }
                 }                
 
-                var pathFake = string.Format("{0}:", letter);
-                Log("Check Path exist: " + pathFake);
+                var driveRoot = string.Format("{0}:", letter);
+                Log("Check Path exist: " + driveRoot);
                 // A timed-out check, null, is treated like "does not exist", and the final say is
                 // left to DriveType.
-                if (CheckPathExistWithTimeout(pathFake, 0.2) != true)
+                if (CheckPathExistWithTimeout(driveRoot, 0.2) != true)
                 {
                     Log("Path not exist");
-                    DriveInfo info = new DriveInfo(pathFake);
+                    DriveInfo info = new DriveInfo(driveRoot);
                     // Letters held by disconnected but remembered mappings also report an existing
                     // root type, so only NoRootDirectory counts as free.
                     if (info.DriveType == System.IO.DriveType.NoRootDirectory)
                     {
-                        Log("Path is available, got it " + pathFake);
+                        Log("Path is available, got it " + driveRoot);
                         break;
                     }
                     else
                     {
-                        Log("Path is available but not NoRootDirectory, try next one " + pathFake);
+                        Log("Path is available but not NoRootDirectory, try next one " + driveRoot);
                     }
                 }
                 else
