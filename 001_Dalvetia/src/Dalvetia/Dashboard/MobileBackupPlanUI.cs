@@ -269,8 +269,7 @@ namespace Dalvetia.Dashboard
                     return string.Empty;
                 }
 
-                string result = UtilityFunctions.LoadString("IDS_MOBILE_BACKUP_CANNOT_EDIT_WHILE_RUNNING");
-                return result;
+                return UtilityFunctions.LoadString("IDS_MOBILE_BACKUP_CANNOT_EDIT_WHILE_RUNNING");
             }
         }
 

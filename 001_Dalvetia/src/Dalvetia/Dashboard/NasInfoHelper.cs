@@ -98,8 +98,7 @@ namespace Dalvetia.Dashboard
 
                 // Example: for "<serialno>AB12</serialno>", startIndex is 0, the tag length is 10
                 // and endIndex is 14, so this is Substring(10, 4), giving "AB12".
-                var sn = content.Substring(startIndex + startString.Length, endIndex - startIndex - startString.Length);
-                return sn;
+                return content.Substring(startIndex + startString.Length, endIndex - startIndex - startString.Length);
             }
             catch (Exception ex)
             {
@@ -133,8 +132,7 @@ namespace Dalvetia.Dashboard
 
                 if (endIndex < (startIndex + startString.Length)) { return String.Empty; }
 
-                var sn = content.Substring(startIndex + startString.Length, endIndex - startIndex - startString.Length);
-                return sn;
+                return content.Substring(startIndex + startString.Length, endIndex - startIndex - startString.Length);
             }
             catch (Exception ex)
             {

@@ -145,8 +145,7 @@ namespace Dalvetia.Dashboard
         {
             get
             {
-                string result = null;
-                return result;
+                return null;
             }
         }
 		

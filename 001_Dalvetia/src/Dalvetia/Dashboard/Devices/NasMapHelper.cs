@@ -555,8 +555,7 @@ namespace Dalvetia.Dashboard.Devices
             string templateCMD = @"/add:{0} /user:{1} /pass:{2}";
             string newCMD = string.Format(templateCMD, QuoteArg(serverIP), QuoteArg(username), QuoteArg(password));
             string logCMD = string.Format(templateCMD, QuoteArg(serverIP), QuoteArg(username), "****");
-            string result = execCmd("cmdkey.exe", newCMD, ref errorCode, logCMD);
-            return result;
+            return execCmd("cmdkey.exe", newCMD, ref errorCode, logCMD);
         }
 
         private static string execRemoveCredential(string host, ref int errorCode)
@@ -569,8 +568,7 @@ namespace Dalvetia.Dashboard.Devices
 
             string templateCMD = @"/delete:{0} ";
             string newCMD = string.Format(templateCMD, QuoteArg(host));
-            string result = execCmd("cmdkey.exe", newCMD, ref errorCode);
-            return result;
+            return execCmd("cmdkey.exe", newCMD, ref errorCode);
         }
 
         private static string QuoteArg(string value)

@@ -79,9 +79,8 @@ namespace Dalvetia.Dashboard.Controls.FileExplorer.Data
         {
             try
             {
-                var ret =((uint) item.GetProperty(NB_FILEBACKUPITEM_PROPERTY_TYPE
-                    .NB_FILEBACKUPITEM_PROPERTY_ATTRIBUTES) & 0x10)!=0;
-                return ret;
+                return ((uint) item.GetProperty(NB_FILEBACKUPITEM_PROPERTY_TYPE
+                    .NB_FILEBACKUPITEM_PROPERTY_ATTRIBUTES) & (uint)System.IO.FileAttributes.Directory)!=0;
             }
             catch (Exception ex)
             {
