@@ -279,7 +279,7 @@ namespace BackItUp.NotifyingAndUpdating
         {
             try
             {
-                IJobData jobData = new JobData() as IJobData;
+                IJobData jobData = new JobData();
                 if (jobData != null)
                 {
                     string strExt = System.IO.Path.GetExtension(_filePath);
@@ -420,7 +420,7 @@ namespace BackItUp.NotifyingAndUpdating
                 return false;
             }
 
-            IJobData jobData = new JobData() as IJobData;
+            IJobData jobData = new JobData();
             try
             {
                 jobData.Load(READ_DATA_TYPES.RD_OPEN_BACKUP_FOR_RESTORE,

@@ -1434,7 +1434,7 @@ namespace Dalvetia.Dashboard
         {
             // This sends the stop request for the contents process to the engine with a parameter
             // of 0.
-            App.NBEngine.ExecuteQuery(QUERY_TYPE.QUERY_STOP_CONTENTS_PROCESS, (object)0);
+            App.NBEngine.ExecuteQuery(QUERY_TYPE.QUERY_STOP_CONTENTS_PROCESS, 0);
         }
 
         public void SetWindowSize()

@@ -684,7 +684,7 @@ namespace Dalvetia.Dashboard
                 if (_itemOthers.IsChecked == true)
                 {
                     pathListItem = _itemAllFiles.GetIPathListItem();
-                    pathListItem.SetProperty(NB_PATHLIST_ITEM_PROPERTY.NB_PATHLIST_ITEM_PROPERTY_IS_EXCLUDED, (object)false);
+                    pathListItem.SetProperty(NB_PATHLIST_ITEM_PROPERTY.NB_PATHLIST_ITEM_PROPERTY_IS_EXCLUDED, false);
                     returnCol.Add(pathListItem);
 
                     foreach (FileTypeItem item in Items)

@@ -112,7 +112,7 @@ namespace Dalvetia.Dashboard
             {
                 // update the release note cache.
                 ReleaseNotes = value;
-                string key = Ellemex.Framework.Wpf.EllemexApplication.CurrentApp.UICulture.Name.ToString();
+                string key = Ellemex.Framework.Wpf.EllemexApplication.CurrentApp.UICulture.Name;
                 // Written as culture.txt, while ReadLocalLanguage reads ReleaseNotes_culture.txt.
                 // The two paths differ.
                 WriteLanguageString(latestVersion, ReleaseNotesKey, value, key);
@@ -307,7 +307,7 @@ namespace Dalvetia.Dashboard
             // Read on the dashboard's thread, whose language is the application's; unlike the
             // application, the thread's language names no WPF type (see UpdateData's
             // ApplicationVersion).
-            string culture = System.Globalization.CultureInfo.CurrentUICulture.Name.ToString();
+            string culture = System.Globalization.CultureInfo.CurrentUICulture.Name;
             localLanguageCachePath = localLanguageCachePath + latestVersion + @"\ReleaseNotes_" + culture + @".txt";
             string localLanguageCachePathExpand = Environment.ExpandEnvironmentVariables(localLanguageCachePath);
 
@@ -353,7 +353,7 @@ namespace Dalvetia.Dashboard
                 return false;
 
             string fileNameOnly = System.IO.Path.GetFileNameWithoutExtension(serverUrl);
-            string culture = Ellemex.Framework.Wpf.EllemexApplication.CurrentApp.UICulture.Name.ToString();
+            string culture = Ellemex.Framework.Wpf.EllemexApplication.CurrentApp.UICulture.Name;
             string fileNameWithCulture = System.IO.Path.GetFileNameWithoutExtension(serverUrl) + @"_" + culture;
             // Replace changes every occurrence of the file name in the URL, including any in the
             // host or path.

@@ -56,7 +56,7 @@ namespace Dalvetia.Dashboard.Devices
             }
             catch (Exception ex)
             {
-                Loger.WriteLine(ex.Message.ToString());
+                Loger.WriteLine(ex.Message);
                 return false;
             }
         }

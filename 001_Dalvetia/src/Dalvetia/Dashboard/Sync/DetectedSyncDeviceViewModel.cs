@@ -270,7 +270,7 @@ namespace Dalvetia.Dashboard.Sync
         {
             // A new job is prepared once per dialog, loaded from the backup config file and given
             // a fresh GUID and a unique name, so every sync started here becomes a separate job.
-            var data = new JobData() as IJobData;
+            IJobData data = new JobData();
             data.Load(NBEngineLib.READ_DATA_TYPES.RD_READ_CONFIG_FILE_BACKUP, string.Empty, false, false);
 
             var uid = Guid.NewGuid().ToString();

@@ -1007,7 +1007,7 @@ namespace Dalvetia.Dashboard.Sync
         private INBCollection GetFileTypeItemsNBCollection()
         {
 
-            INBCollection result = new NBCollection() as INBCollection;
+            INBCollection result = new NBCollection();
             if (_itemPersonal.IsChecked == true)
             {
                 // Create personal

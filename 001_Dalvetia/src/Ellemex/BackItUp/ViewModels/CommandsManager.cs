@@ -836,14 +836,14 @@ namespace Ellemex.BackItUp.ViewModels
             string actionString = "Edit";
             global::BackItUp.Common.AnalyticsHelper.TrackEvent("Smart Copy", 3, "Plans", actionString, "0");
 
-                step = new NavigationStep("Ellemex.BackItUp.Navigation.NavigationPage", null, (long)1, null);
+                step = new NavigationStep("Ellemex.BackItUp.Navigation.NavigationPage", null, 1, null);
             }
             else
             {
             String actionString = "Edit";
             global::BackItUp.Common.AnalyticsHelper.TrackEvent("Protect", 3, "Plans", actionString, "0");
 
-                step = new NavigationStep("Ellemex.BackItUp.Navigation.NavigationPage", null, (long)0, null);//protect job is page 0
+                step = new NavigationStep("Ellemex.BackItUp.Navigation.NavigationPage", null, 0, null);//protect job is page 0
             }
 
             step.UserData = ViewModel.UIJobData;
@@ -882,14 +882,14 @@ namespace Ellemex.BackItUp.ViewModels
             {
                 string actionString = "Assign new drive";
                 global::BackItUp.Common.AnalyticsHelper.TrackEvent("Protect", 3, "Plans", actionString, "0");
-                step = new NavigationStep("Ellemex.BackItUp.Navigation.NavigationPage", null, (long)0, null);
+                step = new NavigationStep("Ellemex.BackItUp.Navigation.NavigationPage", null, 0, null);
             }
             else
                 if (ViewModel.UIJobData.IsDalvetiaSync)
             {
                 string actionString = "Assign new drive";
                 global::BackItUp.Common.AnalyticsHelper.TrackEvent("Smart Copy", 3, "Plans", actionString, "0");
-                step = new NavigationStep("Ellemex.BackItUp.Navigation.NavigationPage", null, (long)1, null);
+                step = new NavigationStep("Ellemex.BackItUp.Navigation.NavigationPage", null, 1, null);
                 
             }
             else
