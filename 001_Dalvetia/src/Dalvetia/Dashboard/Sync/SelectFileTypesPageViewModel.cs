@@ -491,7 +491,7 @@ namespace Dalvetia.Dashboard.Sync
         
         private void setSource(UIJobData uiJobData)
         {
-            string exte = string.Empty;
+            string extensions = string.Empty;
             int count = 0;
             // Filter only
             if (IsSelectedFilesOrFolders)
@@ -502,27 +502,27 @@ namespace Dalvetia.Dashboard.Sync
                     // These lists are not the same as the FileTypeItem.Filter lists built in
                     // AddItems. For example, this one adds "tif" and the music list adds "wpl".
                     // Only these lists reach the engine profile.
-                    exte += "jpg,jpeg,bmp,png,gif,tiff,tif,";
+                    extensions += "jpg,jpeg,bmp,png,gif,tiff,tif,";
                     count += 1;
                 }
                 // Music
                 if (Fliter_Music == true)
                 {
-                    exte += "aac,ac3,asf,flac,m4a,mp3,mp4,ogg,ra,rm,rmvb,wav,wma,m3u,pls,wpl,";
+                    extensions += "aac,ac3,asf,flac,m4a,mp3,mp4,ogg,ra,rm,rmvb,wav,wma,m3u,pls,wpl,";
                     count += 1;
                 }
 
                 // Documents
                 if (Fliter_Documents == true)
                 {
-                    exte += "doc,docx,htm,html,key,numbers,pages,pdf,ppt,pptx,txt,rtf,vcf,xls,xlsx,";
+                    extensions += "doc,docx,htm,html,key,numbers,pages,pdf,ppt,pptx,txt,rtf,vcf,xls,xlsx,";
                     count += 1;
                 }
 
                 // Videos
                 if (Fliter_Videos == true)
                 {
-                    exte += "asf,avi,dat,divx,flv,ifo,iso,m2ts,mkv,mov,m4v,mp4,mpeg,mpg,mts,rm,rmvb,sami,smi,srt,sub,tp,trp,ts,vob,wmv,xvid,";
+                    extensions += "asf,avi,dat,divx,flv,ifo,iso,m2ts,mkv,mov,m4v,mp4,mpeg,mpg,mts,rm,rmvb,sami,smi,srt,sub,tp,trp,ts,vob,wmv,xvid,";
                     count += 1;
      
                 }
@@ -541,8 +541,8 @@ namespace Dalvetia.Dashboard.Sync
                 // last item after Split. Types that share extensions, such as asf, mp4, rm and
                 // rmvb, are not de-duplicated. With music and videos both ticked, "mp4" appears
                 // twice in the array.
-                exte = exte.TrimEnd(',');
-                if (!string.IsNullOrEmpty(exte))
+                extensions = extensions.TrimEnd(',');
+                if (!string.IsNullOrEmpty(extensions))
                 {
                     // The profile comes from the engine-wide filter file collection, so these
                     // settings go to that shared object, not to a fresh one per job.
@@ -554,7 +554,7 @@ namespace Dalvetia.Dashboard.Sync
                     #region create filter
 
                     List<string> filterLst = new List<string>();
-                    foreach (string str in exte.Split(','))
+                    foreach (string str in extensions.Split(','))
                     {
                         filterLst.Add(str);
                     }
@@ -666,13 +666,13 @@ namespace Dalvetia.Dashboard.Sync
             }
             else
             {
-                exte += "jpg,jpeg,bmp,png,gif,tiff,tif,";
-                exte += "aac,ac3,asf,flac,m4a,mp3,mp4,ogg,ra,rm,rmvb,wav,wma,m3u,pls,wpl,";
-                exte += "doc,docx,htm,html,key,numbers,pages,pdf,ppt,pptx,txt,rtf,vcf,xls,xlsx,";
-                exte += "asf,avi,dat,divx,flv,ifo,iso,m2ts,mkv,mov,m4v,mp4,mpeg,mpg,mts,rm,rmvb,sami,smi,srt,sub,tp,trp,ts,vob,wmv,xvid,";
+                extensions += "jpg,jpeg,bmp,png,gif,tiff,tif,";
+                extensions += "aac,ac3,asf,flac,m4a,mp3,mp4,ogg,ra,rm,rmvb,wav,wma,m3u,pls,wpl,";
+                extensions += "doc,docx,htm,html,key,numbers,pages,pdf,ppt,pptx,txt,rtf,vcf,xls,xlsx,";
+                extensions += "asf,avi,dat,divx,flv,ifo,iso,m2ts,mkv,mov,m4v,mp4,mpeg,mpg,mts,rm,rmvb,sami,smi,srt,sub,tp,trp,ts,vob,wmv,xvid,";
 
-                exte = exte.TrimEnd(',');
-                if (!string.IsNullOrEmpty(exte))
+                extensions = extensions.TrimEnd(',');
+                if (!string.IsNullOrEmpty(extensions))
                 {
 
                     INBProfile iNBProfile = BackItUp.App.NBEngine.GetCollection(
@@ -683,7 +683,7 @@ namespace Dalvetia.Dashboard.Sync
                     #region create filter
 
                     List<string> fileterList = new List<string>();
-                    foreach (string str in exte.Split(','))
+                    foreach (string str in extensions.Split(','))
                     {
                         fileterList.Add(str);
                     }
@@ -1501,29 +1501,28 @@ namespace Dalvetia.Dashboard.Sync
                     {
                         paths.Remove(path);
                     }
-                    List<string> listTmp = paths;
-                    if (listTmp == null || listTmp.Count <= 0)
+                    if (paths == null || paths.Count <= 0)
                     {
                         return;
                     }
 
-                    List<string> listTmp2 = new List<string>();
+                    List<string> extraPaths = new List<string>();
 
-                    foreach (string sTmp in listTmp)
+                    foreach (string leftoverPath in paths)
                     {
-                        if (!sTmp.Contains("\\Playlists"))
+                        if (!leftoverPath.Contains("\\Playlists"))
                         {
-                            listTmp2.Add(sTmp);
+                            extraPaths.Add(leftoverPath);
                         }
                         else
                         {
-                            FilterSourcePath.Add(sTmp);
+                            FilterSourcePath.Add(leftoverPath);
                         }
                     }
 
                     _itemCustom.IsChecked = true;
                     _itemCustom.IsDefault = false;
-                    _itemCustom.Paths = new List<string>(listTmp2);
+                    _itemCustom.Paths = new List<string>(extraPaths);
 
                     return;
                 }
@@ -1549,30 +1548,29 @@ namespace Dalvetia.Dashboard.Sync
                 }     
             }
 
-            List<string> listTmp3 = paths;
-            if (listTmp3 == null || listTmp3.Count <= 0)
+            if (paths == null || paths.Count <= 0)
             {
                 return;
             }
 
-            List<string> listTmp4 = new List<string>();
+            List<string> customPaths = new List<string>();
 
             // Example: with the entries "D:\Work" and "C:\Users\x\Music\Playlists" left over,
             // Custom gets "D:\Work" and FilterSourcePath gets the playlist folder.
-            foreach (string sTmp in listTmp3)
+            foreach (string leftoverPath in paths)
             {
-                if (!sTmp.Contains("\\Playlists"))
+                if (!leftoverPath.Contains("\\Playlists"))
                 {
-                    listTmp4.Add(sTmp);
+                    customPaths.Add(leftoverPath);
                 }
                 else
                 {
-                    FilterSourcePath.Add(sTmp);
+                    FilterSourcePath.Add(leftoverPath);
                 }
             }
             _itemCustom.IsChecked = true;
             _itemCustom.IsDefault = false;
-            _itemCustom.Paths = new List<string>(listTmp4);
+            _itemCustom.Paths = new List<string>(customPaths);
         }
 
         public void OnShowFiltersCommand()
