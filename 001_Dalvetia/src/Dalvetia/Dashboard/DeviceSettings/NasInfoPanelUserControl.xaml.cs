@@ -18,8 +18,8 @@ namespace Dalvetia.Dashboard.DeviceSettings
         private void NasInfoPanelUserControl_Loaded(object sender, RoutedEventArgs e)
         {
             // The bar follows the used rate, which RefreshData updates.
-            var nasInfler = this.DataContext as NasInfoPanelData;
-            if (nasInfler != null)
+            var panelData = this.DataContext as NasInfoPanelData;
+            if (panelData != null)
             {
                 this.storageProcess.SetBinding(ProgressBar.ValueProperty, "UsedRate");
             }

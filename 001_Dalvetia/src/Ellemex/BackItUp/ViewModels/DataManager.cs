@@ -775,12 +775,12 @@ namespace Ellemex.BackItUp.ViewModels
         {
             for (Int32 j = 0; j < jobBackupData.BackupDataList.Count; j++)
             {
-                var avbckData = jobBackupData.BackupDataList[j];
+                var backupData = jobBackupData.BackupDataList[j];
                 // Entries are matched by backup GUID rather than job GUID, so only the one backup
                 // is removed from the job's list.
-                var avBackJobGuid = (string)avbckData.Data.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_GUID);
-                var avJobGuid = (string)jobData.Data.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_GUID);
-                if (string.Compare(avBackJobGuid, avJobGuid) == 0)
+                var backupGuid = (string)backupData.Data.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_GUID);
+                var jobBackupGuid = (string)jobData.Data.GetProperty(NB_JOBDATA_PROPERTY_TYPE.NB_JOBDATA_PROPERTY_BACKUP_GUID);
+                if (string.Compare(backupGuid, jobBackupGuid) == 0)
                 {
                     jobBackupData.BackupDataList.RemoveAt(j);
                 }
