@@ -1203,20 +1203,20 @@ namespace Dalvetia.Dashboard.Uploader.Online
                 return;
             }
 
-            INMDSGetObjectMetaData gom = dir.GetAccessorForId(itemId, NMDS_ACCESSOR_GETOBJECTMETADATA);
+            INMDSGetObjectMetaData metaDataAccessor = dir.GetAccessorForId(itemId, NMDS_ACCESSOR_GETOBJECTMETADATA);
 
-            if (gom == null)
+            if (metaDataAccessor == null)
             {
                 return;
             }
 
-            INMCFMediaObjectMetaData mom = gom.GetObjectMetaData(136u);
-            if (mom == null)
+            INMCFMediaObjectMetaData mediaMetaData = metaDataAccessor.GetObjectMetaData(136u);
+            if (mediaMetaData == null)
             {
                 return;
             }
 
-            INMCFPropertyContainer pc = mom.GetGeneralMetaData();
+            INMCFPropertyContainer pc = mediaMetaData.GetGeneralMetaData();
             if (pc == null)
             {
                 return;
