@@ -43,8 +43,7 @@ namespace NBWcfRestLib.Files
             {
                 if (string.Compare(FromFullPath, ToFullPath, true) == 0) return false;
                 if (!IsInsideDeviceRoot(FromFullPath) || !IsInsideDeviceRoot(ToFullPath)) return false;
-                var foldermove = this.IsSourceExist && !this.IsTargetExist;
-                return foldermove;
+                return this.IsSourceExist && !this.IsTargetExist;
             }
         }
 

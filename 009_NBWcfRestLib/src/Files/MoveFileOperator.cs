@@ -44,8 +44,7 @@ namespace NBWcfRestLib.Files
             {
                 if (string.Compare(FromFullPath, ToFullPath, true) == 0) return false;
                 if (!IsInsideDeviceRoot(FromFullPath) || !IsInsideDeviceRoot(ToFullPath)) return false;
-                bool foldermove = IsSourceExist && !IsTargetExist;
-                return foldermove;
+                return IsSourceExist && !IsTargetExist;
             }
         }
 
