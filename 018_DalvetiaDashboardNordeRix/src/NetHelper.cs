@@ -150,8 +150,8 @@ namespace Dalvetia.Dashboard.NordeRix
             // object types are sent without a token.
             if (data is ConfigsInfo)
             {
-                ConfigsInfo config2 = (ConfigsInfo)data;
-                config2.token = token;
+                ConfigsInfo configs = (ConfigsInfo)data;
+                configs.token = token;
             }
             if (data is ConfigInfo)
             {
@@ -217,8 +217,8 @@ namespace Dalvetia.Dashboard.NordeRix
 
             if (data is ConfigsInfo)
             {
-                ConfigsInfo config2 = (ConfigsInfo)data;
-                config2.token = token;
+                ConfigsInfo configs = (ConfigsInfo)data;
+                configs.token = token;
             }
             if (data is ConfigInfo)
             {
