@@ -254,8 +254,7 @@ namespace Dalvetia.Dashboard.DEVIFService
       try
       {
         // Selection holds for every later "Selected" call until changed; 0 means success.
-        bool isSet = (DEVIFWin32.SetSelectedDevice(deviceId) == 0);
-        return isSet;
+        return DEVIFWin32.SetSelectedDevice(deviceId) == 0;
       }
       catch (Exception ex)
       {

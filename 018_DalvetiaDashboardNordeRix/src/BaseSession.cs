@@ -160,8 +160,7 @@ namespace Dalvetia.Dashboard.NordeRix
             {
                 try
                 {
-                    HttpWebResponse response = (HttpWebResponse)req.GetResponse();
-                    return response;
+                    return (HttpWebResponse)req.GetResponse();
                 }
                 catch (Exception ex)
                 {

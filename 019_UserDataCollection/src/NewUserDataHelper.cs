@@ -1117,8 +1117,7 @@ namespace UserDataCollection
                         string deviceid = mo["DeviceID"] as string;
                         if (deviceid == deviceID)
                         {
-                            string manufacturer = mo["Manufacturer"] as string;
-                            return manufacturer;
+                            return mo["Manufacturer"] as string;
                         }
                     }
                 }

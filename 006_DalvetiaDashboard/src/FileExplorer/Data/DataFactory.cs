@@ -60,8 +60,7 @@ namespace Dalvetia.Dashboard.FileExplorer.Data
         {
             // Lazy, so filtering and the IsHaveExcludePath flags on the parent happen only when
             // the result is enumerated.
-            var result = explorerData.Select(o => GetFolderInfo(o, Parentfolder)).Where(o => o!=null);
-            return result;
+            return explorerData.Select(o => GetFolderInfo(o, Parentfolder)).Where(o => o!=null);
         }
 
         /// <summary>
