@@ -223,7 +223,7 @@ namespace UserDataCollection
                 }
                 catch (Exception ex)
                 {
-                    LogHelper.WriteLine("SaveUserDataHelperXML ex:{0}", ex.Message.ToString());
+                    LogHelper.WriteLine("SaveUserDataHelperXML ex:{0}", ex.Message);
                     //Clean the invalid file
                     string dashFolder = Utilities.UtilityFunctions.GetAppDataFolder();
                     if (string.IsNullOrEmpty(dashFolder))
