@@ -162,10 +162,10 @@ namespace BackItUp.Sns
                                                                                         NMCoFoundationLib.tagNMCFObjectMetaDataType.NMCF_MODM_GENERAL |
                                                                                         NMCoFoundationLib.tagNMCFObjectMetaDataType.NMCF_MODM_FILETYPE
                                                                                     )
-                                                                                ) as NMCoFoundationLib.INMCFMediaObjectMetaData;
+                                                                                );
                         if (mediaObjectMetaData != null)
                         {
-                            NMCoFoundationLib.INMCFPropertyContainer container = mediaObjectMetaData.GetGeneralMetaData() as NMCoFoundationLib.INMCFPropertyContainer;
+                            NMCoFoundationLib.INMCFPropertyContainer container = mediaObjectMetaData.GetGeneralMetaData();
                             NMCoFoundationLib.INMCFPropertyValueString valueStr = container.GetProperty("NMDS.MetaData.MimeType") as NMCoFoundationLib.INMCFPropertyValueString;
                             if (valueStr != null)
                             {
