@@ -512,9 +512,9 @@ namespace Dalvetia.Dashboard.FileExplorer
             {
                 FileView.ReLoad();
             }
-            catch(Exception smex)
+            catch(Exception ex)
             {
-                LogHelper.Log(smex);
+                LogHelper.Log(ex);
             }
         }
 
@@ -524,9 +524,9 @@ namespace Dalvetia.Dashboard.FileExplorer
             {
                 fileView.UpdateCheckStatus(path);
             }
-            catch (Exception smex)
+            catch (Exception ex)
             {
-                LogHelper.Log(smex);
+                LogHelper.Log(ex);
             }
         }
 
