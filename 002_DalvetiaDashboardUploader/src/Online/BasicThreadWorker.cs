@@ -1854,13 +1854,13 @@ namespace Dalvetia.Dashboard.Uploader.Online
                         }
                         cb.WebSiteInfo = ws;
 
-                        LoginCallback lo = new LoginCallback();
-                        lo.IsLoggedIn = isLoggedIn;
-                        lo.LoginUserName = loginUserName;
-                        cb.LoginInfo = lo;
+                        LoginCallback loginInfo = new LoginCallback();
+                        loginInfo.IsLoggedIn = isLoggedIn;
+                        loginInfo.LoginUserName = loginUserName;
+                        cb.LoginInfo = loginInfo;
 
                         Loger.WriteLine("BasicThreadWorker.OnTaskCompleted CheckNetwork And LoginState:IsWebSiteAccessable:{0}, IsLoggedIn={1}, UserName={2}, LatestUpload={3}, LatestDownload={4}",
-                            ws.IsWebSiteAccessable, lo.IsLoggedIn, lo.LoginUserName, ws.LatestUpload, ws.LatestDownload);
+                            ws.IsWebSiteAccessable, loginInfo.IsLoggedIn, loginInfo.LoginUserName, ws.LatestUpload, ws.LatestDownload);
 
                         Loger.WriteLine("BasicThreadWorker.OnTaskCompleted Publish CheckNetworkAndLoginState Event Start");
                         WebManager.Instance.Publish<SnsCallback>(cb);
@@ -1890,10 +1890,10 @@ namespace Dalvetia.Dashboard.Uploader.Online
                     break;
 
                 case WorkType.CheckLogin:
-                    LoginCallback lo1 = new LoginCallback();
-                    lo1.IsLoggedIn = isLoggedIn;
-                    lo1.LoginUserName = loginUserName;
-                    cb.LoginInfo = lo1;
+                    LoginCallback loginCallback = new LoginCallback();
+                    loginCallback.IsLoggedIn = isLoggedIn;
+                    loginCallback.LoginUserName = loginUserName;
+                    cb.LoginInfo = loginCallback;
                     Loger.WriteLine("BasicThreadWorker.OnTaskCompleted Publish CheckLogin Event Start");
                     WebManager.Instance.Publish<SnsCallback>(cb);
                     Loger.WriteLine("BasicThreadWorker.OnTaskCompleted Publish CheckLogin Event Leave");
