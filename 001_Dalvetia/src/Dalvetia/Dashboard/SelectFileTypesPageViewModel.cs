@@ -669,7 +669,7 @@ namespace Dalvetia.Dashboard
         /// </summary>
         NBEngineLib.INBCollection GetFileTypeItemsNBCollection()
         {
-            INBCollection returnCol = new NBEngineLib.NBCollection() as INBCollection;
+            INBCollection returnCol = new NBEngineLib.NBCollection();
             NBEngineLib.IPathListItem pathListItem;
             if (_itemAllFiles.IsChecked == true)
             {
