@@ -115,9 +115,8 @@ namespace NBWcfRestLib.Files
             MetadataInfo metaInfo = new MetadataInfo();
             try
             {
-                string rootPath = Path.GetFullPath(CommitParam.BasePath.LocalPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
-                string committedFile = Path.GetFullPath(Path.Combine(rootPath, CommitParam.WorkingPath));
-                if (!committedFile.StartsWith(rootPath, StringComparison.OrdinalIgnoreCase))
+                string committedFile = Path.Combine(CommitParam.BasePath.LocalPath, CommitParam.WorkingPath);
+                if (!FileTransfer.IsPathUnderBase(CommitParam.BasePath.LocalPath, committedFile))
                 {
                     throw new UnauthorizedAccessException("Path is outside the base folder: " + CommitParam.WorkingPath);
                 }

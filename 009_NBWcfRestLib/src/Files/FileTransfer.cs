@@ -837,7 +837,7 @@ namespace NBWcfRestLib.Files
             }
         }
 
-        private static bool IsPathUnderBase(string basePath, string filePath)
+        internal static bool IsPathUnderBase(string basePath, string filePath)
         {
             string root = Path.GetFullPath(string.IsNullOrEmpty(basePath) ? "." : basePath)
                 .TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
