@@ -40,7 +40,6 @@ namespace BackItUp.Common
             // A gap of two seconds or more resets the sequence, and this key starts a new prefix.
             if (delta >= 2)
             {
-                lastTimestamp = 0;
                 lastPressedKey = string.Empty;
             }
             lastTimestamp = timestamp;
