@@ -211,6 +211,8 @@ namespace Dalvetia.Tests
             Assert.Equal(403, wrongOffset.Item1);
             Assert.Equal(13, (int)JsonMapper.ToObject(wrongOffset.Item2)["offset"]);
             Assert.Equal(25, (int)JsonMapper.ToObject(service.Post("chunked_upload?upload_id=" + uploadId + "&offset=13", "second chunk").Item2)["offset"]);
+            Directory.CreateDirectory(Path.Combine(target, "a folder"));
+            Assert.Equal(506, service.Post("commit_chunked_upload", "{\"device_id\":\"phone-1\",\"path\":\"a folder\",\"upload_id\":\"" + uploadId + "\"}").Item1);
             Assert.Equal(200, service.Post("commit_chunked_upload", "{\"device_id\":\"phone-1\",\"path\":\"chunks.txt\",\"upload_id\":\"" + uploadId + "\"}").Item1);
             Assert.Equal("first chunk, second chunk", File.ReadAllText(Path.Combine(target, "chunks.txt")));
 

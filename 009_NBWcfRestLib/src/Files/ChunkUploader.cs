@@ -132,6 +132,7 @@ namespace NBWcfRestLib.Files
             catch (Exception ex)
             {
                 LogHelper.WriteLine("Commit Error:{0}", ex);
+                throw;
             }
             return metaInfo;
         }
