@@ -718,7 +718,8 @@ namespace Dalvetia.Dashboard
 
         /// <summary>
         /// An authorized login with the wrong account is rolled back by removing that account's
-        /// authorization. On success every plan is refreshed and restarted, not just this one.
+        /// authorization. On success every plan is refreshed and every idle one restarted, not just
+        /// this one.
         /// </summary>
         private void instance_LoginCompleted(string email, bool isAuthorize, string cloudName)
         {
@@ -742,12 +743,15 @@ namespace Dalvetia.Dashboard
                 }
 
                 // Copied to a list so the loop is not affected if onBackup or UpdateUI changes
-                // MyPlans.
+                // MyPlans. A plan that is already running is left running, as RefreshPlans does.
                 List<MobileBackupPlanUI> list = MobileBackupViewModel.Instance.MyPlans.ToList();
                 foreach (MobileBackupPlanUI item in list)
                 {
                     item.UpdateUI(item.PlanWrapper);
-                    item.onBackup();
+                    if (item.IsIdle)
+                    {
+                        item.onBackup();
+                    }
                 }
             }
         }
