@@ -39,6 +39,7 @@ namespace Dalvetia.Tests
             string hidden = WriteFile(".Old.jpg");
             File.SetAttributes(hidden, File.GetAttributes(hidden) | FileAttributes.Hidden);
 
+            new FileExplorerHelper(new List<string> { root }, new List<string> { ".jpg" }).StopCollectPathAsync();
             var helper = new FileExplorerHelper(new List<string> { root }, new List<string> { ".jpg" });
             List<string> found = helper.CollectPathFilePaths().OrderBy(o => o).ToList();
 

@@ -66,16 +66,18 @@ namespace Dalvetia.Dashboard.FileExplorer
         #endregion
 
         /// <summary>
-        /// The stop flag is static and shared by every instance, so stopping one helper also stops
-        /// the loops of all others until the next start clears it.
+        /// The static flag, set by StopAllCollection, stops the loops of every instance until the
+        /// next start clears it; _isStopRequested stops this instance's loops alone.
         /// </summary>
         static bool _isStopCollectPathThread = false;
+        bool _isStopRequested = false;
         static List<Thread> _allThreads = new List<Thread>();
         public void StartCollectPathAsync(bool isIncludeFolderPath = false)
         {
             // Cleared before the running-thread check, so a call while a thread is busy also
             // resumes any loop that a stop request had halted.
             _isStopCollectPathThread = false;
+            _isStopRequested = false;
 
             _isIncludeFolderPath = isIncludeFolderPath;
             if (this._thread != null && this._thread.IsAlive)
@@ -98,7 +100,7 @@ namespace Dalvetia.Dashboard.FileExplorer
         /// </summary>
         public void StopCollectPathAsync()
         {
-            _isStopCollectPathThread = true;
+            _isStopRequested = true;
             try
             {
                 if (this._thread != null && this._thread.IsAlive)
@@ -194,7 +196,7 @@ namespace Dalvetia.Dashboard.FileExplorer
             {
                 foreach (var path in foldeerPaths)
                 {
-                    if (_isStopCollectPathThread || CommonProvider.IsExplorerExit)
+                    if (_isStopCollectPathThread || _isStopRequested || CommonProvider.IsExplorerExit)
                     {
                         break;
                     }
@@ -223,7 +225,7 @@ namespace Dalvetia.Dashboard.FileExplorer
                 List<string> allFilePaths;
                 foreach (var extenFilter in _fileFilters)
                 {
-                    if (_isStopCollectPathThread || CommonProvider.IsExplorerExit)
+                    if (_isStopCollectPathThread || _isStopRequested || CommonProvider.IsExplorerExit)
                     {
                         break;
                     }
@@ -289,7 +291,7 @@ namespace Dalvetia.Dashboard.FileExplorer
                 }
                 foreach (var directory in directories)
                 {
-                    if (_isStopCollectPathThread || CommonProvider.IsExplorerExit)
+                    if (_isStopCollectPathThread || _isStopRequested || CommonProvider.IsExplorerExit)
                     {
                         break;
                     }
@@ -311,7 +313,7 @@ namespace Dalvetia.Dashboard.FileExplorer
             {
                 foreach (var item in this._fileFilters)
                 {
-                    if (_isStopCollectPathThread || CommonProvider.IsExplorerExit)
+                    if (_isStopCollectPathThread || _isStopRequested || CommonProvider.IsExplorerExit)
                     {
                         break;
                     }
