@@ -220,6 +220,7 @@ namespace Dalvetia.Tests
             Assert.Equal(200, download.Item1);
             Assert.Equal("first chunk, second chunk", download.Item2);
             Assert.Equal(404, service.Post("download", "{\"device_id\":\"phone-1\",\"path\":\"missing.txt\"}").Item1);
+            Assert.Equal(400, service.Post("download", "{\"device_id\":\"phone-1\"}").Item1);
         }
 
         [Fact]
@@ -236,6 +237,7 @@ namespace Dalvetia.Tests
             Assert.False(File.Exists(Path.Combine(target, "before.txt")));
             Assert.Equal("moving", File.ReadAllText(Path.Combine(target, "after.txt")));
             Assert.Equal(404, service.Post("fileops/move", "{\"device_id\":\"phone-3\",\"from_path\":\"missing.txt\",\"to_path\":\"elsewhere.txt\"}").Item1);
+            Assert.Equal(400, service.Post("fileops/move", "{\"device_id\":\"phone-3\",\"from_path\":\"after.txt\"}").Item1);
         }
 
         [Fact]

@@ -14,8 +14,8 @@ namespace NBWcfRestLib.Files
         public CommitChunkUploadParams(string basePath, NameValueCollection requestQueryParams, Stream requestBody = null)
             : base(basePath, requestQueryParams, requestBody)
         {
-            WorkingPath = (string)QueryParams[PathKey];
-            UploadID = (string)QueryParams[UploadIdKey];
+            WorkingPath = QueryParams.ContainsKey(PathKey) ? (string)QueryParams[PathKey] : null;
+            UploadID = QueryParams.ContainsKey(UploadIdKey) ? (string)QueryParams[UploadIdKey] : null;
             // Characters invalid in file names are stripped from both ends only, not from the
             // middle of the path.
             if (WorkingPath != null)

@@ -39,13 +39,13 @@ namespace NBWcfRestLib.Files
         public TwoPathOpParams(string basePath, NameValueCollection requestQueryParams, Stream requestBody = null)
             : base(basePath, requestQueryParams, requestBody)
         {
-            FromPath = (string)QueryParams[FromPathKey];
+            FromPath = QueryParams.ContainsKey(FromPathKey) ? (string)QueryParams[FromPathKey] : null;
             if (FromPath != null)
             {
                 FromPath = FromPath.Trim(InvalidFileNameChars);
             }
 
-            ToPath = (string)QueryParams[ToPathKey];
+            ToPath = QueryParams.ContainsKey(ToPathKey) ? (string)QueryParams[ToPathKey] : null;
             if (ToPath != null)
             {
                 ToPath = ToPath.Trim(InvalidFileNameChars);
