@@ -870,6 +870,8 @@ namespace Dalvetia.Dashboard.DeviceSettings
                     InfoPanel = new CloudInfoPanelData(deviceInfo);
                     break;
                 case DeviceType.eOtherDevice:
+                    ManagePanel = null;
+                    InfoPanel = null;
                     break;
             }
             SelectScreen();
