@@ -378,8 +378,7 @@ namespace Dalvetia.Dashboard
         }
 
         /// <summary>
-        /// HEAD probe with a 100 ms timeout. Any exception or non-200 status counts as absent, so a
-        /// slow server reads as missing.
+        /// HEAD probe with a 5 s timeout. Any exception or non-200 status counts as absent.
         /// </summary>
         private static bool IsExist(string uri)
         {
@@ -389,7 +388,7 @@ namespace Dalvetia.Dashboard
             {
                 req = (HttpWebRequest)WebRequest.Create(uri);
                 req.Method = "HEAD";
-                req.Timeout = 100;
+                req.Timeout = 5000;
                 res = (HttpWebResponse)req.GetResponse();
                 return (res.StatusCode == HttpStatusCode.OK);
             }
