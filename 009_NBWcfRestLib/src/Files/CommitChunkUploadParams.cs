@@ -14,8 +14,8 @@ namespace NBWcfRestLib.Files
         public CommitChunkUploadParams(string basePath, NameValueCollection requestQueryParams, Stream requestBody = null)
             : base(basePath, requestQueryParams, requestBody)
         {
-            WorkingPath = QueryParams.ContainsKey(PathKey) ? (string)QueryParams[PathKey] : null;
-            UploadID = QueryParams.ContainsKey(UploadIdKey) ? (string)QueryParams[UploadIdKey] : null;
+            WorkingPath = OptionalParam(PathKey);
+            UploadID = OptionalParam(UploadIdKey);
             // Characters invalid in file names are stripped from both ends only, not from the
             // middle of the path.
             if (WorkingPath != null)

@@ -39,13 +39,13 @@ namespace NBWcfRestLib.Files
         public TwoPathOpParams(string basePath, NameValueCollection requestQueryParams, Stream requestBody = null)
             : base(basePath, requestQueryParams, requestBody)
         {
-            FromPath = QueryParams.ContainsKey(FromPathKey) ? (string)QueryParams[FromPathKey] : null;
+            FromPath = OptionalParam(FromPathKey);
             if (FromPath != null)
             {
                 FromPath = FromPath.Trim(InvalidFileNameChars);
             }
 
-            ToPath = QueryParams.ContainsKey(ToPathKey) ? (string)QueryParams[ToPathKey] : null;
+            ToPath = OptionalParam(ToPathKey);
             if (ToPath != null)
             {
                 ToPath = ToPath.Trim(InvalidFileNameChars);

@@ -91,6 +91,14 @@ namespace NBWcfRestLib.Files
             return ErrorCode.OK;
         }
 
+        /// <summary>
+        /// The parameter's value, or null when the request leaves it out.
+        /// </summary>
+        protected string OptionalParam(string key)
+        {
+            return QueryParams.ContainsKey(key) ? (string)QueryParams[key] : null;
+        }
+
         public string DeviceID { get; protected set; }
 
         public Uri BasePath { get; private set; }

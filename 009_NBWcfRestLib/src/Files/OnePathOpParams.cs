@@ -15,7 +15,7 @@ namespace NBWcfRestLib.Files
         {
             _basePath = basePath;
             // A missing "path" query key leaves WorkingPath null, and IsValid then fails.
-            WorkingPath = QueryParams.ContainsKey(PathKey) ? (string)QueryParams[PathKey] : null;
+            WorkingPath = OptionalParam(PathKey);
             if (WorkingPath != null)
             {
                 // Trim strips invalid file-name characters, including '/' and '\', from both ends
